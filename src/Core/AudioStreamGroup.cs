@@ -1,0 +1,73 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Core
+{
+    /// <summary>
+    /// Groups streams of one sound type so a volume change reaches every stream still playing in
+    /// the group.
+    /// </summary>
+    public class AudioStreamGroup
+    {
+        private List<AudioStream> _playingAudioStreams = new List<AudioStream>();
+
+        private Action<float> _onVolumeChanged;
+        private float _groupVolume;
+        public SoundType SoundType { get; private set; }
+
+        /// <summary>
+        /// Forwards the new group volume to each playing stream's handler; each handler also stores
+        /// it as the group volume.
+        /// </summary>
+        public void VolumeChanged(float volume)
+        {
+            _onVolumeChanged?.Invoke(volume);
+        }
+
+        public void Play(AudioClip audioClip, AudioStream audioStream, SoundSettings soundSettings)
+        {
+            audioStream.AudioSource.clip = audioClip;
+            // Final volume is group volume times the clip's own setting, e.g. 0.5 * 0.8 = 0.4.
+            Action<float> onVolumeChanged = (float v) =>
+            {
+                _groupVolume = v;
+                audioStream.AudioSource.volume = v * soundSettings.Volume;
+            };
+            // Applied at once so the stream starts at the current group volume, not at the
+            // AudioSource's old value.
+            onVolumeChanged(_groupVolume);
+            _onVolumeChanged += onVolumeChanged;
+            _playingAudioStreams.Add(audioStream);
+            // Unsubscribes on stop so finished streams no longer receive volume changes.
+            audioStream.onStreamStopped += () =>
+            {
+                _onVolumeChanged -= onVolumeChanged;
+                _playingAudioStreams.Remove(audioStream);
+            };
+
+            audioStream.Play();
+        }
+
+        /// <summary>
+        /// Stops every stream, but keeps looping ones tracked so they still get later volume
+        /// changes.
+        /// </summary>
+        public void StopAll()
+        {
+            // A new list is built because the stopped callback may remove items from the list
+            // being iterated.
+            var temp = new List<AudioStream>();
+
+            foreach (var audioStream in _playingAudioStreams)
+            {
+                if (audioStream.AudioSource.loop)
+                    temp.Add(audioStream);
+
+                audioStream.AudioSource.Stop();
+            }
+
+            _playingAudioStreams = temp;
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+namespace StealthShooter{
+public class BackgroundCarSpawner:MonoBehaviour{
+/// <summary>
+/// When set, cars spawn only during gameplay.
+/// </summary>
+[SerializeField]bool _isSpawnOnlyInGameplay;
+[SerializeField]float _durationMovement;
+[SerializeField]float _lenghtMovement;
+/// <summary>
+/// Minimum and maximum random delay between spawns, in seconds.
+/// </summary>
+[SerializeField]Vector2 _delayBetweenSpawn;
+float _timer;
+void Update(){}
+}
+}

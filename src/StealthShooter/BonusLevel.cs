@@ -1,0 +1,242 @@
+using ZALTADOR.Levels;
+using DG.Tweening;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.AI;
+using Core;
+
+namespace StealthShooter
+{
+    /// <summary>
+    /// Bonus stage where enemies walk from spawn points to random destinations until the level
+    /// timer expires; each removed enemy is replaced after a random delay while spawning is
+    /// enabled.
+    /// </summary>
+    public class BonusLevel : LevelBase
+    {
+        [SerializeField] private Transform _lookPoint;
+        [SerializeField] private NavMeshSurface _navMeshSurface;
+        [SerializeField] private AlertButton[] _alertButtons;
+
+        [Space]
+        [SerializeField] private float _levelDuration;
+        [SerializeField] private int _startEnemiesCount;
+        [SerializeField] private BoxRandomPoint _startRandomPoint;
+        [SerializeField] private LineRandomPoint[] _lineRandomPoints;
+        [SerializeField] private Transform[] _destinations;
+        [SerializeField] private BonusLevelSpawnerData[] _spawnerData;
+        [SerializeField] private Vector2Int _rangeCountSpawn;
+        [SerializeField] private Vector2 _rangeSpawnTime;
+
+        private List<Enemy> _enemiesOnLevel = new List<Enemy>();
+        private bool _isNeedSpawnEnemies;
+        private ChanceSelector _spawnChanceSelector;
+        private Timer _timerLevelDuratuion;
+        private DG.Tweening.Tween _delaySpawnTween;
+        public Transform LookPoint => _lookPoint;
+
+        private void OnDestroy()
+        {
+            _timerLevelDuratuion.Dispose();
+        }
+
+        public override void Init()
+        {
+            base.Init();
+            foreach(var button in _alertButtons)
+            {
+                button.PriorityChanged = (x) =>
+                {
+                    if (x >= 0)
+                        button.gameObject.SetActive(true);
+                    else
+                        button.gameObject.SetActive(false);
+                };
+
+                button.OnClick = (x) =>
+                {
+                    foreach (var alertButton in _alertButtons)
+                        alertButton.gameObject.SetActive(false);
+                };
+            }
+
+            _timerLevelDuratuion = new Timer();
+            _timerLevelDuratuion.TimerDuratuionUpdated += (x) =>
+            {
+                if (x <= 0)
+                {
+                    LevelWin();
+                }
+            };
+        }
+
+        private IEnumerator GenerateNavMesh()
+        {
+            _startRandomPoint.SetActiveCollider(true);
+            // The start area collider is turned back on and given two real-time seconds before the
+            // bake, and agents stay disabled until the mesh exists.
+            yield return new WaitForSecondsRealtime(2f);
+            _navMeshSurface.BuildNavMesh();
+            // One frame passes after the bake before agents are re-enabled for every enemy tracked
+            // at that moment.
+            yield return null;
+            foreach (Enemy enemy in _enemiesOnLevel)
+                enemy.AI.Agent.enabled = true;
+        }
+
+        public override void LevelStart()
+        {
+            base.LevelStart();
+            // Disabled here and re-enabled inside GenerateNavMesh, so the start points are sampled
+            // while the collider is off.
+            _startRandomPoint.SetActiveCollider(false);
+            _isNeedSpawnEnemies = true;
+            StaticCoroutine.StartCoroutine(GenerateNavMesh());
+
+            // Runs in the same frame the coroutine starts, so these enemies spawn with agents off
+            // and wait for the bake.
+            SpawnEnemies();
+            _timerLevelDuratuion.ResetTimer(_levelDuration);
+        }
+
+        public override void LevelWin()
+        {
+            base.LevelWin();
+            _isNeedSpawnEnemies = false;
+        }
+
+        private void SpawnEnemies()
+        {
+            // The selector is rebuilt on each start, and respawns reuse it.
+            _spawnChanceSelector = new ChanceSelector(_spawnerData);
+
+            for (int i = 0; i < _startEnemiesCount; i++)
+            {
+                // Start positions skip ground snapping; respawns in OnKilledEnemy set it to true.
+                _startRandomPoint.useGround = false;
+                if (_startRandomPoint.TryGetRandomPoint(out Vector3 point))
+                    SpawnEnemy(_spawnChanceSelector.Select(), point);
+            }
+        }
+
+        /// <summary>
+        /// Returns null when the chosen line yields no point, so callers must check the result.
+        /// </summary>
+        private Enemy SpawnEnemy(BonusLevelSpawnerData data)
+        {
+            // Random.Range with int arguments excludes the upper bound, so every index is valid;
+            // an empty array gives index 0 and throws.
+            LineRandomPoint randomPoint = _lineRandomPoints[Random.Range(0, _lineRandomPoints.Length)];
+            if (!randomPoint.TryGetRandomPoint(out Vector3 point))
+                return null;
+
+            return SpawnEnemy(data, point);
+        }
+
+        private Enemy SpawnEnemy(BonusLevelSpawnerData data, Vector3 startPosition)
+        {
+            Transform destination = _destinations[Random.Range(0, _destinations.Length)];
+
+            Enemy enemy = SpawnersController.Instance.EnemySpawner.SpawnInculde(data, startPosition);
+
+            RoadAI ai = enemy.AI;
+            // Spawned with agent and rotation off; initial enemies get the agent back after the
+            // bake, respawns through EnableEnemyAgent.
+            ai.Agent.enabled = false;
+            ai.RotationController.enabled = false;
+            ai.CompleteMoveToPosition = () =>
+            {
+                OnCompleteMovementEnemy(enemy);
+            };
+            ai.MoveToPosition(destination.position);
+            enemy.OnKilled += OnKilledEnemy;
+            _enemiesOnLevel.Add(enemy);
+
+            // This second handler is never unsubscribed, so the UI refreshes on any kill,
+            // including after removal from the list.
+            enemy.OnKilled += (_, e) =>
+            {
+                UpdateUI();
+            };
+            UpdateUI();
+
+            return enemy;
+        }
+
+        private IEnumerator EnableEnemyAgent(Enemy enemy, Transform destination)
+        {
+            yield return new WaitForSecondsRealtime(2f);
+
+            enemy.ResetKinematicsBody();
+            enemy.AI.Agent.enabled = true;
+            enemy.AI.RotationController.enabled = true;
+            enemy.AI.CompleteMoveToPosition = () =>
+            {
+                OnCompleteMovementEnemy(enemy);
+            };
+            enemy.AI.MoveToPosition(destination.position);
+        }
+
+        /// <summary>
+        /// Reaching the destination removes the enemy without triggering a respawn.
+        /// </summary>
+        private void OnCompleteMovementEnemy(Enemy enemy)
+        {
+            enemy.OnKilled -= OnKilledEnemy;
+            _enemiesOnLevel.Remove(enemy);
+            enemy.Destroy();
+        }
+
+        private void OnKilledEnemy(bool isKilledByPlayer, Enemy enemy)
+        {
+            // Unsubscribes first so a later kill event cannot trigger a second respawn for the
+            // same enemy.
+            enemy.OnKilled -= OnKilledEnemy;
+            _enemiesOnLevel.Remove(enemy);
+            enemy.Destroy();
+
+            System.Action onAway = () =>
+            {
+                // Cleared when it fires so KillAllEnemies does not kill an already completed
+                // tween.
+                _delaySpawnTween = null;
+
+                // Checked at fire time, so a delay that ends after LevelWin spawns nothing.
+                if (_isNeedSpawnEnemies)
+                {
+                    _startRandomPoint.useGround = true;
+                    if (_startRandomPoint.TryGetRandomPoint(out Vector3 point))
+                    {
+                        Enemy newEnemy = SpawnEnemy(_spawnChanceSelector.Select(), point);
+                        if(newEnemy)
+                            StaticCoroutine.StartCoroutine(EnableEnemyAgent(newEnemy, _destinations[Random.Range(0, _destinations.Length)]));
+                    }
+                }
+            };
+
+            // Integer Random.Range truncates the range and excludes its upper value; with range 2
+            // to 5 the delay is 2, 3 or 4 seconds.
+            if (isKilledByPlayer)
+                MonoBehaviorHelper.CommitActionWithDelay(onAway, Random.Range((int)_rangeSpawnTime.x, (int)_rangeSpawnTime.y));
+            else
+                _delaySpawnTween = DOVirtual.DelayedCall(Random.Range((int)_rangeSpawnTime.x, (int)_rangeSpawnTime.y), () => onAway.Invoke());
+        }
+
+        public override void KillAllEnemies(Vector3 ammoHitPosition)
+        {
+            if (_delaySpawnTween != null)
+            {
+                _delaySpawnTween.Kill();
+                _delaySpawnTween = null;
+            }
+
+            // Kill raises OnKilled, whose handler removes the enemy from this list during the
+            // foreach.
+            foreach (Enemy enemy in _enemiesOnLevel)
+            {
+                enemy.Kill(false, ammoHitPosition);
+            }
+        }
+    }
+}

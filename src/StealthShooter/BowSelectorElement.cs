@@ -1,0 +1,29 @@
+using Core;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace StealthShooter
+{
+    /// <summary>
+    /// Grid entry on the kill-effect page. The KillEffect set in the inspector identifies which
+    /// effect this entry represents.
+    /// </summary>
+    public class BowSelectorElement : SelectorElement
+    {
+        [SerializeField] private KillEffect _killEffect;
+
+        public KillEffect KillEffect => _killEffect;
+
+        public override void Init(GiftData giftData, int giftIndex, ToggleGroup toggleGroup, SkinSelectorWindow selectorWindow)
+        {
+        }
+
+        /// <summary>
+        /// As written, this always returns false, so callers never see this entry as selected.
+        /// </summary>
+        public override bool Selected()
+        {
+            return false;
+        }
+    }
+}

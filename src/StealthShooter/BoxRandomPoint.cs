@@ -1,0 +1,32 @@
+using System;
+using UnityEngine;
+
+namespace StealthShooter
+{
+    public class BoxRandomPoint : MonoBehaviour
+    {
+        [SerializeField] private Vector3 _size;
+
+        /// <summary>
+        /// Uniform point in an axis-aligned box of _size centred on this transform; rotation and
+        /// scale are ignored. Example: x 10, size.x 4 gives x in [8, 10].
+        /// </summary>
+        public Vector3 RandomPoint
+        {
+            get
+            {
+                var xPos = UnityEngine.Random.Range(transform.position.x - _size.x * 0.5f, transform.position.x + _size.x * 0.5f);
+                var yPos = UnityEngine.Random.Range(transform.position.y - _size.y * 0.5f, transform.position.y + _size.y * 0.5f);
+                var zPos = UnityEngine.Random.Range(transform.position.z - _size.z * 0.5f, transform.position.z + _size.z * 0.5f);
+                return new Vector3(xPos, yPos, zPos);
+            }
+        }
+
+        private void OnDrawGizmos()
+        {
+            // Draws the same box in the editor, half-transparent grey.
+            Gizmos.color = new Color(0.5f, 0.5f, 0.5f, 0.25f);
+            Gizmos.DrawCube(transform.position, _size);
+        }
+    }
+}

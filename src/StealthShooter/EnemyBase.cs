@@ -1,0 +1,377 @@
+using System;
+using System.Collections.Generic;
+using DG.Tweening;
+using Sirenix.OdinInspector;
+using Core;
+using UnityEngine;
+using Random = UnityEngine.Random;
+
+namespace StealthShooter
+{
+    [Serializable]
+    public struct EnemyVisualData
+    {
+        public EnemyType EnemyType;
+        public GameObject[] VisualObjects;
+        public EnemyVisualMaterialChanger[] MaterialChangers;
+
+        private string _foldoutName => $"{EnemyType}";
+
+        public void Select() { }
+    }
+    
+    public class EnemyBase : MonoBehaviour
+    {
+        [SerializeField] protected FieldOfView                             _fieldOfView;
+        [SerializeField] protected Animator                                _animator;
+        [SerializeField] protected RagdollController                       _ragdollController;
+        [SerializeField] protected ParticleSystem                          _alertParticle;
+        [SerializeField] protected ParticleSystem                          _hitParticle;
+        [SerializeField] protected TestEnemyChanger                        _testEnemyChanger;
+        
+        [Space(15f)]
+        [SerializeField] protected Transform                               _hips;
+        [SerializeField] protected Transform                               _headPoint;
+        [SerializeField] protected SpriteRenderer                          _rank;
+        [SerializeField] protected Emotion<EnemyEmotion>                   _emotion;
+        [SerializeField] protected float                                   _coloressValue;
+        
+        [SerializeField] protected GameObject                              _ice;
+        [SerializeField] protected ParticleSystem                          _freeseParticle;
+        [SerializeField] protected Color                                   _freeseEnemyColor;
+        
+        [SerializeField] protected ParticleSystem                          _electroBodyParticle;
+        
+        [SerializeField] protected ParticleSystem                          _hitLoveParticle;
+        [SerializeField] protected ParticleSystem                          _loveParticle;
+        [SerializeField] protected Color                                   _cupidEnemyColor;
+        
+        [SerializeField] protected ParticleSystem                          _hitPoisonParticle;
+        [SerializeField] protected GameObject                              _poisonPuddle;
+        [SerializeField] protected Color                                   _poisonedEnemyColor;
+        
+        [SerializeField] protected ParticleSystem                          _hitNanoParticle;
+        [SerializeField] protected ParticleSystem                          _nanoEffectParticle;
+        
+        [Space(15f)]
+        [SerializeField] protected Color                                   _nanoEnemyColor;
+        
+        /// <summary>
+        /// Read by every effect, so each entry needs non-null VisualObjects and MaterialChangers
+        /// arrays.
+        /// </summary>
+        [SerializeField] protected EnemyVisualData[]                       _enemyVisualDatas;
+        
+        private Sequence _electroBodySequence;
+        private Tween _coloressTween;
+        private Tween _emissionTween;
+        private Vector3 _poisonPuddleScale;
+        
+        public FieldOfView FieldOfView  => _fieldOfView;
+        public Animator    Animator     => _animator;
+        public RagdollController RagdollController => _ragdollController;
+        public ParticleSystem AlertParticle => _alertParticle;
+        public ParticleSystem HitParticle  => _hitParticle;
+        public TestEnemyChanger TestEnemyChanger => _testEnemyChanger;
+        public Transform HeadPoint => _headPoint;
+        public SpriteRenderer Rank => _rank;
+        public Enemy Enemy { get; private set; }
+        public EnemyEmotion CurrentEmotion { get; private set; } = EnemyEmotion.Normal;
+        
+        private void Start()
+        {
+            // Enemy must be set before Start runs, or this subscription throws.
+            Enemy.Died += ResetKillEffects;
+        }
+
+        private void OnDestroy()
+        {
+            // Guarded because Enemy may never have been set when the object is destroyed.
+            if (Enemy != null)
+                Enemy.Died -= ResetKillEffects;
+        }
+
+        public void SelectVisual(EnemyType enemyType)
+        {
+            foreach (var visualData in _enemyVisualDatas)
+            {
+                // Every visual object of the other types is hidden. Only the matching type's
+                // materials are picked up.
+                bool isCurrentType = visualData.EnemyType == enemyType;
+                
+                foreach (var visual in visualData.VisualObjects)
+                    visual.SetActive(isCurrentType);
+
+                if (!isCurrentType)
+                    continue;
+
+                foreach (var materialChanger in visualData.MaterialChangers)
+                    materialChanger.Renderers.ForEach(renderer => materialChanger.Material = renderer.material);
+            }
+        }
+
+        public void ActivateIce(bool isNeedIceRock)
+        {
+            // Each hit effect starts from ResetKillEffects, so effects don't stack. The last one
+            // applied wins.
+            ResetKillEffects();
+            
+            var emission = _freeseParticle.emission;
+            emission.enabled = isNeedIceRock;
+            
+            _ice.SetActive(true);
+            SetEmission(_freeseEnemyColor);
+        }
+        
+        public void ActivateElectroBody()
+        {
+            ResetKillEffects();
+            
+            // Kills a running shock sequence so two sequences never drive the same material
+            // properties at once.
+            _electroBodySequence?.Kill();
+            
+            _electroBodySequence = DOTween.Sequence();
+
+            // The midpoint between the freeze colour and white, scaled by 3.5 so the emission goes
+            // well past 1 for a bright flash.
+            UnityEngine.Color endColor   = Color.Lerp(_freeseEnemyColor, Color.white, 0.5f) * 3.5f;
+            
+            const float duration = 0.3f;
+            float       speed    = 2.5f;
+            
+            // Every tween is Joined, so the flash and the return for every material start at the
+            // same moment and run in parallel.
+            foreach (var visualData in _enemyVisualDatas)
+                foreach (var materialChanger in visualData.MaterialChangers)
+                {
+                    // Captured before any tween starts, so the return tweens aim at the colour and
+                    // emission from before the shock.
+                    var baseValue   = materialChanger.Material.GetColor("_EmissionColor");
+                    var baseEmValue = materialChanger.emissionValue;
+                    
+                    // SetSpeedBased turns the last argument into a speed, not a duration. The
+                    // flash-up tweens use duration / speed = 0.12 units per second, and the return
+                    // tweens use duration * speed = 0.75.
+                    _electroBodySequence.Join(DOTween.To(() => materialChanger.Material.GetColor("_EmissionColor"), x =>
+                            materialChanger.Material.SetColor("_EmissionColor", x), endColor, duration / speed)
+                       .SetLink(gameObject).SetSpeedBased());
+                    
+                    _electroBodySequence.Join(DOTween.To(() => materialChanger.emissionValue, x =>
+                            materialChanger.emissionValue = x,  0.9f, duration / speed)
+                       .SetLink(gameObject).SetSpeedBased());
+                    
+                    _electroBodySequence.Join(DOTween.To(() => materialChanger.Material.GetColor("_EmissionColor"), x =>
+                            materialChanger.Material.SetColor("_EmissionColor", x), baseValue, duration * speed)
+                       .SetLink(gameObject).SetSpeedBased());
+                    
+                    _electroBodySequence.Join(DOTween.To(() => materialChanger.emissionValue, x =>
+                            materialChanger.emissionValue = x, baseEmValue, duration * speed)
+                       .SetLink(gameObject).SetSpeedBased());
+                }
+
+            float startCollores = _coloressValue;
+            
+            _electroBodySequence.Join(DOTween.To(() => startCollores, x =>
+                    SetColoress(x), -1f, duration / speed)
+               .SetLink(gameObject).SetSpeedBased());
+            
+            _electroBodySequence.Join(DOTween.To(() => startCollores, x =>
+                    SetColoress(x), 1f, duration * speed)
+               .SetLink(gameObject).SetSpeedBased());
+        }
+        
+        public void ActivateLove(Vector3 hitPosition)
+        {
+            ResetKillEffects();
+            
+            _loveParticle.transform.position = hitPosition;
+            _loveParticle.transform.LookAt(_headPoint.position);
+            
+            _loveParticle.Play();
+            
+            SetEmission(_cupidEnemyColor);
+        }
+
+        public void StartPoisonEffect(Vector3 hitPosition, bool isNeedPuddle)
+        {
+            ResetKillEffects();
+            
+            _poisonPuddle.SetActive(isNeedPuddle);
+            
+            SetEmission(_poisonedEnemyColor);
+        }
+        
+        public void StartNanoEffect(Vector3 hitPosition)
+        {
+            ResetKillEffects();
+            
+            _nanoEffectParticle.transform.position = hitPosition;
+            _nanoEffectParticle.transform.LookAt(_headPoint.position);
+            
+            _nanoEffectParticle.Play();
+
+            // The nano colour goes in with alpha 0. ResetKillEffects puts the alpha back to 1, so
+            // other calls see the full colour.
+            _nanoEnemyColor.a = 0f;
+
+            // Indexes the array by the numeric value of EnemyType.Normal, so the entry at that
+            // index must be the Normal type's visual data. The array must be at least that long.
+            foreach (var materialChanger in _enemyVisualDatas[(int)EnemyType.Normal].MaterialChangers)
+                materialChanger.ChangeRenderersMaterial(materialChanger.SimpleMaterial);
+            
+            SetEmission(_nanoEnemyColor, isInst: true);
+        }
+
+        private void SetEmission(Color color, float emissionValue = 1f, bool isInst = false)
+        {
+            _emissionTween?.Kill();
+
+            List<Material> skinnedMaterials = GetSkinnedMaterials();
+
+            foreach (var mat in skinnedMaterials)
+            {
+                float em = 0f;
+                
+                // Read before any tween, so the last tween can return toward the material's own
+                // emission colour.
+                Color baseColor = mat.GetColor("_EmissionColor");
+
+                // An instant set applies the colour right away and starts no tween for this
+                // material.
+                if (isInst)
+                {
+                    mat.SetColor("_EmissionColor", color * emissionValue);
+                    
+                    continue;
+                }
+                
+                _emissionTween = DOTween.To(() => em, x =>
+                        mat.SetColor("_EmissionColor", color * emissionValue * x),
+                    emissionValue,
+                    1f * 0.3f)
+                   .SetLink(gameObject);
+                
+                _emissionTween = DOTween.To(() => em, x =>
+                        mat.SetColor("_EmissionColor", color * emissionValue * x),
+                    emissionValue * 0.5f,
+                    2f * 0.3f)
+                   .SetLink(gameObject);
+                
+                _emissionTween = DOTween.To(() => em, x =>
+                        mat.SetColor("_EmissionColor", baseColor * emissionValue * x),
+                    emissionValue,
+                    2f * 0.3f)
+                   .SetLink(gameObject);
+            }
+        }
+
+        public void SetColoress(float value = 1f, bool isInst = false)
+        {
+            _coloressTween?.Kill();
+
+            List<Material> skinnedMaterials = GetSkinnedMaterials();
+
+            float startCollores = value;
+            
+            if (isInst)
+            {
+                foreach (var mat in skinnedMaterials)
+                    mat.SetFloat("_Coloress", value);
+                
+                // The stored value is the target even when tweening, so reads right after the call
+                // see the end value, not the current frame.
+                _coloressValue = value;
+                
+                return;
+            }
+            
+            // The tween always starts from the target itself, so the fade has no visible change in
+            // value.
+            _coloressTween = DOTween.To(() => startCollores, f =>
+            {
+                foreach (var mat in skinnedMaterials)
+                    mat.SetFloat("_Coloress", f);
+            }, value, 0.5f);
+            
+            _coloressValue = value;
+        }
+
+        private List<Material> GetSkinnedMaterials()
+        {
+            List<Material> materials = new List<Material>();
+            
+            foreach (var visualData in _enemyVisualDatas)
+                foreach (var materialChanger in visualData.MaterialChangers)
+                    materials.Add(materialChanger.Material);
+
+            return materials;
+        }
+        
+        public void SetEmotionData(Emotion<EnemyEmotion> emotion)
+        {
+            _emotion = emotion;
+        }
+
+        public void SetEmotion(EnemyEmotion emotion)
+        {
+            const string styleName = "Rage";
+            
+            // Without a detected sprite the call does nothing, and CurrentEmotion is left
+            // unchanged.
+            if (_emotion.DetectedSprite == null)
+                return;
+
+            // Repeating the current emotion does nothing, so the icon pop doesn't replay. Once
+            // Angry, the enemy never drops back to Normal here.
+            if (CurrentEmotion == emotion || (CurrentEmotion == EnemyEmotion.Angry && emotion == EnemyEmotion.Normal))
+                return;
+            
+            if (styleName.Trim() != "")
+            {
+                _animator.SetTrigger(Animator.StringToHash("Enemy_" + styleName));
+            }
+            
+            CurrentEmotion = emotion;
+            
+            _rank.sprite = emotion == EnemyEmotion.Normal ? _emotion.DefaultSprite :_emotion.DetectedSprite;
+            _rank.enabled = true;
+            
+            // The authored scale is read before zeroing, so the icon grows from nothing back to
+            // its set size over 0.25 seconds.
+            Vector3 rankScale = _rank.transform.localScale;
+            _rank.transform.localScale = Vector3.zero;
+            _rank.transform.DOScale(rankScale, 0.25f).SetLink(gameObject);
+        }
+
+        public void ResetKillEffects()
+        {
+            _electroBodySequence?.Kill();
+
+            foreach (var visualData in _enemyVisualDatas)
+                foreach (var materialChanger in visualData.MaterialChangers)
+                {
+                    // The default material goes back first, so the emission reset below applies to
+                    // the restored instances.
+                    materialChanger.ChangeRenderersMaterial(materialChanger.DefaultMaterial);
+
+                    foreach (var mat in materialChanger.Renderers)
+                    {
+                        var baseValue = materialChanger.BaseEmValue;
+                        
+                        // Built from r, g, b only, so the alpha of the base emission is dropped
+                        // and comes out as 1.
+                        mat.material.SetColor("_EmissionColor",
+                            new Color(baseValue.r, baseValue.g, baseValue.b));
+                    }
+                }
+            
+            _nanoEnemyColor.a = 1f;
+            
+            SetEmission(_nanoEnemyColor);
+            
+            _ice.SetActive(false);
+            _poisonPuddle.SetActive(false);
+        }
+    }
+}

@@ -1,0 +1,37 @@
+using System;
+using Core;
+using UnityEngine;
+
+namespace StealthShooter
+{
+    /// <summary>
+    /// Picks a random material set and one accessory per group, then hands the guard to a grenade
+    /// checker if present.
+    /// </summary>
+    public class EnemySkinRandomizer : MonoBehaviour
+    {
+        [SerializeField] private AdditionalObjectsGroup[] _additionalObjectsGroups;
+        [SerializeField] private SkinnedMeshRenderer _renderer;
+
+        [SerializeField] private EnemyMaterialDataForRandom[] _enemyMaterialDataForRandoms;
+        public void Randomize(Enemy enemy)
+        {
+            // An empty material list keeps the renderer's current materials.
+            if (_enemyMaterialDataForRandoms.Length > 0)
+            {
+                Material[] randomMaterial = _enemyMaterialDataForRandoms[UnityEngine.Random.Range(0, _enemyMaterialDataForRandoms.Length)].GetEnemyMaterials;
+
+                _renderer.materials = randomMaterial;   
+            }
+
+            Array.ForEach(_additionalObjectsGroups, group => group.Randomize());
+
+            EnemyGrenadeChecker enemyGetGrenadeComponent = GetComponent<EnemyGrenadeChecker>();
+
+            if (enemyGetGrenadeComponent != null)
+            {
+                enemyGetGrenadeComponent.Init(enemy);
+            }
+        }
+    }
+}

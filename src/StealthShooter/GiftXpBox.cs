@@ -1,0 +1,30 @@
+using DG.Tweening;
+using TMPro;
+using UnityEngine;
+using UnityEngine.Serialization;
+
+namespace StealthShooter
+{
+	/// <summary>
+	/// Shows an XP amount on a TextMeshPro label and plays the box animator.
+	/// </summary>
+	public class GiftXpBox : MonoBehaviour
+	{
+		[SerializeField]
+		private Animator _animator;
+		[SerializeField]
+		private TextMeshPro _xpCount;
+
+		private void OnEnable()
+		{
+		}
+
+		public void SetValue(int xp)
+		{
+		}
+
+		public void PlayAnimation()
+		{
+		}
+	}
+}

@@ -1,0 +1,114 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using Core;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.SceneManagement;
+using UnityEngine.AI;
+using UnityEngine.Scripting;
+using Sirenix.OdinInspector;
+using System.Linq;
+using Services.Audio;
+using Core.Shooting;
+using UnityEngine.UI;
+using Core.Twigs;
+using Core.Debugging;
+using Client.Missions;
+using State;
+using Core.CharacterLogic;
+using Core.CharacterLogic.Enemies;
+using Core.Inputs;
+using Core.Localization;
+using Core.Weapons;
+using Core.Weapons.Ammo;
+using Debug = UnityEngine.Debug;
+using Random = UnityEngine.Random;
+using Client;
+using Service.Interfaces;
+using State.Controllers;
+using State.Services.PlayerStats;
+using Core.CharacterLogic.Hitable;
+using DG.Tweening;
+
+namespace StealthShooter
+{
+	public class LevelBase : SerializedMonoBehaviour
+	{
+		public LevelType LevelType { get; protected set; } = LevelType.Default;
+		[SerializeField] private string _guid;
+		[SerializeField] protected Transform _startLevelPoint;
+		[SerializeField] private Sprite _groupSprite;
+		[SerializeField] private LevelThemeType _theme;
+		[SerializeField] private List<LevelThemeObject> _levelThemeObjects;
+
+		private float? _startLevelTime;
+		private float? _endLevelTime;
+
+		[HideInInspector] public Action OnLevelStarted;
+		[HideInInspector] public Action OnLevelWin;
+		public Transform StartLevelPoint => _startLevelPoint;
+
+		/// <summary>
+		/// Before LevelStart and before LevelWin the missing end is taken as Time.time, so the
+		/// result is 0 before start and still grows until a win.
+		/// </summary>
+		public float LevelPlayTime => (_endLevelTime ?? Time.time) - (_startLevelTime ?? Time.time);
+		public bool IsLevelStarted { get; private set; }
+		public string GUID => _guid;
+		public Sprite GroupSprite => _groupSprite;
+		public LevelThemeType Theme => _theme;
+		public LevelThemeData LevelThemeData { get; private set; }
+
+		public virtual void LevelLose()
+		{
+			GameManager.Instance.View.WinView.gameObject.SetActive(false);
+			// Reads counts from the level GameManager holds, not from this instance.
+			int enemiesDead = GameManager.Instance.CurrentLevel.EnemiesOnLevel.Count(enemy => enemy.IsDead);
+			int totalEnemy = GameManager.Instance.CurrentLevel.EnemiesOnLevel.Length;
+
+			LevelUtils.TrackLoseEvent(GameManager.Instance.CurrentLevelIndex + 1, PlayerResources.Crystal,
+				PlayerResources.Equiped.GetEquippedLocation(), enemiesDead, totalEnemy, SceneManager.GetActiveScene().name, PlayerResources.SoftCurrency,
+				PlayerResources.WatchAdToReviveCount, PlayerResources.CrystalTotal, PlayerResources.ShowHintCount);
+		}
+
+		public virtual void LevelWin()
+		{
+			_endLevelTime = Time.time;
+		}
+
+		public virtual void LevelStart()
+		{
+			_startLevelTime = Time.time;
+			IsLevelStarted = true;
+
+			// Each theme object is shown only when its type matches this level's LevelType and
+			// hidden otherwise.
+			_levelThemeObjects.ForEach(themeObject => themeObject.GameObject.SetActive(themeObject.LevelType == LevelType));
+		}
+
+		public virtual void Init()
+		{
+			// Init only clears the started flag; the start time stays until LevelStart sets it.
+			IsLevelStarted = false;
+		}
+
+		public virtual void Finish()
+		{
+		}
+
+		/// <summary>
+		/// The base does nothing; only levels that override this kill enemies.
+		/// </summary>
+		public virtual void KillAllEnemies(Vector3 AmmoHitPosition) { }
+
+		[Serializable]
+		public class LevelThemeObject
+		{
+			public LevelType LevelType;
+
+			[Required]
+			public GameObject GameObject;
+		}
+	}
+}

@@ -1,0 +1,197 @@
+using Core;
+using Core.Debugging;
+using Core.SceneTransition;
+using State.Services.Ads;
+using State.Services.PlayerStats;
+using Services.UpgradeGrants;
+using StealthShooter;
+using StealthShooter.Analytics;
+using System.Linq;
+using Core.Hints;
+using Core.Localization;
+using Core.UI.Keys;
+using DG.Tweening;
+using TMPro;
+using Core.Pools;
+using UnityEngine.SceneManagement;
+using Client.Missions;
+using Core.CharacterLogic;
+using Core.CharacterLogic.Enemies;
+using Core.Dialogs;
+using Core.Inputs;
+using Core.Pooling;
+using State;
+using State.Controllers;
+using State.DynamicData;
+using State.PermanentData;
+using UnityEngine;
+using UnityEngine.Events;
+using Services.Audio;
+using Services.GameServices;
+using Service.Interfaces;
+
+namespace StealthShooter
+{
+	public class LevelManager : MonoBehaviour
+	{
+		[SerializeField] private Light _directionLight;
+		[SerializeField] private bool _isUseDebugLevel = false;
+		[SerializeField] private LevelBase _debugLevel;
+		[SerializeField] private LevelBase[] _startLevels;
+		[SerializeField] private LevelBase[] _loopLevels;
+		[SerializeField] private LevelGroupsData[] _levelGroupsDatas;
+		[SerializeField] private float _arrowEnemyDetectionRadiusForDefaultLevel = 6f;
+		[SerializeField] private int _rankEnemiesOnBonusLevel = 0;
+		[SerializeField] private float _arrowEnemyDetectionRadiusForLevelWithCar = 20f;
+		[SerializeField] private Vector3 _offsetCameraLook = new Vector3(0f, 2.5f, 0f);
+		[SerializeField] private float _offsetCameraLookBySide = 4f;
+		[SerializeField] private Pool _backgroundCarPool;
+		[SerializeField] private LODGroup _lodPrefab;
+		private ControlledRandom<int> _randomCarDestructType;
+
+		public DynamicLevelType CurrentLevel { get; private set; }
+		public Pool BackgroundCarPool => _backgroundCarPool;
+		public LODGroup LodPrefab => _lodPrefab;
+		public CarDestructionType RandomCarDestructType => (CarDestructionType)_randomCarDestructType.GetRandom();
+
+		public Vector3 OffsetCameraLook => _offsetCameraLook;
+		public float OffsetCameraLookBySide => _offsetCameraLookBySide;
+		public float ArrowEnemyDetectionRadiusForDefaultLevel => _arrowEnemyDetectionRadiusForDefaultLevel;
+		public float ArrowEnemyDetectionRadiusForLevelWithCar => _arrowEnemyDetectionRadiusForLevelWithCar;
+		public int RankEnemiesOnBonusLevel => _rankEnemiesOnBonusLevel;
+
+		public void Init()
+		{
+			var gameManager = GameManager.Instance;
+			
+			// Builds the background car pool with one initial item, parented under the pool
+			// itself.
+			_backgroundCarPool.Init(_backgroundCarPool.transform, 1);
+
+			// Destructor lives under the manager so it goes away with it.
+			ObjectDestructor destructor = new GameObject("LevelObjects").AddComponent<ObjectDestructor>();
+			destructor.transform.parent = transform;
+			gameManager.Destructor = destructor;
+		}
+
+		public void GenerateLevel()
+		{
+			var gameManager = GameManager.Instance;
+			// Indices inside _startLevels pick in fixed order; any later index gets a random loop
+			// level.
+			var level = Instantiate(gameManager.CurrentLevelIndex < _startLevels.Length ? _startLevels[gameManager.CurrentLevelIndex] : _loopLevels.TakeRandom().FirstOrDefault() );
+
+			
+
+			// The debug level replaces the instance reference without instantiating it, and the
+			// already created level is left in the scene.
+			if (_isUseDebugLevel == true && _debugLevel != null)
+				level = _debugLevel;
+			level.name = nameof(Level);
+
+			LogService.LogInfo($"Level generated {level.name}");
+
+
+			PlayerResources.CrystalTotal = 0;
+			GetCurrentLevelGroups(out var groupData, out int indexLevelInGroup);
+			UIView uiView = gameManager.View;
+			uiView.LevelMapView.OnLevelStart(groupData, indexLevelInGroup);
+			uiView.LevelProgressView.OnLevelStart(groupData, indexLevelInGroup, level.LevelType);
+			uiView.LevelSceneView.OnLevelStart(groupData, indexLevelInGroup);
+			uiView.LoadingView.OnLevelStart(groupData, indexLevelInGroup);
+			uiView.WinView.SetLevelGroups(groupData, indexLevelInGroup);
+			
+			CurrentLevel = new DynamicLevelType(gameManager.CurrentLevelIndex, gameManager.CurrentLevelIndex, level.LevelType);
+			
+			DestroyTransitions destroyTransitions = level.GetComponentInChildren<DestroyTransitions>();
+			DestroyObstructions destroyObstructions = level.GetComponentInChildren<DestroyObstructions>();
+			SceneTransitions sceneTransitions = level.GetComponentInChildren<SceneTransitions>();
+			
+			bool skipTransitionDeactivation = false;
+			if (destroyTransitions == null)
+				Debug.LogError("Отсутствует компонент DestroyTransitions");
+			else
+			{
+				// A present DestroyTransitions tells DestroyObstructions to skip its own
+				// transition deactivation.
+				skipTransitionDeactivation = true;
+				destroyTransitions.Init();
+			}
+			
+			
+			if (destroyObstructions == null)
+				Debug.LogError("Отсутствует компонент DestroyObstructions");
+			else
+				destroyObstructions.Init(skipTransitionDeactivation:skipTransitionDeactivation);
+			
+			if (sceneTransitions == null)
+				Debug.LogError("Отсутствует компонент SceneTransitions");
+			else
+				sceneTransitions.Init();
+			
+			// The loading screen hides before level.Init, so nav mesh building and enemy setup
+			// happen with the level visible.
+			uiView.LoadingView.gameObject.SetActive(false);
+
+			LogService.LogChanged($"Номер уровня = {SceneManager.GetActiveScene().buildIndex}");
+
+			// Init must come before LevelStart: Init clears IsLevelStarted and LevelStart sets it.
+			level.Init();
+			level.LevelStart();
+		}
+
+		public void GetCurrentLevelGroups(out LevelGroupsData groupData, out int indexLevelInGroup)
+		{
+			int levelNum = GameManager.Instance.CurrentLevelIndex;
+
+			foreach (var group in _levelGroupsDatas)
+			{
+				int index = group.GetLevelIndex(levelNum);
+				// A level number past this group's count moves on after subtracting the group's
+				// passed count from levelNum.
+				if (index >= group.LevelsCount)
+				{
+					levelNum -= group.GetPassedLevelsCount();
+				}
+				else
+				{
+					groupData = group;
+					// The returned index is levelNum after earlier groups' subtractions, not the
+					// value GetLevelIndex gave.
+					indexLevelInGroup = levelNum;
+					return;
+				}
+			}
+
+			// When no group matches, the last group is used with an index from GetLevelIndex on
+			// the remaining number.
+			groupData = _levelGroupsDatas.Last();
+			indexLevelInGroup = groupData.GetLevelIndex(levelNum);
+		}
+
+		public void GetNextGroups(out LevelGroupsData groupData, out int indexLevelInGroup)
+		{
+			int levelNum = GameManager.Instance.CurrentLevelIndex;
+
+			foreach (var group in _levelGroupsDatas)
+			{
+				int index = group.GetLevelIndex(levelNum);
+				if (index >= group.LevelsCount)
+				{
+					levelNum -= group.GetPassedLevelsCount();
+				}
+				else
+				{
+					groupData = group;
+					// Next index is one past the current within the same group; it can equal
+					// LevelsCount on a group's last level.
+					indexLevelInGroup = levelNum + 1;
+					return;
+				}
+			}
+
+			groupData = _levelGroupsDatas.Last();
+			indexLevelInGroup = groupData.GetLevelIndex(levelNum);
+		}
+	}
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace StealthShooter
+{
+	public class ProgressBar : MonoBehaviour
+	{
+		[SerializeField] private Image _fill;
+
+		/// <summary>
+		/// isInst is ignored; the fill is always set at once without animating.
+		/// </summary>
+		public void SetFill(float value, bool isInst = false)
+		{
+			_fill.fillAmount = value;
+		}
+	}
+}

@@ -1,0 +1,77 @@
+using DG.Tweening;
+
+namespace StealthShooter
+{
+	using UnityEngine;
+	using UnityEngine.UI;
+	using UnityEngine.Events;
+	using UnityEngine.EventSystems;
+
+	public class RewardButton : MonoBehaviour, IPointerClickHandler
+	{
+		[SerializeField]
+		private GameObject _loading;
+		[SerializeField]
+		private GameObject _icon;
+		[SerializeField]
+		private AdRewardType _adRewardType;
+		[SerializeField]
+		private float _loadAnimationDelay;
+		[SerializeField]
+		private float _rotationStep;
+
+		private Sequence _loadingAnimationTween;
+
+		public UnityEvent OnRewarded;
+
+		protected void OnEnable()
+		{
+			_loading?.SetActive(false);
+			_icon?.SetActive(true);
+
+			// Plain assignment replaces every handler on OnRewarded, while OnLoading is added to;
+			// OnDisable removes both.
+			RewardedAdManager.OnRewarded = RewardedLoaded;
+
+			RewardedAdManager.OnLoading += SetActiveLoading;
+		}
+
+		protected void OnDisable()
+		{
+			RewardedAdManager.OnRewarded -= RewardedLoaded;
+
+			RewardedAdManager.OnLoading -= SetActiveLoading;
+		}
+
+		protected virtual void RewardedLoaded()
+		{
+			SetActiveLoading(false);
+		}
+
+		protected virtual void SetActiveLoading(bool isActive)
+		{
+			_loading?.SetActive(isActive);
+			_icon?.SetActive(!isActive);
+		}
+
+		public void OnPointerClick(PointerEventData eventData)
+		{
+			// With an ad ready, shows it and raises OnRewarded once it finishes; otherwise starts
+			// loading and hides the spinner when the load callback runs.
+			if (RewardedAdManager.IsRewardedLoaded())
+				RewardedAdManager.Show(_adRewardType, () =>
+				{
+					OnRewarded?.Invoke();
+				});
+			else
+			{
+				RewardedAdManager.LoadRewarded(() =>
+				{
+					// Raised through the shared event so every subscribed button clears its
+					// spinner, not only this one.
+					RewardedAdManager.OnLoading?.Invoke(false);
+				});
+			}
+		}
+	}
+}

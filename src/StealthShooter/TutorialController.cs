@@ -1,0 +1,79 @@
+using System;
+using System.Collections.Generic;
+using Core;
+using UnityEngine;
+
+namespace StealthShooter
+{
+    /// <summary>
+    /// Tutorial progress is kept in PlayerPrefs: a key's presence means done, and its stored value
+    /// is never read.
+    /// </summary>
+    public class TutorialController : MonoBehaviour
+    {
+        [SerializeField] private int _superShootTutorialIndex;
+        [SerializeField] private int _tutorialsCount;
+
+        public int SuperShootTutorialIndex => _superShootTutorialIndex;
+        public int TutorialsCount => _tutorialsCount;
+        /// <summary>
+        /// True until the first tutorial target kill writes the TargetKill key.
+        /// </summary>
+        public bool IsNeedEnemyTargets => !PlayerPrefs.HasKey($"TargetKill");
+         
+        public void EnableEnemiesTargets(List<Enemy> _enemies, Action onKilledEnemy, bool isDisableAfterKill = true)
+        {
+            foreach (var enemy in _enemies)
+            {
+                enemy.Target.Enable(killedEnemy =>
+                {
+                    // The marker is hidden through its CanvasGroup on every kill, even when
+                    // isDisableAfterKill is false.
+                    killedEnemy.Target.GetComponent<CanvasGroup>().alpha = 0;
+                    WaitressVariant variant = killedEnemy as WaitressVariant;
+                    if (variant != null)
+                    {
+                        variant.WeaponHolster.SetActive(false);
+                    }
+                    onKilledEnemy();
+                    if (isDisableAfterKill)
+                    {
+                        killedEnemy.Target.Disable();
+                    }
+                    // Written after the callbacks, so onKilledEnemy still sees IsNeedEnemyTargets
+                    // as true on the first kill.
+                    PlayerPrefs.SetInt($"TargetKill", 1);
+                });
+            }
+        }
+        
+        public void EnableLootKeysTargets(List<KeyCage> _lootKeys)
+        {
+            foreach (var key in _lootKeys)
+            {
+                key.OnKeyOpen(openedKey =>
+                {
+                    openedKey.Target.GetComponent<DestroyAfterTime>().enabled = true;
+                });
+            }
+        }
+
+        public static bool IsComplete(TutorialState tutorialState)
+        {
+            return PlayerPrefs.HasKey(GetKeyName(tutorialState));
+        }
+
+        public static void SetComplete(TutorialState tutorialState)
+        {
+            string key = GetKeyName(tutorialState);
+            PlayerPrefs.SetInt(key, 1);
+        }
+
+        private static string GetKeyName(TutorialState tutorialState)
+        {
+            // The key uses the enum's name, so renaming a TutorialState member resets that
+            // tutorial's progress.
+            return "TutorialState_" + tutorialState;
+        }
+    }
+}

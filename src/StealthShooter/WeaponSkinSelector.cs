@@ -1,0 +1,56 @@
+using Core;
+using UnityEngine;
+
+namespace StealthShooter
+{
+    [System.Serializable]
+    public struct WeaponVisualData<T>
+    {
+        public T KillEffect;
+        public GameObject[] WeaponSkins;
+
+        public void SetActive(bool isActive)
+        {
+            foreach (var skin in WeaponSkins)
+                skin.SetActive(isActive);
+        }
+    }
+
+    public class WeaponSkinSelector : MonoBehaviour
+    {
+        [SerializeField] private Transform _chargePoint;
+        [SerializeField] private SkinSelectorData[] _skinSelectorData;
+
+        public Transform ChargePoint => _chargePoint;
+
+        /// <summary>
+        /// Hides every skin of the effect, then shows one at random. The entry is a copy, so the
+        /// chosen WeaponVisual lives only in the returned value.
+        /// </summary>
+        public SkinSelectorData SelectSkin(KillEffect killEffect)
+        {
+            var skinData = GetSkinSelectorData(killEffect);
+
+            // An empty skin array gives index 0 and throws when indexed.
+            var randomIndex = Random.Range(0, skinData.WeaponSkins.Length);
+
+            skinData.SetActive(false);
+
+            var skin = skinData.WeaponSkins[randomIndex];
+            skin.SetActive(true);
+
+            skinData.WeaponVisual = skin;
+
+            return skinData;
+        }
+
+        public SkinSelectorData GetSkinSelectorData(KillEffect killEffect)
+        {
+            // Finds the first entry for the effect. When none matches, the default value comes
+            // back and WeaponSkins is null.
+            var skinData = System.Array.Find(_skinSelectorData, data => data.KillEffect == killEffect);
+
+            return skinData;
+        }
+    }
+}
