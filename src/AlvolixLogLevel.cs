@@ -7,5 +7,6 @@ public enum AlvolixLogLevel
 {
     Verbose,
     Debug,
+    Info,
     Suppress
 }

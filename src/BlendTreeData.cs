@@ -15,4 +15,11 @@ public string SecondKeyAnimator2D;
 /// </summary>
 public bool IsResetOnStart1D;
 public Vector2 Value2D;
+public string StateName;
+public float CrossFreedRange;
+public T ScriptableStateId => Key;
+public string ValueName1 => BlendTreeType == BlendTreeType._2D ? FirstKeyAnimator2D : KeyAnimator;
+public string ValueName2 => SecondKeyAnimator2D;
+public float Value1D => Value;
+public BlendTreeType BlendTree2DType => BlendTreeType;
 }

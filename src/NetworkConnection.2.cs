@@ -3,6 +3,6 @@ using UnityEngine;
 /// <summary>
 /// Declares no fields or methods, so as a component it carries no state.
 /// </summary>
-public class NetworkConnection : MonoBehaviour
+public partial class NetworkConnection : MonoBehaviour
 {
 }

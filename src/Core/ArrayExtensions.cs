@@ -83,6 +83,19 @@ namespace Core
             Array.Resize(ref array, array.Length - count);
         }
 
+        public static T[] Include<T>(this T[] array, T element)
+        {
+            Add(ref array, element);
+            return array;
+        }
+
+        public static T[] Remove<T>(this T[] array, T element)
+        {
+            var result = (T[])array.Clone();
+            Remove(ref result, element);
+            return result;
+        }
+
         public static void Clear<T>(ref T[] array)
         {
             Array.Resize(ref array, 0);

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using GameSettings.XTool;
 using Sirenix.OdinInspector;
 using UnityEngine;
-using UnityEngine.Audio; 
 using Random = UnityEngine.Random;
 
 namespace Core
@@ -26,24 +24,23 @@ namespace Core
         public static AudioManager Instance { get; private set; }
 
         /// <summary>
-        /// Unset volume keys read as 0f, so on first launch Init writes 0 back and all groups start
-        /// silent.
+        /// Unset volume keys read as 1f, so a first launch starts with sound on.
         /// </summary>
         public static float MasterVolume
         {
-            get => PlayerPrefs.GetFloat(MASTER_VOLUME_KEY);
+            get => PlayerPrefs.GetFloat(MASTER_VOLUME_KEY, 1f);
             set => PlayerPrefs.SetFloat(MASTER_VOLUME_KEY, value);
         }
         
         public static float SoundVolume
         {
-            get => PlayerPrefs.GetFloat(SOUND_VOLUME_KEY);
+            get => PlayerPrefs.GetFloat(SOUND_VOLUME_KEY, 1f);
             set => PlayerPrefs.SetFloat(SOUND_VOLUME_KEY, value);
         }
         
         public static float MusicVolume
         {
-            get => PlayerPrefs.GetFloat(MUSIC_VOLUME_KEY);
+            get => PlayerPrefs.GetFloat(MUSIC_VOLUME_KEY, 1f);
             set => PlayerPrefs.SetFloat(MUSIC_VOLUME_KEY, value);
         }
 
@@ -75,9 +72,10 @@ namespace Core
         {
             _soundTypeToAudioStreamGroup = new Dictionary<SoundType, AudioStreamGroup>();
 
-            _poolAudioSources = new Pool();
-            _poolAudioSources.AddItem(gameObject);
-            _poolAudioSources.Init();
+            var template = new GameObject("AudioStream", typeof(AudioSource), typeof(AudioStream));
+            template.transform.SetParent(transform);
+            template.SetActive(false);
+            _poolAudioSources = Pool.Create(template, 4, "AudioSources", transform);
             // Every SoundType value, None included, gets a group, so indexing by any enum member
             // always succeeds after Init.
             foreach (var e in Enum.GetValues(typeof(SoundType)))
@@ -99,7 +97,7 @@ namespace Core
         /// Saves the new value, then pushes all three stored volumes to their groups; None and
         /// unknown types return early without saving or updating anything.
         /// </summary>
-        private void VolumeChanged(SoundType soundType, float volume)
+        public void VolumeChanged(SoundType soundType, float volume)
         {
             switch (soundType)
             {
@@ -117,8 +115,8 @@ namespace Core
                     return;
             }
             _soundTypeToAudioStreamGroup[SoundType.Master].Volume = MasterVolume;
-            _soundTypeToAudioStreamGroup[SoundType.Music].Volume = MusicVolume;
-            _soundTypeToAudioStreamGroup[SoundType.Sound].Volume = SoundVolume;
+            _soundTypeToAudioStreamGroup[SoundType.Music].Volume = MasterVolume * MusicVolume;
+            _soundTypeToAudioStreamGroup[SoundType.Sound].Volume = MasterVolume * SoundVolume;
         }
         
 
@@ -128,8 +126,8 @@ namespace Core
 
             sgd.soundType = soundType;
             // Clip lookup is by the enum member's name and runs when the group calls the
-            // generator; a name missing from _enumToAudioClip throws KeyNotFoundException then.
-            sgd.generator = () => new[] { _enumToAudioClip[soundKey.ToString()] };
+            // generator; a name missing from _enumToAudioClip gives no clip and no stream.
+            sgd.generator = () => _enumToAudioClip != null && _enumToAudioClip.TryGetValue(soundKey.ToString(), out var c) ? new[] { c } : new AudioClip[0];
             sgd.soundSettings = soundSettings;
 
             AudioStream audioStream =
@@ -145,7 +143,7 @@ namespace Core
         {
             return Play(SoundType.Sound, soundKey, soundSettings ?? new SoundSettings()
             {
-                volume = SoundVolume
+                Volume = SoundVolume
             });
         }
         
@@ -158,7 +156,7 @@ namespace Core
                 keys.Add((T)t);
             return Play(SoundType.Sound, keys.GetRandom(),  soundSettings ?? new SoundSettings()
             {
-                volume = SoundVolume
+                Volume = SoundVolume
             });
         }
 
@@ -166,7 +164,7 @@ namespace Core
         {
             return Play(SoundType.Music, soundKey, soundSettings ?? new SoundSettings()
             {
-                volume = MusicVolume
+                Volume = MusicVolume
             });
         }
 
@@ -176,7 +174,7 @@ namespace Core
             // Stops every stream the group tracks but leaves the entries in SoundGroupsDatas.
             foreach (SoundGroupData sgd in _soundTypeToAudioStreamGroup[soundType].SoundGroupsDatas)
             {
-                sgd.soundDatas.ForEach(sd => { sd.audioStream.Stop(); });
+                sgd.SoundDatas.ForEach(sd => { sd.audioStream.Stop(); });
             }
         }
     }

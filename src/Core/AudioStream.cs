@@ -16,6 +16,8 @@ namespace Core
         private Action _onCompleteAction;
         private bool _isPlaying;
         private float _volume;
+
+        public Action onStreamStopped;
         
         public PoolableElement PoolableElement => _poolableElement;
         
@@ -58,15 +60,15 @@ namespace Core
         
         private void SetupAudioSource(AudioSource audioSource, SoundSettings soundSettings)
         {
-            audioSource.pitch = soundSettings.pitch;
+            audioSource.pitch = soundSettings.Pinch;
 
             // The base volume from the settings is kept so that UpdateVolume scales it rather than
             // the current value.
-            _volume = soundSettings.volume;
+            _volume = soundSettings.Volume;
             
             audioSource.volume = _volume;
 
-            audioSource.loop = soundSettings.isLoop;
+            audioSource.loop = soundSettings.IsLoop;
         }
         
         private void Complete()
@@ -74,6 +76,7 @@ namespace Core
             _isPlaying = false;
 
             _onCompleteAction?.Invoke();
+            onStreamStopped?.Invoke();
         }
 
         /// <summary>
@@ -87,6 +90,7 @@ namespace Core
             _isPlaying = false;
 
             _onCompleteAction?.Invoke();
+            onStreamStopped?.Invoke();
         }
 
         /// <summary>

@@ -11,10 +11,29 @@ namespace Core
     public class AudioStreamGroup
     {
         private List<AudioStream> _playingAudioStreams = new List<AudioStream>();
+        private List<SoundGroupData> _soundGroupsDatas = new List<SoundGroupData>();
+        private Pool _pool;
 
         private Action<float> _onVolumeChanged;
         private float _groupVolume;
         public SoundType SoundType { get; private set; }
+
+        public float Volume
+        {
+            get => _groupVolume;
+            set
+            {
+                _groupVolume = value;
+                VolumeChanged(value);
+            }
+        }
+
+        public List<SoundGroupData> SoundGroupsDatas => new List<SoundGroupData>(_soundGroupsDatas);
+
+        public AudioStreamGroup(Pool pool)
+        {
+            _pool = pool;
+        }
 
         /// <summary>
         /// Forwards the new group volume to each playing stream's handler; each handler also stores
@@ -46,7 +65,32 @@ namespace Core
                 _playingAudioStreams.Remove(audioStream);
             };
 
-            audioStream.Play();
+            audioStream.Play(audioClip, soundSettings).UpdateVolume(_groupVolume);
+        }
+
+        public AudioStream PlaySound(SoundGroupData sgd)
+        {
+            var clips = sgd.generator();
+            if (clips == null || clips.Length == 0)
+                return null;
+
+            var clip = clips.GetRandom();
+            var stream = _pool.Get<AudioStream>(s => s.Init(s.GetComponent<AudioSource>()));
+            stream.onStreamStopped = null;
+            stream.OnComplete(null);
+
+            sgd.SoundDatas ??= new List<SoundData>();
+            sgd.SoundDatas.Add(new SoundData { AudioClip = clip, audioStream = stream });
+            _soundGroupsDatas.Add(sgd);
+
+            stream.onStreamStopped += () =>
+            {
+                _soundGroupsDatas.Remove(sgd);
+                _pool.Return(stream.gameObject);
+            };
+
+            Play(clip, stream, sgd.soundSettings);
+            return stream;
         }
 
         /// <summary>

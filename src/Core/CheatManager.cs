@@ -2,8 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Core.Cheat;
-using Core.Game;
-using Fiber.ResourcesFlow;
+using StealthShooter;
 using Sirenix.OdinInspector;
 using UnityEngine;
 using UnityEngine.UI;
@@ -59,8 +58,8 @@ namespace Core
         {
             Window rootWindow = Instantiate(_windowPrefab, _rootCancas.transform);
 
-            rootWindow.Init(_rootWindowName);
-            rootWindow.gameObject.SetActive(false);
+            rootWindow.SetTitle(_rootWindowName);
+            (_windows ??= new List<Window>()).Add(rootWindow);
 
         }
 
@@ -92,9 +91,9 @@ namespace Core
             Button b = Instantiate(Instance._buttonPrefab);
 
             
-            w.AddButton(b,groupPath);
+            w.AddToGroup(groupPath, b.transform);
 
-            b.Initialize(action,buttonText,keyCode);
+            b.Init(buttonText, action);
             
             // Dictionary.Add throws ArgumentException if the same key code is registered twice.
             if(keyCode != null)
@@ -107,7 +106,8 @@ namespace Core
             
             Space s = Instantiate(Instance._spacePrefab);
             
-            w.AddSpace(s, groupPath);
+            w.AddToGroup(groupPath, s.transform);
+            s.SetSpace(space);
         }
 
         public static void AddTitle(string window = _rootWindowName, string groupPath = "" ,
@@ -117,8 +117,8 @@ namespace Core
             
             Title t = Instantiate(Instance._titlePrefab);
             
-            w.AddTitle(t , groupPath);
-            t.Init(title);
+            w.AddToGroup(groupPath, t.transform);
+            t.SetTitle(title);
         }
 
 
@@ -128,12 +128,12 @@ namespace Core
         /// </summary>
         public static void BuildCanvas()
         {
-            var groups = FResourcesLoader.LoadAll<Group>("");
+            var groups = Resources.LoadAll<Group>("");
             foreach (var prefab in groups)
             {
                 prefab.gameObject.SetActive(true);
             }
-            var menus = FResourcesLoader.LoadAll<Window>("");
+            var menus = Resources.LoadAll<Window>("");
             Dictionary<string, Window> hieractoryToWindow = new Dictionary<string, Window>();
 
             CheatManager cheatManager = CheatManager.Instance;

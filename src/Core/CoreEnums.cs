@@ -14,7 +14,8 @@ namespace Core
     {
         Night = 1 << 1,
         Day = 1 << 2,
-        All = 1 << 1 | 1 << 2
+        All = 1 << 1 | 1 << 2,
+        Classic = 1 << 0
     }
 
     public enum TargetType
@@ -75,6 +76,7 @@ namespace Core
         Chase,
         Bonus,
         BonusWithCar,
+        Default,
     }
 
     public enum TestEnemies
@@ -103,6 +105,7 @@ namespace Core
 
     public enum MovementTrafficType
     {
+        None,
         Ladder,
         Fan,
         Zipline,
@@ -123,6 +126,7 @@ namespace Core
     {
         Incremental,
         Yoyo,
+        Single,
     }
 
     public enum TutorialState
@@ -154,7 +158,8 @@ namespace Core
     public enum RewardedGiftType
     {
         Xp,
-        RandomSkin
+        RandomSkin,
+        Key
     }
 
     public enum HandType
@@ -175,6 +180,9 @@ namespace Core
     {
         public int Min;
         public int Max;
+        public int Value;
+
+        public void SetRandom(int max) => Value = UnityEngine.Random.Range(Min, max + 1);
     }
     
     public enum LoadSceneResult

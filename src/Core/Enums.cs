@@ -53,10 +53,12 @@ namespace Core
     public enum CarFollowType { Nan, Position, Transform, DynamicPoint }
     public enum CarCompleteDestinationType { Nan, Stop, Callback, StopAndCallback }
     public enum EnemyEmotion { Default, SeeBody, Alert, Dead }
-    public enum CarDestructionType { Smoke, BrokenWheels, Spin }
+    public enum CarDestructionType { Smoke, BrokenWheels, Spin, Explosion, Kill }
     public enum DailyRewardType { Xp, Skins }
     /// <summary>
     /// Void is zero, so an unassigned trigger reads as Void.
     /// </summary>
     public enum ChestAnimationTrigger { Void, Show, Open }
+    public enum Axis { X, Y, Z }
+    public enum TapticType { Impact, Success, Error, Warning, Selection }
 }

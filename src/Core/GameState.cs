@@ -11,6 +11,9 @@ namespace Core
         Gameplay,
         Lose,
         Win,
-        Chests
+        Chests,
+        Restarting,
+        Escape,
+        Chase
     }
 }

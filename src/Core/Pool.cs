@@ -19,9 +19,18 @@ namespace Core
 		private HashSet<GameObject> _disabledItems;
 		private Dictionary<GameObject, PoolableElement> _goToPoolableElement;
 		public GameObject Prefab => _prefab;
+		public Transform Parent => transform;
 
 		private void Start()
 		{
+			if (_allItems == null) InitItems();
+		}
+
+		public void Construct(GameObject prefab, int count)
+		{
+			_prefab = prefab;
+			_initElementsCount = count;
+			InitItems();
 		}
 
 		private void InitItems()
@@ -84,6 +93,7 @@ namespace Core
 
 		public GameObject Get()
 		{
+			if (_allItems == null) InitItems();
 			GameObject go;
 			// With no idle instance the pool grows by one; there is no upper limit.
 			if (_disabledItems.Count == 0) go = GetInstance(true);
@@ -125,8 +135,15 @@ namespace Core
 			}
 		}
 
+		public void Free<T>(T element, Action<T> onBeforeReturn) where T : Component
+		{
+			onBeforeReturn?.Invoke(element);
+			Return(element.gameObject);
+		}
+
 		public void ReturnAll()
 		{
+			if (_allItems == null) InitItems();
 			// Copied first because Return removes from _activeItems, which cannot change during
 			// enumeration.
 			var itemsToReturn = new HashSet<GameObject>();

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Core.Settings;
-using Core.Ext;
 using UnityEngine;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
@@ -47,9 +46,9 @@ namespace Core
             where T : class
             where E : Enum
         {
-            var elementData = GetPool(key).GetElement();
+            var elementData = GetPool(key).Get();
 
-            if (!elementData.TryConvert<GameObject, T>(out T element))
+            if (!((elementData as T ?? elementData.GetComponent<T>()) is T element))
             {
                 GetPool(key).Return(elementData);
 
@@ -97,9 +96,9 @@ namespace Core
             void AddPool(PoolsContainerData data, int i)
             {
                 _keyToPoolData[container.PoolContainerType.ToString()].CreatePool(
-                    data.Key,
-                    data.Name,
-                    data.Prefab,
+                    data.PoolName,
+                    data.PoolName,
+                    data.PoolPrefab,
                     data.InitCount,
                     parentContainer.transform);
             }

@@ -34,9 +34,8 @@ namespace Core
         {
             get
             {
-                // bool.Parse on an unset key gets an empty string and throws FormatException, so
-                // this key must be written before its first read.
-                return bool.Parse(PlayerPrefs.GetString("Core.PrefsContainer.IsUseHaptic")); 
+                // An unset key reads as true, so haptics start enabled.
+                return bool.Parse(PlayerPrefs.GetString("Core.PrefsContainer.IsUseHaptic", bool.TrueString)); 
             }
             set
             { 
@@ -91,13 +90,18 @@ namespace Core
             set => PlayerPrefs.SetString("Core.PrefsContainer.RateUsDateShow", value);
         }
         
+        public static int Rate
+        {
+            get => PlayerPrefs.GetInt("Core.PrefsContainer.Rate");
+            set => PlayerPrefs.SetInt("Core.PrefsContainer.Rate", value);
+        }
+        
         public static bool IsTutorialLootKey
         {
             get
             {
-                // Same rule as IsUseHaptic: reading before any write throws rather than returning
-                // false.
-                return bool.Parse(PlayerPrefs.GetString("Core.PrefsContainer.IsTutorialLootKey")); 
+                // An unset key reads as false.
+                return bool.Parse(PlayerPrefs.GetString("Core.PrefsContainer.IsTutorialLootKey", bool.FalseString)); 
             }
             set
             { 

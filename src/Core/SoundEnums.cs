@@ -49,12 +49,16 @@ namespace Core
         ChargeSuperShoot,
         Radio,
         CameraAlarm,
-        LootKey
+        LootKey,
+        Chest,
+        GiftOpen
     }
 
     public enum SoundType
     {
         Sound,
         Music,
+        Master,
+        None,
     }
 }

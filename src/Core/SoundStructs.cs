@@ -13,6 +13,7 @@ namespace Core
     {
         public string SoundKey;
         public AudioClip AudioClip;
+        [NonSerialized] public AudioStream audioStream;
     }
 
     [Serializable]
@@ -20,6 +21,9 @@ namespace Core
     {
         public string GroupName;
         public List<SoundData> SoundDatas;
+        [NonSerialized] public SoundType soundType;
+        public Func<AudioClip[]> generator;
+        public SoundSettings soundSettings;
     }
 
     [Serializable]
@@ -28,7 +32,7 @@ namespace Core
         public bool IsGlobal;
         public float Volume;
         public bool IsLoop;
-        public float Pinch;
+        public float Pinch = 1f;
         public float MinDistance;
         public float MaxDistance;
         /// <summary>

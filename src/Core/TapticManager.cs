@@ -18,6 +18,7 @@ namespace Core
 		/// </summary>
 		public void CallTaptic(TapticType tapticType)
 		{
+			if (!PrefsContainer.IsUseHaptic) return;
 			switch (tapticType)
 			{
 				case TapticType.Impact:

@@ -111,5 +111,13 @@ namespace Core
         /// Point one unit ahead in world space.
         /// </summary>
         public static Vector3 ForwardPosition(this Transform transform) => transform.position + transform.forward;
+
+        public static Transform Reset(this Transform transform)
+        {
+            transform.localPosition = Vector3.zero;
+            transform.localRotation = Quaternion.identity;
+            transform.localScale = Vector3.one;
+            return transform;
+        }
     }
 }

@@ -21,5 +21,17 @@ namespace Core
 
             return result;
         }
+
+        public static void RawSetActive(this CanvasGroup canvasGroup, bool isActive)
+        {
+            canvasGroup.alpha = isActive ? 1f : 0f;
+            canvasGroup.interactable = isActive;
+            canvasGroup.blocksRaycasts = isActive;
+        }
+
+        public static void Highlightable(this CanvasGroup canvasGroup, bool isActive)
+        {
+            canvasGroup.alpha = isActive ? 1f : 0f;
+        }
     }
 }

@@ -10,7 +10,7 @@ namespace StealthShooter
     {
         public void OnPointerDown(PointerEventData eventData)
         {
-            GameController.Instance.Complete();
+            GameManager.Instance.LevelManager.CurrentLevel.LevelBase.LevelWin();
         }
     }
 }

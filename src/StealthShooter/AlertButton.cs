@@ -23,12 +23,16 @@ namespace StealthShooter
 		/// </summary>
 		private bool _isAlert;
 
-		public Transform MovementTarget => null;
+		public Transform MovementTarget => _movementTarget;
 
-		public Transform LookTarget => null;
+		public Transform LookTarget => _lookTarget;
 
 		public void StartAlert()
 		{
+			if (_isAlert) return;
+			_isAlert = true;
+			_alertLight.gameObject.SetActive(true);
+			_alertParticle.Play();
 		}
 	}
 }

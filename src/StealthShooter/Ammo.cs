@@ -36,6 +36,7 @@ namespace StealthShooter {
         /// </summary>
         protected Vector3 _worldHitPoint { get { return transform.TransformPoint(_hitPoint); } }
         protected PoolableElement _poolableElement;
+        protected bool IsShooted { get => _isShooted; set => _isShooted = value; }
 
         public Action<KillEffect> OnHitted;
         public KillEffect KillEffect { get; protected set; }
@@ -64,6 +65,7 @@ namespace StealthShooter {
             }
             if(_isShooted) {
                 if(_isHitted == false) {
+                    _lastPosition = transform.position;
                     transform.position += transform.forward * _speed * Time.deltaTime;
                 }
             }
@@ -92,7 +94,7 @@ namespace StealthShooter {
                     // the same layer as the first hit.
                     if(isHitToObstacle == false &&
                         (Physics.Raycast(ray, out hitFromEnemy, hit.distance + _hitRadiusCollider) && hitFromEnemy.transform.parent.parent.gameObject.layer == hit.transform.parent.parent.gameObject.layer)) {
-                        int index = Utils.TryGetChildIndex(hitFromEnemy.transform, 0);
+                        int index = hitFromEnemy.transform.GetSiblingIndex();
                         Collider collider = hitFromEnemy.collider;
                         other = collider;
                         // Child index 1 takes the skinned path: every collider under the hit's
@@ -164,7 +166,9 @@ namespace StealthShooter {
                 return;
             }
             _isHitted = true;
-            DamageController.Instance.RaipDamage(other, KillEffect);
+            var enemy = other.GetComponentInParent<Enemy>();
+            if (enemy != null) enemy.Hit(KillEffect, other.gameObject, hitPosition, transform.forward, this);
+            else other.GetComponentInParent<IInteract>()?.Interact(hitPosition);
             // Parents the ammo to the hit collider so it stays attached to the body or object it
             // struck.
             transform.parent = other.transform;
@@ -179,11 +183,11 @@ namespace StealthShooter {
                 return;
             }
             _isHitted = true;
-            PushBody pushBody = other.GetComponentInParent<PushBody>();
+            Rigidbody pushBody = other.GetComponentInParent<Rigidbody>();
             if(pushBody != null) {
                 // The push force is one frame of travel along forward, so it scales with _speed
                 // and frame time.
-                pushBody.Push(transform.position, transform.forward * _speed * Time.deltaTime);
+                pushBody.AddForceAtPosition(transform.forward * _speed * Time.deltaTime, transform.position, ForceMode.Impulse);
             }
             _hitGroundParticle.Play();
             transform.parent = other.transform;
@@ -211,7 +215,7 @@ namespace StealthShooter {
             _hitGroundParticle.transform.position = _worldHitPoint;
             // Objects without an Environment component get the pitch zeroed, keeping the particle
             // level.
-            if (hitted.TryGetComponent(out Environment environment) == false) {
+            if (hitted.TryGetComponent(out RuntimeEnvironmentObject environment) == false) {
                 Quaternion rotation = _hitGroundParticle.transform.rotation;
                 Vector3 euler = rotation.eulerAngles;
                 euler.x = 0;

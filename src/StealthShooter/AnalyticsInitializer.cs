@@ -12,8 +12,8 @@ public class AnalyticsInitializer:ServiceInitializer{
 /// Tracks Facebook readiness, which IsLoaded can check.
 /// </summary>
 bool _facebookReady;
-void InitializeFB(){}
-public override bool IsLoaded(){return false;}
-public override void StartLoad(){}
+void InitializeFB(){_facebookReady=true;}
+public override bool IsLoaded(){return AnalyticsManager.Instance!=null&&_facebookReady;}
+public override void StartLoad(){if(AnalyticsManager.Instance==null)Instantiate(_controllerPrefab);GameAnalyticsSDK.GameAnalytics.Initialize();InitializeFB();}
 }
 }

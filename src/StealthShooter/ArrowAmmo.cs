@@ -29,9 +29,9 @@ namespace StealthShooter {
                 return;
             }
             base.Hit(other, hitPosition, normal);
-            PushBody pushBody = other.GetComponentInParent<PushBody>();
+            Rigidbody pushBody = other.GetComponentInParent<Rigidbody>();
             if (pushBody != null) {
-                pushBody.Push(transform.position, transform.forward * _speed * Time.deltaTime);
+                pushBody.AddForceAtPosition(transform.forward * _speed * Time.deltaTime, transform.position, ForceMode.Impulse);
             }
         }
 

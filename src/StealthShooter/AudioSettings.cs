@@ -1,3 +1,4 @@
+using Core;
 using UnityEngine;
 
 namespace StealthShooter
@@ -9,17 +10,17 @@ namespace StealthShooter
 			base.Start();
 
 			// Sets the switch from the saved sound flag before the change handlers are added.
-			Settings.EnableToggle(DataStorage.Main.IsSoundsActive, true);
+			IsActive = AudioManager.MasterVolume > 0;
 
 			// Both directions write the incoming state straight to the saved sound flag.
 			TurnOnActions(state =>
 			{
-				DataStorage.Main.IsSoundsActive = state;
+				AudioManager.Instance?.VolumeChanged(SoundType.Master, state ? 1f : 0f);
 			});
 
 			TurnOffActions(state =>
 			{
-				DataStorage.Main.IsSoundsActive = state;
+				AudioManager.Instance?.VolumeChanged(SoundType.Master, state ? 1f : 0f);
 			});
 		}
 	}

@@ -12,6 +12,12 @@ public class BackgroundCarSpawner:MonoBehaviour{
 /// </summary>
 [SerializeField]Vector2 _delayBetweenSpawn;
 float _timer;
-void Update(){}
+void Update(){
+if(_isSpawnOnlyInGameplay&&GameManager.Instance.GameState!=Core.GameState.Gameplay)return;
+_timer-=Time.deltaTime;
+if(_timer>0)return;
+_timer=Random.Range(_delayBetweenSpawn.x,_delayBetweenSpawn.y);
+GameManager.Instance.LevelManager.BackgroundCarPool.Get<BackgroundCar>(car=>car.StartMove(transform,_durationMovement,_lenghtMovement));
+}
 }
 }

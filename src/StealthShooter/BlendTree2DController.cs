@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Core;
 using DG.Tweening;
 using UnityEngine;
 
@@ -19,19 +20,25 @@ namespace StealthShooter
         public T LastState { get; private set; }
         public T CurrentState { get; private set; }
 
+        public BlendTree2DController(Animator animator, List<BlendTreeData<T>> blendTreeDatas)
+        {
+            _animator = animator;
+            _blendTreeDatas = blendTreeDatas;
+        }
+
         public void SetState(T state, float duration, Action onComplete = null)
         {
             // Find returns null when no entry matches the state, so the switch below would then
             // throw; every state passed in needs a matching entry in _blendTreeDatas.
             BlendTreeData<T> blendTreeData = _blendTreeDatas.Find((btd => btd.ScriptableStateId.Equals(state)));
-            switch (blendTreeData.BlendTree2DType)
+            switch (blendTreeData.BlendTreeType)
             {
-                case BlendTree2DType.TwoD:
+                case BlendTreeType._2D:
                 {
                     Set2D(duration, blendTreeData);
                     break;
                 }
-                case BlendTree2DType.OneD:
+                case BlendTreeType._1D:
                 {
                     Set1D(duration, blendTreeData);
                     break;

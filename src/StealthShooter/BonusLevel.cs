@@ -1,4 +1,3 @@
-using ZALTADOR.Levels;
 using DG.Tweening;
 using System.Collections;
 using System.Collections.Generic;
@@ -31,7 +30,7 @@ namespace StealthShooter
 
         private List<Enemy> _enemiesOnLevel = new List<Enemy>();
         private bool _isNeedSpawnEnemies;
-        private ChanceSelector _spawnChanceSelector;
+        private ChanceSelector<BonusLevelSpawnerData> _spawnChanceSelector;
         private Timer _timerLevelDuratuion;
         private DG.Tweening.Tween _delaySpawnTween;
         public Transform LookPoint => _lookPoint;
@@ -44,26 +43,11 @@ namespace StealthShooter
         public override void Init()
         {
             base.Init();
-            foreach(var button in _alertButtons)
-            {
-                button.PriorityChanged = (x) =>
-                {
-                    if (x >= 0)
-                        button.gameObject.SetActive(true);
-                    else
-                        button.gameObject.SetActive(false);
-                };
-
-                button.OnClick = (x) =>
-                {
-                    foreach (var alertButton in _alertButtons)
-                        alertButton.gameObject.SetActive(false);
-                };
-            }
 
             _timerLevelDuratuion = new Timer();
             _timerLevelDuratuion.TimerDuratuionUpdated += (x) =>
             {
+                GameManager.Instance.BonusLevelTimer.SetTime(Mathf.CeilToInt(x));
                 if (x <= 0)
                 {
                     LevelWin();
@@ -82,7 +66,7 @@ namespace StealthShooter
             // at that moment.
             yield return null;
             foreach (Enemy enemy in _enemiesOnLevel)
-                enemy.AI.Agent.enabled = true;
+                enemy.SetEnableAI(true);
         }
 
         public override void LevelStart()
@@ -92,7 +76,7 @@ namespace StealthShooter
             // while the collider is off.
             _startRandomPoint.SetActiveCollider(false);
             _isNeedSpawnEnemies = true;
-            StaticCoroutine.StartCoroutine(GenerateNavMesh());
+            StartCoroutine(GenerateNavMesh());
 
             // Runs in the same frame the coroutine starts, so these enemies spawn with agents off
             // and wait for the bake.
@@ -109,14 +93,16 @@ namespace StealthShooter
         private void SpawnEnemies()
         {
             // The selector is rebuilt on each start, and respawns reuse it.
-            _spawnChanceSelector = new ChanceSelector(_spawnerData);
+            _spawnChanceSelector = new ChanceSelector<BonusLevelSpawnerData>();
+            foreach (var data in _spawnerData)
+                _spawnChanceSelector.AddChance(data.Chance, data);
 
             for (int i = 0; i < _startEnemiesCount; i++)
             {
                 // Start positions skip ground snapping; respawns in OnKilledEnemy set it to true.
                 _startRandomPoint.useGround = false;
                 if (_startRandomPoint.TryGetRandomPoint(out Vector3 point))
-                    SpawnEnemy(_spawnChanceSelector.Select(), point);
+                    SpawnEnemy(_spawnChanceSelector.GetRandom(), point);
             }
         }
 
@@ -138,18 +124,17 @@ namespace StealthShooter
         {
             Transform destination = _destinations[Random.Range(0, _destinations.Length)];
 
-            Enemy enemy = SpawnersController.Instance.EnemySpawner.SpawnInculde(data, startPosition);
+            Enemy enemy = Instantiate(data.Pool.Prefab, startPosition, Quaternion.identity).GetComponent<Enemy>();
+            enemy.Init();
 
-            RoadAI ai = enemy.AI;
             // Spawned with agent and rotation off; initial enemies get the agent back after the
             // bake, respawns through EnableEnemyAgent.
-            ai.Agent.enabled = false;
-            ai.RotationController.enabled = false;
-            ai.CompleteMoveToPosition = () =>
+            enemy.SetEnableAI(false);
+            enemy.OnCompleteMovement(_ =>
             {
                 OnCompleteMovementEnemy(enemy);
-            };
-            ai.MoveToPosition(destination.position);
+            });
+            enemy.MoveTo(destination);
             enemy.OnKilled += OnKilledEnemy;
             _enemiesOnLevel.Add(enemy);
 
@@ -168,14 +153,12 @@ namespace StealthShooter
         {
             yield return new WaitForSecondsRealtime(2f);
 
-            enemy.ResetKinematicsBody();
-            enemy.AI.Agent.enabled = true;
-            enemy.AI.RotationController.enabled = true;
-            enemy.AI.CompleteMoveToPosition = () =>
+            enemy.SetEnableAI(true);
+            enemy.OnCompleteMovement(_ =>
             {
                 OnCompleteMovementEnemy(enemy);
-            };
-            enemy.AI.MoveToPosition(destination.position);
+            });
+            enemy.MoveTo(destination);
         }
 
         /// <summary>
@@ -185,7 +168,7 @@ namespace StealthShooter
         {
             enemy.OnKilled -= OnKilledEnemy;
             _enemiesOnLevel.Remove(enemy);
-            enemy.Destroy();
+            Destroy(enemy.gameObject);
         }
 
         private void OnKilledEnemy(bool isKilledByPlayer, Enemy enemy)
@@ -194,7 +177,7 @@ namespace StealthShooter
             // same enemy.
             enemy.OnKilled -= OnKilledEnemy;
             _enemiesOnLevel.Remove(enemy);
-            enemy.Destroy();
+            Destroy(enemy.gameObject);
 
             System.Action onAway = () =>
             {
@@ -208,9 +191,9 @@ namespace StealthShooter
                     _startRandomPoint.useGround = true;
                     if (_startRandomPoint.TryGetRandomPoint(out Vector3 point))
                     {
-                        Enemy newEnemy = SpawnEnemy(_spawnChanceSelector.Select(), point);
+                        Enemy newEnemy = SpawnEnemy(_spawnChanceSelector.GetRandom(), point);
                         if(newEnemy)
-                            StaticCoroutine.StartCoroutine(EnableEnemyAgent(newEnemy, _destinations[Random.Range(0, _destinations.Length)]));
+                            StartCoroutine(EnableEnemyAgent(newEnemy, _destinations[Random.Range(0, _destinations.Length)]));
                     }
                 }
             };
@@ -218,7 +201,7 @@ namespace StealthShooter
             // Integer Random.Range truncates the range and excludes its upper value; with range 2
             // to 5 the delay is 2, 3 or 4 seconds.
             if (isKilledByPlayer)
-                MonoBehaviorHelper.CommitActionWithDelay(onAway, Random.Range((int)_rangeSpawnTime.x, (int)_rangeSpawnTime.y));
+                DOVirtual.DelayedCall(Random.Range((int)_rangeSpawnTime.x, (int)_rangeSpawnTime.y), () => onAway.Invoke());
             else
                 _delaySpawnTween = DOVirtual.DelayedCall(Random.Range((int)_rangeSpawnTime.x, (int)_rangeSpawnTime.y), () => onAway.Invoke());
         }
@@ -233,9 +216,9 @@ namespace StealthShooter
 
             // Kill raises OnKilled, whose handler removes the enemy from this list during the
             // foreach.
-            foreach (Enemy enemy in _enemiesOnLevel)
+            foreach (Enemy enemy in _enemiesOnLevel.ToArray())
             {
-                enemy.Kill(false, ammoHitPosition);
+                enemy.Kill(ammoHitPosition);
             }
         }
     }

@@ -1,6 +1,6 @@
-using ZALTADOR.Levels;
 using DG.Tweening;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.AI;
 using Core;
@@ -23,7 +23,7 @@ namespace StealthShooter
         [SerializeField] private BonusLevelWithCarSpawnerData[] _spawnerDatas;
         [SerializeField] private BonusLevelWithCarObjectsData[] _spawnObjectsDatas;
 
-        private CarBot[] _carsOnLevel;
+        private CarBot[] _carsOnLevel = new CarBot[0];
         private Timer _timerLevelDuratuion;
         private ChanceSelector<BonusLevelWithCarObjectsData> _spawnChanceSelector;
 
@@ -37,28 +37,17 @@ namespace StealthShooter
         public override void Init()
         {
             base.Init();
-            foreach (var button in _alertButtons)
-            {
-                button.PriorityChanged = (x) =>
-                {
-                    if (x >= 0)
-                        button.gameObject.SetActive(true);
-                    else
-                        button.gameObject.SetActive(false);
-                };
-
-                button.OnClick = (x) =>
-                {
-                    foreach (var alertButton in _alertButtons)
-                        alertButton.gameObject.SetActive(false);
-                };
-            }
+            _spawnChanceSelector = new ChanceSelector<BonusLevelWithCarObjectsData>();
+            foreach (var data in _spawnObjectsDatas)
+                _spawnChanceSelector.AddChance(data.Chance, data);
 
             _timerLevelDuratuion = new Timer();
             _timerLevelDuratuion.TimerDuratuionUpdated += (x) =>
             {
+                GameManager.Instance.BonusLevelTimer.SetTime(Mathf.CeilToInt(x));
                 if(x <= 0)
                 {
+                    KillAllCars();
                     LevelWin();
                 }
             };
@@ -75,10 +64,7 @@ namespace StealthShooter
         {
             foreach (var spawnerData in _spawnerDatas)
             {
-                CarBot car = SpawnCar(spawnerData, spawnerData.StartTransform.position);
-                // Pushes each car forward at spawn; with max velocity 20 the force is 15000 along
-                // its forward axis.
-                car.AddForce((_maxVelocity - 5) * 1000 * car.transform.forward, ForceMode.Force);
+                CarBot car = LoopSpawnCar(spawnerData);
             }
         }
 
@@ -88,29 +74,29 @@ namespace StealthShooter
         /// </summary>
         private CarBot LoopSpawnCar(BonusLevelWithCarSpawnerData data)
         {
-            Vector3 position = data.StartTransform.position;
+            Vector3 position = data.SpawnPoint.position;
             Vector2 rangeSpawnTime = data.RangeSpawnTime;
 
             CarBot car = SpawnCar(data, position);
-            car.AddForce((_maxVelocity - 5) * 1000 * car.transform.forward, ForceMode.Force);
+            car.Rigidbody.AddForce((_maxVelocity - 5) * 1000 * car.transform.forward, ForceMode.Force);
 
             car.OnKilled += (isKilledByPlayer, killedCar) =>
             {
-                killedCar.Destroy();
+                Destroy(killedCar.gameObject);
                 // Remove and Include return new arrays, so the field is reassigned on every
                 // change.
-                _carsOnLevel = _carsOnLevel.Remove(killedCar);
+                _carsOnLevel = _carsOnLevel.Where(c => c != killedCar).ToArray();
 
                 System.Action onAway = () =>
                 {
                     CarBot newCar = LoopSpawnCar(data);
                     // LoopSpawnCar already applies this force, so a respawned car receives it
                     // twice.
-                    newCar.AddForce((_maxVelocity - 5) * 1000 * newCar.transform.forward, ForceMode.Force);
+                    newCar.Rigidbody.AddForce((_maxVelocity - 5) * 1000 * newCar.transform.forward, ForceMode.Force);
                 };
 
                 if (isKilledByPlayer)
-                    MonoBehaviorHelper.CommitActionWithDelay(onAway, Random.Range((int)rangeSpawnTime.x, (int)rangeSpawnTime.y));
+                    DOVirtual.DelayedCall(Random.Range((int)rangeSpawnTime.x, (int)rangeSpawnTime.y), () => onAway.Invoke());
                 else
                     DOVirtual.DelayedCall(Random.Range((int)rangeSpawnTime.x, (int)rangeSpawnTime.y), () => onAway.Invoke());
             };
@@ -120,13 +106,10 @@ namespace StealthShooter
 
         private CarBot SpawnCar(BonusLevelWithCarSpawnerData data, Vector3 position)
         {
-            CarBot car = Instantiate(data.CarPrefab, position, Quaternion.identity);
-            car.Init(new CarParams()
-            {
-                TorqueMultiplayer = _torqueMultiplayer,
-                MaxTorque = _maxTorque,
-                MaxVelocity = _maxVelocity
-            }, data.Path);
+            CarBot[] cars = _spawnChanceSelector.GetRandom().Cars;
+            CarBot car = Instantiate(cars[Random.Range(0, cars.Length)], position, Quaternion.identity);
+            car.Init(_torqueMultiplayer, _maxTorque, _maxVelocity);
+            car.SetNewTarget(data.DestinationPoint, Core.CarCompleteDestinationType.Nan);
 
             // Refreshes the UI on the inner enemy's kill, separately from the car's own OnKilled
             // handler.
@@ -136,12 +119,12 @@ namespace StealthShooter
             };
 
             // The missing path is only logged; the car still spawns and is added to the list.
-            if (!data.Path)
-                Debug.LogError("SPAWNER DATA HAVE NULL PATH (" + data.CarPrefab + " - " + name + ")");
+            if (!data.DestinationPoint)
+                Debug.LogError("SPAWNER DATA HAVE NULL PATH (" + car.name + " - " + name + ")");
 
-            SetParent(car.gameObject, data.ContainerTransform);
+            car.transform.SetParent(transform, true);
 
-            _carsOnLevel = _carsOnLevel.Include(car);
+            _carsOnLevel = _carsOnLevel.Append(car).ToArray();
 
             UpdateUI();
 
@@ -160,15 +143,15 @@ namespace StealthShooter
         {
             foreach (CarBot car in _carsOnLevel)
                 if (car)
-                    car.enemy.Kill(false, AmmoHitPosition);
+                    car.enemy.Kill(AmmoHitPosition);
         }
 
         private void DespawnCar(CarBot car)
         {
             // Clearing OnKilled first stops the despawn from triggering a respawn.
             car.OnKilled = null;
-            car.Destroy();
-            _carsOnLevel = _carsOnLevel.Remove(car);
+            Destroy(car.gameObject);
+            _carsOnLevel = _carsOnLevel.Where(c => c != car).ToArray();
         }
     }
 }

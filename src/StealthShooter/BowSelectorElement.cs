@@ -16,14 +16,12 @@ namespace StealthShooter
 
         public override void Init(GiftData giftData, int giftIndex, ToggleGroup toggleGroup, SkinSelectorWindow selectorWindow)
         {
+            base.Init(giftData, giftIndex, toggleGroup, selectorWindow);
         }
 
-        /// <summary>
-        /// As written, this always returns false, so callers never see this entry as selected.
-        /// </summary>
         public override bool Selected()
         {
-            return false;
+            return GameManager.Instance.GiftController.SelectedBowEffectData == GiftData;
         }
     }
 }

@@ -18,21 +18,29 @@ namespace StealthShooter {
         public WeaponSkinSelector WeaponSkinSelector { get { return _weaponSkinSelector; } }
         public KillEffect KillEffect { get { return _usingKillEffect; } }
         [SerializeField] private GameObject _visualArrow;
+        [SerializeField] private Transform _visual;
+        [SerializeField] private Pool _superShootPool;
+
+        private IReload.StrategyPoison _advancedStrategyReload;
+        private PoolableElement[] _poolableElements;
+        private bool _isReload;
+        public bool IsInit { get; private set; }
 
         private SuperShootEffect _lastSuperShootEffect;
 
         public override void Init() {
             if (_isUseGameProgressForKillEffect) {
-                _usingKillEffect = GameProgress.GetKillEffect();
+                _usingKillEffect = GameManager.Instance.GiftController.SelectedBowEffectData.KillEffect;
             }
             else {
-                _usingKillEffect = KillEffect.NONE;
+                _usingKillEffect = KillEffect.Default;
             }
+            _weaponSkinSelector.SelectSkin(_usingKillEffect);
             if(_strategyReload == null) {
                 _strategyReload = new IReload.StrategyClassic(AmmoCount, _ammoPoint, OnReload);
             }
             switch (_usingKillEffect) {
-                case KillEffect.POISON: {
+                case KillEffect.Poison: {
                     _advancedStrategyReload = new IReload.StrategyPoison(_strategyReload);
                     break;
                 }
@@ -48,13 +56,9 @@ namespace StealthShooter {
                 _ammoPoint[i].gameObject.SetActive(false);
                 _poolableElements[i].Init(_ammoPoint[i], _ammoPoint[i]);
             }
-            // Removes the listener before adding it so repeated Init calls never register OnKilled
-            // twice.
-            _health.onDied.RemoveListener(OnKilled);
-            _health.onDied.AddListener(OnKilled);
             base.Init();
             Debug.Log(_usingKillEffect);
-            (_advancedStrategyReload.Strategy as IReload.StrategyClassic).OnReload = OnReload;
+            _strategyReload.OnReload = OnReload;
             IsInit = true;
         }
 
@@ -62,11 +66,11 @@ namespace StealthShooter {
             Ammo ammo = _strategyReload.Reload(_shootingPoints[shootIndex], _shooting.transform.forward);
             if(ammo != null) {
                 ArrowAmmo arrow = ammo as ArrowAmmo;
-                arrow.SetKillEffect(GetArrowKillEffect());
+                arrow.SetKillEffect(_usingKillEffect);
                 // A super shot is attached only when the arrow has a base kill effect and the
                 // detector reports a pending super shot.
-                if (GameProgress.IsBaseKillEffect(arrow.KillEffect) == true && SuperShootDetector.Instance.IsContainSuperShoot == true) {
-                    _lastSuperShootEffect = SuperShootPool.Instance.GetPoolableElement();
+                if (arrow.KillEffect != KillEffect.Default && GameManager.Instance.MainCharacter.SuperShoot.IsContainSuperShoot == true) {
+                    _lastSuperShootEffect = _superShootPool.Get<SuperShootEffect>(null);
                     _lastSuperShootEffect.gameObject.SetActive(false);
                     // Removes the first OnHitted handler declared in SuperShootEffect before
                     // adding the new lambda, so stale super-shot hits are not fired.
@@ -75,17 +79,18 @@ namespace StealthShooter {
                     _lastSuperShootEffect.StartCharge(_shootingPoints[shootIndex], arrow.PivotSuperShoot.localPosition);
                 }
                 base.Shoot();
+                ammo.Shoot();
             }
 
         }
 
         /// <summary>
-        /// Charging here only happens with KillEffect.NONE; other effects attach the super shot per
+        /// Charging here only happens with KillEffect.Default; other effects attach the super shot per
         /// arrow in Shoot.
         /// </summary>
         public override void StrartSuperShootCharge(KillEffect killEffect) {
-            if(_usingKillEffect == KillEffect.NONE) {
-                _lastSuperShootEffect = SuperShootPool.Instance.GetPoolableElement();
+            if(_usingKillEffect == KillEffect.Default) {
+                _lastSuperShootEffect = _superShootPool.Get<SuperShootEffect>(null);
                 if (_visualArrow.TryGetComponent(out Ammo visualArrow)) {
                     visualArrow.OnHitted -= visualArrow.OnHitted?.GetInvocationList().Where(x => x.Method.DeclaringType == typeof(SuperShootEffect)).FirstOrDefault() as Action<KillEffect>;
                     visualArrow.OnHitted += hitEffect => _lastSuperShootEffect.Hit();
@@ -96,7 +101,7 @@ namespace StealthShooter {
 
         public void SuperShoot() {
             if (_lastSuperShootEffect != null) {
-                if (_usingKillEffect == KillEffect.NONE) {
+                if (_usingKillEffect == KillEffect.Default) {
                     _lastSuperShootEffect.Shoot(_shootingPoints[shootIndex]);
                     // Queues the shooting point again as the next ammo point so the reload
                     // strategy can use it.
@@ -128,12 +133,12 @@ namespace StealthShooter {
         /// effects do nothing.
         /// </summary>
         public void SuperShootHited(KillEffect killEffect) {
-            if (killEffect != KillEffect.NONE) {
-                SuperShootEffect superShootEffect = SuperShootPool.Instance.GetPoolableElement();
+            if (killEffect != KillEffect.Default) {
+                SuperShootEffect superShootEffect = _superShootPool.Get<SuperShootEffect>(null);
                 Vector3 localOffset = Vector3.zero;
-                superShootEffect.StartCharge(Ambient.Instance.Player.transform, localOffset);
-                superShootEffect.Shoot(Ambient.Instance.Player.transform);
-                SuperShootDetector.Instance.ShootSuper(killEffect);
+                superShootEffect.StartCharge(GameManager.Instance.MainCharacter.transform, localOffset);
+                superShootEffect.Shoot(GameManager.Instance.MainCharacter.transform);
+                GameManager.Instance.MainCharacter.SuperShoot.ShootSuper(killEffect);
                 superShootEffect.Hit();
             }
         }

@@ -6,6 +6,7 @@ namespace StealthShooter
     public class BoxRandomPoint : MonoBehaviour
     {
         [SerializeField] private Vector3 _size;
+        public bool useGround;
 
         /// <summary>
         /// Uniform point in an axis-aligned box of _size centred on this transform; rotation and
@@ -20,6 +21,27 @@ namespace StealthShooter
                 var zPos = UnityEngine.Random.Range(transform.position.z - _size.z * 0.5f, transform.position.z + _size.z * 0.5f);
                 return new Vector3(xPos, yPos, zPos);
             }
+        }
+
+        public bool TryGetRandomPoint(out Vector3 point)
+        {
+            point = RandomPoint;
+            if (!useGround)
+                return true;
+
+            Vector3 origin = new Vector3(point.x, transform.position.y + _size.y * 0.5f, point.z);
+            if (!Physics.Raycast(origin, Vector3.down, out RaycastHit hit))
+                return false;
+
+            point = hit.point;
+            return true;
+        }
+
+        public void SetActiveCollider(bool isActive)
+        {
+            Collider boxCollider = GetComponent<Collider>();
+            if (boxCollider != null)
+                boxCollider.enabled = isActive;
         }
 
         private void OnDrawGizmos()

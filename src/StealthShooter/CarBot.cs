@@ -42,6 +42,8 @@ namespace StealthShooter
         private ParticleSystem _fire;
         [SerializeField] 
         private ParticleSystem _explosion;
+        [SerializeField] 
+        private GameObject _brokenCar;
 
         [SerializeField] 
         protected ParticleSystem _electroBodyParticle;
@@ -88,12 +90,16 @@ namespace StealthShooter
         public bool IsLive { get; private set; } = true;
         public Rigidbody Rigidbody => _rigidbody;
         public CarFollowData CarFollowData => _carFollowData;
+        public bool RightMoving => transform.forward.z < 0;
+        public EnemyInCar enemy => Array.Find(_enemiesInCar, e => e.IsDriver) ?? _enemiesInCar[0];
 
         public void Init(float torqueMultiplayer, float maxTorque, float maxVelocity)
         {
             _torqueMultiplayer = torqueMultiplayer;
             _maxTorque = maxTorque;
             _maxVelocity = maxVelocity;
+            foreach (var enemyInCar in _enemiesInCar)
+                enemyInCar.OnKilled += (isKilledByPlayer, deadEnemy) => Kill(isKilledByPlayer, deadEnemy);
         }
 
         #region MonoBehaviour
@@ -110,11 +116,11 @@ namespace StealthShooter
             // A dead car ignores triggers, so it cannot be re-alerted while it is being destroyed.
             if (!IsLive) return;
             
-            if (other.gameObject.layer == Layers.GetPlayerLayer())
+            if (other.gameObject.layer == LayerMask.NameToLayer("Player"))
             {
                 IsFollowPlayer = true;
                 // Once alerted, the car follows the player transform with no completion action.
-                _carFollowData.SetNewTarget(Player.Get.transform, Core.CarCompleteDestinationType.None);
+                _carFollowData.SetTransform(GameManager.Instance.MainCharacter.transform);
                 _alertParticle.Play();
             }
         }
@@ -188,12 +194,12 @@ namespace StealthShooter
                         // if Player moving to enemy - enemy should fairy
                         // else - player destructing
                         Vector3 dirToMovementTarget = (movementTarget - transform.position).normalized;
-                        Vector3 dirPlayerToEnemy = (transform.position - Player.Get.transform.position).normalized;
+                        Vector3 dirPlayerToEnemy = (transform.position - GameManager.Instance.MainCharacter.transform.position).normalized;
 
                         // Player speed is measured as the distance between the player root and its
                         // third child, so the player needs at least three children.
-                        float playerMoveSpeed = (Player.Get.transform.position -
-                                                 Player.Get.transform.GetChild(2).transform.position).magnitude;
+                        float playerMoveSpeed = (GameManager.Instance.MainCharacter.transform.position -
+                                                 GameManager.Instance.MainCharacter.transform.GetChild(2).transform.position).magnitude;
                         // Moving faster than 0.07 while the enemy lies ahead along the car's
                         // heading (dot product at least 0.2) counts as a hit on the player. The
                         // car then damages the player and dies.
@@ -211,11 +217,11 @@ namespace StealthShooter
                                 _alertParticle.transform.DOScale(3f, 0.2f);
                             });
                             
-                            Wait.Time(0.5f, () => { _alertParticle.Play(true); });
+                            DOVirtual.DelayedCall(0.5f, () => { _alertParticle.Play(true); });
                             
                             Instantiate(_explosion, transform.position, Quaternion.identity);
                             Debug.Log("- 1");
-                            Player.Get.Damage();
+                            GameManager.Instance.MainCharacter.Damage();
                             // Kill destroys this object, so the return skips the timed reset that
                             // follows.
                             Kill();
@@ -224,7 +230,7 @@ namespace StealthShooter
                         else
                         {
                             // sound
-                            SoundManager.Get.Play(SoundKeys.Effects.WaspyAppears);
+                            Core.AudioManager.Instance.PlaySound(Core.SoundGameplay.SpawnCar);
                         }
                         
                         // After _timeToRam seconds the ram state resets and the visuals return to
@@ -261,7 +267,7 @@ namespace StealthShooter
                             _alertParticle.transform.DOScale(3f, 0.2f);
                         });
                         
-                        Wait.Time(0.5f, () => { _alertParticle.Play(true); });
+                        DOVirtual.DelayedCall(0.5f, () => { _alertParticle.Play(true); });
                     }
                 }
                 else
@@ -293,7 +299,7 @@ namespace StealthShooter
             if (Vector3.Distance(_centerMass.position, target) < _distanceToReachPoint)
             {
                 OnCompleteDestination?.Invoke();
-                _carFollowData.SetNewTarget(Player.Get.transform, Core.CarCompleteDestinationType.None);
+                _carFollowData.SetTransform(GameManager.Instance.MainCharacter.transform);
             }
         }
 
@@ -365,8 +371,6 @@ namespace StealthShooter
             // Death statistics are recorded only for kills not made by the player. The enemy
             // argument is passed on as given, which may be null.
             if (isKilledByPlayer) return;
-            Level.Get.AddDeadEnemy(enemy);
-            Stat.Get.AddEnemyInDeadNonRevenge();
         }
         
         private void DestructWithEffect(Core.CarDestructionType carDestructionType, bool isPlaySound = true)
@@ -374,7 +378,7 @@ namespace StealthShooter
             void InstantiateBrokenCar()
             {
                 GameObject brokenCar =
-                    Instantiate(BrokenCarDatabase.Get.GetCarData(), transform.position, transform.rotation);
+                    Instantiate(_brokenCar, transform.position, transform.rotation);
                 // Pitch and roll are random within ±10 degrees, while yaw keeps the car's heading
                 // so the wreck faces the same way.
                 Vector3 newRandomAngle = new Vector3(Random.Range(_randomAngleAfterDeath, -_randomAngleAfterDeath),
@@ -405,7 +409,7 @@ namespace StealthShooter
             _brokenSmoke.transform.localEulerAngles = new Vector3(0, 90, 0);
 
             if (isPlaySound) 
-                SoundManager.Get.Play(SoundKeys.Effects.Explosion);
+                Core.AudioManager.Instance.PlaySound(Core.SoundEnemyCarDestruction.Explosion);
             
             Destroy(_brokenSmoke.gameObject, 10);
             Destroy(gameObject);
@@ -413,17 +417,17 @@ namespace StealthShooter
 
         public void SetNewTarget(Vector3 target, Core.CarCompleteDestinationType carCompleteDestinationType)
         {
-            _carFollowData.SetNewTarget(target, carCompleteDestinationType);
+            _carFollowData.SetPosition(target);
         }
         
         public void SetNewTarget(Transform target, Core.CarCompleteDestinationType carCompleteDestinationType)
         {
-            _carFollowData.SetNewTarget(target, carCompleteDestinationType);
+            _carFollowData.SetTransform(target);
         }
         
         public void SetNewTarget(Transform target, Vector3 offset, Core.CarCompleteDestinationType carCompleteDestinationType)
         {
-            _carFollowData.SetNewTarget(target, offset, carCompleteDestinationType);
+            _carFollowData.SetDynamicPoint(target, offset);
         }
         
         public void KillWithEffect(Core.KillEffect killEffect)
@@ -436,7 +440,7 @@ namespace StealthShooter
             
             switch (killEffect)
             {
-                case Core.KillEffect.Destruct:
+                case Core.KillEffect.Default:
                 {
                     // Explosion destroys the object right away, so the jump and rotation tweens
                     // set above lose their target.
@@ -455,7 +459,7 @@ namespace StealthShooter
                     DOVirtual.Float(0, 3, 1, f => _electroBodyParticle.transform.localScale = new Vector3(f, f, f))
                         .OnComplete(() =>
                         {
-                            Wait.Time(3f, () =>
+                            DOVirtual.DelayedCall(3f, () =>
                             {
                                 // PauseAll halts every DOTween tween in the game, not only the
                                 // ones on this car.

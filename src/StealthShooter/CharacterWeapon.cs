@@ -2,10 +2,10 @@ using Core;
 using Core.Systems;
 using DG.Tweening;
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using static BattleController;
 
 namespace StealthShooter
 {
@@ -15,6 +15,11 @@ namespace StealthShooter
     /// </summary>
     public class CharacterWeapon : MonoBehaviour
     {
+        protected const string ZOOM_LEVEL_1 = "ZoomLevel1";
+        protected const string ZOOM_LEVEL_2 = "ZoomLevel2";
+        protected const string ZOOM_LEVEL_3 = "ZoomLevel3";
+
+        [SerializeField] private WeaponType _weaponType;
         [SerializeField] protected Ammo _weaponAmmoPrefab;
         [SerializeField] protected float _delayBetweenShoot = 0.8f;
         [SerializeField] protected Transform _parent;
@@ -46,7 +51,19 @@ namespace StealthShooter
 
         protected Pool _poolAmmo;
 
-        protected AimController _aimController => Systems.SystemProvider.GetSystem<AimController>();
+        [SerializeField] protected List<Transform> _ammoPoint = new List<Transform>();
+        [SerializeField] protected Transform _shooting;
+        protected int shootIndex;
+        protected IReload.StrategyClassic _strategyReload;
+
+        [HideInInspector] public Transform shellPosition;
+        [HideInInspector] public Transform[] shootPositions;
+
+        public WeaponType WeaponType => _weaponType;
+        protected Transform[] _shootingPoints => shootPositions;
+        protected int AmmoCount => _ammoPoint.Count;
+
+        protected AimController _aimController => GameManager.Instance.MainCharacter.AimController;
 
         private void OnDrawGizmos()
         {
@@ -59,8 +76,17 @@ namespace StealthShooter
             _isSetedIdlePose = false;
 
 
-            _camera = UIController.MainCamera;
+            _camera = GameManager.Instance.MainCharacter.Camera;
+            _poolAmmo ??= Pool.Create(_weaponAmmoPrefab.gameObject, 4, name + "Ammo");
         }
+
+        public void SetUp()
+        {
+            Init();
+            Reload();
+        }
+
+        protected Ammo OnReload() => _poolAmmo.Get<Ammo>(a => a.ResetAmmo());
 
         protected void Update()
         {
@@ -93,7 +119,7 @@ namespace StealthShooter
 
                     // The 0.05 second smoothing time makes the spine catch up within a few frames
                     // and avoids a snap on each touch move.
-                    var prepareRotation = QuaternionUtil.SmoothDamp(_spine.rotation, Quaternion.Euler(eulerRotation), ref _rotationVelocity, 0.05f);
+                    var prepareRotation = _spine.rotation.SmoothDampQuaternion(Quaternion.Euler(eulerRotation), ref _rotationVelocity, 0.05f);
 
                     _spine.rotation = prepareRotation;
 
@@ -136,6 +162,8 @@ namespace StealthShooter
                 return;
             }
 
+            if (_isPointerDown == false)
+                PrepareShoot();
             _isPointerDown = true;
             // Clearing the flag makes the next Update reset the spine to idle before aiming takes
             // over.
@@ -145,7 +173,7 @@ namespace StealthShooter
             _isAiming = true;
         }
 
-        private void OnTouchReleased(Core.TouchData touchData)
+        public void OnTouchReleased(Core.TouchData touchData)
         {
             if (_isPointerDown == false)
                 return;
@@ -264,7 +292,7 @@ namespace StealthShooter
 
         public virtual void ShootAnimation()
         {
-
+            Reload();
         }
 
         public virtual void ResetWeapon()

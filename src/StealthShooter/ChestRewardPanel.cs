@@ -1,3 +1,4 @@
+using Core;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -20,10 +21,10 @@ namespace StealthShooter
             // XP shows only when the lowest XP amount is positive, and the label shows that
             // minimum, not a rolled value.
             _xpRewardParent.SetActive(data.XpPlayerCount.Min > 0);
-            _skinRewardParent.SetActive(data.GiftReward != GiftReward.Xp);
+            _skinRewardParent.SetActive(data.ChestRewardType != RewardedGiftType.Xp);
             if (_xpRewardParent.activeSelf)
             {
-                _xpIcon.sprite = GameController.Instance.UiController.XpSprite;
+                _xpIcon.sprite = data.SpriteXp;
                 _xpCountText.text = data.XpPlayerCount.Min.ToString(); 
             }
 
@@ -33,7 +34,7 @@ namespace StealthShooter
             }
             
             // A panel showing a skin gets a 1.5 size instead of 1.
-            GetComponent<RectTransform>().sizeDelta = _skinRewardParent.activeSelf ? new Vector2(1.5f, 1.5f) : new Vector2(1, 1);
+            GetComponent<RectTransform>().localScale = _skinRewardParent.activeSelf ? new Vector3(1.5f, 1.5f, 1f) : Vector3.one;
         }
     }
 }

@@ -16,27 +16,25 @@ namespace StealthShooter
         [SerializeField] private Transform _centerPlayOpenParticle;
         [SerializeField] private ChestRewardPanel _chestRewardPanel;
         [SerializeField] private Animator _animator;
-        private AnimatorController _animatorController;
         public Action OnOpened;
 
         private bool _isOpened;
 
         public void Init()
         {
-            _animatorController = new AnimatorController(_animator);
             _openButton.onClick.AddListener(() =>
             {
                 // Blocks repeat clicks that arrive before the button's interactable flag takes
                 // effect.
                 if (_isOpened) return;
-                Open(ScreenController.Instance.Tempe_Component.waveCompleteScreen.ChestsPage.GetReward());
+                Open(GameManager.Instance.ChestsPage.GetReward());
             });
         }
 
         public void Show()
         {
             _openButton.interactable = true;
-            _animatorController.Play("Idle");
+            _animator.Play("Idle");
             
         }
 
@@ -45,15 +43,16 @@ namespace StealthShooter
         {
             _openButton.interactable = false;
             _isOpened = true;
+            data.ClaimReward(ChangeCondition.chest);
 
             // The particle is moved to the chest's centre while it plays and reparented back at
             // the end. OnOpened fires 0.8 s after opening, and the sequence ends 0.8 s later.
             DOTween.Sequence()
                 .AppendCallback(() => _openParticle.transform.SetParent(_centerPlayOpenParticle))
                 .AppendCallback(() => _chestRewardPanel.Set(data))
-                .AppendCallback(() => _animatorController.Play("OpenBox"))
+                .AppendCallback(() => _animator.Play("OpenBox"))
                 .AppendCallback(() => _openParticle.Play(true))
-                .AppendCallback(() => AudioManager.Instance.Chest())
+                .AppendCallback(() => AudioManager.Instance.PlaySound(SoundGameplay.Chest))
                 .AppendInterval(0.8f)
                 .AppendCallback(() => OnOpened?.Invoke())
                 .AppendInterval(0.8f)

@@ -1,6 +1,7 @@
 using DG.Tweening;
 using System;
 using System.Collections.Generic;
+using Core;
 using Core.UI;
 using UnityEngine;
 using UnityEngine.UI;
@@ -38,6 +39,8 @@ namespace StealthShooter
         private bool _isInited;
         private int _rewardState;
 
+        public Action OnContinue;
+
         public void Init()
         {
             // Guards the listeners and UiFaders from being added twice when Init is called again.
@@ -54,12 +57,12 @@ namespace StealthShooter
                     element.OnOpened = OpenedChest;
                 });
 
-                _rewardedButton.onRewarded += () =>
+                _rewardedButton.OnRewarded.AddListener(() =>
                 {
                     _rewardState++;
 
                     _delayNotThanksTween.Kill();
-                };
+                });
 
                 _noThanksButton.onClick.AddListener(() =>
                 {
@@ -68,6 +71,11 @@ namespace StealthShooter
                     _delayNotThanksTween.Kill();
                 });
 
+                _continueButton.onClick.AddListener(() =>
+                {
+                    gameObject.SetActive(false);
+                    OnContinue?.Invoke();
+                });
 
                 _isInited = true;
             }
@@ -84,11 +92,14 @@ namespace StealthShooter
             for (var i = 0; i < _chestUiElements.Length; i++)
             {
                 _chestUiElements[i].ResetChest();
+                _chestUiElements[i].Show();
             }
 
             // Depends on _rewardState when enabling; OnDisable zeroes it, so this normally takes
             // case 0.
             _bestReward = GetBestReward();
+            _bestRewardPanel.gameObject.SetActive(true);
+            _bestRewardPanel.Set(_bestReward);
             
             DOTween.Sequence()
                 .AppendInterval(0.2f)
@@ -146,20 +157,11 @@ namespace StealthShooter
                     // Case 0 never gives an XP-only best reward; it is swapped for the
                     // alternative.
                     var reward = _bestReward;
-                    if (reward.GiftReward == GiftReward.Xp)
+                    if (reward.ChestRewardType == RewardedGiftType.Xp)
                     {
                         reward = _alternativeBestReward;
                     }
-                    // When a key is already held, it is rerolled from the pool and the old entry
-                    // is removed so it cannot come up again.
-                    if (_lootKeys?.LootKeyData?.key != null)
-                    {
-                        var reward_ = _lootKeys.LootKeyData;
-                        _lootKeys.LootKeyData = _tempRewards.RandomItem();
-                        _tempRewards.Remove(reward_);
-                    }
-
-                    ProfileController.Player.UnlockLootKey(_tempRewards.RandomPercent(_lootKeys.LootKeyData?.weight));
+                    GameManager.Instance.LootKeysManager.AddKey();
 
                     return reward;
                 }
@@ -169,18 +171,10 @@ namespace StealthShooter
                     var data = _bestReward;
                     // Here _rewardState is 1, so the XP cap is Max × 2, and the loop unlocks two
                     // keys.
-                    data.XpPlayerCount.SetRandom(data.XpPlayerCount.Max * (_rewardState + 1).Clamp(max: 2));
+                    data.XpPlayerCount.SetRandom(data.XpPlayerCount.Max * Mathf.Min(_rewardState + 1, 2));
                     for (var i = 0; i < Mathf.Min((_rewardState + 1), 2); i++)
                     {
-                        if (_lootKeys?.LootKeyData?.key != null)
-                        {
-                            var reward_ = _lootKeys.LootKeyData;
-                            _lootKeys.LootKeyData = _tempRewards.RandomItem();
-                            _tempRewards.Remove(reward_);
-                        }
-
-                        ProfileController.Player.UnlockLootKey(_tempRewards.RandomPercent(_lootKeys
-                            .LootKeyData?.weight));
+                        GameManager.Instance.LootKeysManager.AddKey();
                     }
 
                     return data;
@@ -188,20 +182,13 @@ namespace StealthShooter
 
                 case 2:
                 {
-                    var data = _rewards.RandomWeightedItem();
+                    var data = _rewards.GetRandom();
                     // The cap is Max × 2 and the loop runs twice. Because the data comes straight
                     // from _rewards, SetRandom changes the shared entry.
-                    data.XpPlayerCount.SetRandom(data.XpPlayerCount.Max * _rewardState.Clamp(max: 2));
+                    data.XpPlayerCount.SetRandom(data.XpPlayerCount.Max * Mathf.Min(_rewardState, 2));
                     for (var i = 0; i < Mathf.Min((_rewardState + 1), 2); i++)
                     {
-                        if (_lootKeys?.LootKeyData?.key != null)
-                        {
-                            var reward_ = _lootKeys.LootKeyData;
-                            _lootKeys.LootKeyData = _tempRewards.RandomItem();
-                            _tempRewards.Remove(reward_);
-                        }
-                        ProfileController.Player.UnlockLootKey(_tempRewards.RandomPercent(_lootKeys
-                            .LootKeyData?.weight));
+                        GameManager.Instance.LootKeysManager.AddKey();
                     }
 
                     return data;
@@ -218,14 +205,14 @@ namespace StealthShooter
             {
                 case 0:
                 {
-                    return Array.Find(_rewards, x => x.GiftReward == GiftReward.Xp);
+                    return Array.Find(_rewards, x => x.ChestRewardType == RewardedGiftType.Xp);
                 }
 
                 case 1:
                 {
                     // The search runs over the current pool, so rewards already removed as keys
                     // are skipped.
-                    var reward = _tempRewards.Find(x => x.GiftReward != GiftReward.Xp);
+                    var reward = _tempRewards.Find(x => x.ChestRewardType != RewardedGiftType.Xp);
                     if (reward == null)
                     {
                         return _alternativeBestReward;
@@ -236,7 +223,7 @@ namespace StealthShooter
 
                 case 2:
                 {
-                    return _rewards.RandomWeightedItem();
+                    return _rewards.GetRandom();
                 }
 
                 default:

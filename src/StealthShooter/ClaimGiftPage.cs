@@ -20,25 +20,35 @@ namespace StealthShooter
         [SerializeField] private RewardedBlock _rewardedBlock;
         [SerializeField] private Transform _parentClaimButton;
         [SerializeField] private Button _claimButton;
-        [SerializeField] private SkinSelector<KillEffect> _skinWeaponSelector;
-        [SerializeField] private SkinSelector<HandType> _skinHandSelector;
+        [SerializeField] private GameObject _skinWeaponSelector;
+        [SerializeField] private GameObject _skinHandSelector;
         [SerializeField] private GiftXpBox _xpBox;
         
         private GiftData _oppeningGiftData;
+        private ApproveBehaviour _approved;
         
         public Action OnClaim;
 
         private void Start()
         {
             _claimButton.onClick.AddListener(ClaimReward);
+            _rewardedBlock.Init(AdRewardType.xp_gift, () =>
+            {
+                if (_approved is XpGift xpGift)
+                {
+                    GameManager.Instance.RankController.AddXP(xpGift.Xp);
+                }
+                Close();
+            }, Close);
         }
 
         public void Activate(GiftData giftData)
         {
+            gameObject.SetActive(true);
             _oppeningGiftData = giftData;
             _rotatiorAnimation.DORestart();
 
-            _giftNameText.text = _oppeningGiftData.GetGiftTitle();
+            _giftNameText.text = _oppeningGiftData.NameInUI;
 
             // The lower group starts hidden while the gift visual is showing and fully visible
             // once the visual is hidden.
@@ -46,6 +56,7 @@ namespace StealthShooter
             _parentClaimButton.gameObject.SetActive(false);
 
             ApproveBehaviour gift = giftData.Approve();
+            _approved = gift;
             // A select-skin gift is not given here; the reward is recorded only in ClaimReward
             // from the selector's current pick.
             if (gift is SelectSkinGift)
@@ -76,6 +87,7 @@ namespace StealthShooter
                 {
                     _giftVisualParent.gameObject.SetActive(false);
                     _xpBox.Activate(xpGift);
+                    _rewardedBlock.OpenReward();
                 }
             }
         }
@@ -85,23 +97,23 @@ namespace StealthShooter
             _giftVisualParent.gameObject.SetActive(true);
             _parentClaimButton.gameObject.SetActive(false);
             
-            // Any claim that does not come from the weapon selector is recorded from the hand
-            // selector, so one of the two must be active when the claim button is pressed.
-            if (_skinWeaponSelector.gameObject.activeSelf)
-            {
-                _oppeningGiftData.rewardObtained = _skinWeaponSelector.SelectedObject.Index;
-                _skinWeaponSelector.Save();
-            }
-            else
-            {
-                _oppeningGiftData.rewardObtained = _skinHandSelector.SelectedObject.Index;
-                _skinHandSelector.Save();
-            }
+            _approved.Give(null);
 
-            // Listeners run before the reward opens, so they can read rewardObtained, which is
-            // already set at this point.
-            OnClaim?.Invoke();
+            InvokeClaim();
             _rewardedBlock.OpenReward();
+        }
+
+        private void Close()
+        {
+            gameObject.SetActive(false);
+            InvokeClaim();
+        }
+
+        private void InvokeClaim()
+        {
+            Action onClaim = OnClaim;
+            OnClaim = null;
+            onClaim?.Invoke();
         }
     }
 }

@@ -22,24 +22,8 @@ namespace StealthShooter
         {
             _data = data;
             _index = index;
-            _dayText.text = SharedStrings.Day + _index;
-            // Only coin, skin and emotion rewards get text; any other data type leaves the reward
-            // text as it was.
-            if (data is CoinDailyRewardData)
-            {
-                CoinDailyRewardData coinData = data as CoinDailyRewardData;
-                _rewardText.text = coinData.Amount.ToString();
-            }
-            else if (data is SkinDailyRewardData)
-            {
-                SkinDailyRewardData skinData = data as SkinDailyRewardData;
-                _rewardText.text = skinData.Item.ToString();
-            }
-            else if (data is EmotionDailyRewardData)
-            {
-                EmotionDailyRewardData emotionDailyRewardData = data as EmotionDailyRewardData;
-                _rewardText.text = emotionDailyRewardData.EmotionName;
-            }
+            _dayText.text = "Day " + _index;
+            _rewardText.text = data.RewardType == DailyRewardType.Xp ? data.XpCount.ToString() : data.RewardText;
         }
 
         public void SetClaimed(bool isClaimed)

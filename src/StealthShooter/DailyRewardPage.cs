@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Core;
-using Core.Sound;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -24,13 +23,13 @@ namespace StealthShooter
             {
                 if (_rewardsParent.GetChild(i).TryGetComponent(out DailyRewardElement reward))
                 {
-                    reward.Init(StorageManager.Instance.DailyRewardStorage.Data.DailyRewards[i], i + 1);
+                    reward.Init(GameManager.Instance.DailyRewardManager.DailyRewards[i], i + 1);
                     _dailyRewardElements.Add(reward);
                 }
             }
 
             _claimButton.onClick.AddListener(()=>ClaimReward());
-            _rewardButton.OnGetReward += ClaimReward;
+            _rewardButton.OnRewarded.AddListener(() => ClaimReward(2));
             // The return button also claims, so closing the page still counts as taking today's
             // reward at a multiplier of 1.
             _returnButton.onClick.AddListener(() => ClaimReward());
@@ -44,7 +43,7 @@ namespace StealthShooter
             for (int i = 0; i < _dailyRewardElements.Count; ++i)
             {
                 _dailyRewardElements[i].SetClaimed(false);
-                if (StorageManager.Instance.DailyRewardStorage.ClaimedIndex >= i)
+                if (GameManager.Instance.DailyRewardManager.ClaimedIndex >= i)
                 {
                     _dailyRewardElements[i].SetClaimed(true);
                     counter++;
@@ -54,7 +53,6 @@ namespace StealthShooter
             // counter points at the first unclaimed day, so at least one element must remain after
             // the claimed ones.
             _dailyRewardElements[counter].SetCanClaim(true);
-            _rewardButton.SetAdditionalInfo(_dailyRewardElements[counter].GetComponent<DailyRewardElement>());
         }
 
         /// <summary>
@@ -63,8 +61,8 @@ namespace StealthShooter
         /// </summary>
         private void ClaimReward(float multiplier = 1)
         {
-            StorageManager.Instance.DailyRewardStorage.DailyRewardClaimed(multiplier);
-            SoundManager.Instance.Play(SoundNames.GiftOpen);
+            GameManager.Instance.DailyRewardManager.DailyRewardClaimed(multiplier);
+            AudioManager.Instance.PlaySound(SoundGameplay.GiftOpen);
             gameObject.SetActive(false);
         }
     }

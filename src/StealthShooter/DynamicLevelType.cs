@@ -12,15 +12,15 @@ namespace StealthShooter
         public Core.LevelType LevelType { get; private set; }
         public LevelBase LevelBase { get; private set; }
         public bool IsBonusLevel => LevelBase != null;
-        public bool IsLevelWithCar => LevelBase != null && LevelBase.LevelPreset.MovementTrafficType != Core.MovementTrafficType.None;
+        public bool IsLevelWithCar => LevelBase is LevelWithCar;
         /// <summary>
         /// Any level without a LevelBase is treated as the Classic theme.
         /// </summary>
-        public Core.LevelThemeType Theme => LevelBase ? LevelBase.LevelThemeType : Core.LevelThemeType.Classic;
+        public Core.LevelThemeType Theme => LevelBase ? LevelBase.Theme : Core.LevelThemeType.Classic;
 
         public DynamicLevelType(LevelBase levelBase)
         {
-            LevelType = levelBase ? levelBase.TypeLevel : new Core.LevelType();
+            LevelType = levelBase ? levelBase.LevelType : new Core.LevelType();
             LevelBase = levelBase;
         }
 

@@ -4,7 +4,6 @@ using System.Linq;
 using Core;
 using DG.Tweening;
 using Sirenix.OdinInspector;
-using Sirenix.Utilities;
 using UnityEngine;
 using UnityEngine.AI;
 using UnityEngine.Serialization;
@@ -48,18 +47,19 @@ namespace StealthShooter
         protected LevelPreset _levelPreset;
         
         [HideInInspector] public Action<bool, Enemy> OnKilled;
+        public Action Died;
 
         protected List<IEnemyModifier> _enemyModifiers;
         protected AnimatorController _animatorController;
         protected Vector3 _rankOffsetPosition;
 
-        protected Sprite _rankIcon => EnemiesController.Instance.EnemiesRanksData[RankIndex].RankIcon;
+        protected Sprite _rankIcon => EnemyRankData.RankIcon;
 
         public NavMeshAgent Agent => _agent;
         public Vector3 FollowPosition => _agent.destination;
         public EnemyType EnemyType => _enemyType;
         public EnemyBase EnemyBase => _enemyBase;
-        protected FieldOfView _fieldOfView => EnemiesController.Instance.FieldOfView;
+        protected FieldOfView _fieldOfView => _enemyBase.FieldOfView;
 
         public bool IsLive { get; protected set; }
         public bool IsAlert { get; private set; }
@@ -69,6 +69,7 @@ namespace StealthShooter
         public int RankIndex => _rankIndex;
         protected List<Ammo> _hittedAmmos;
         public EnemyRankData EnemyRankData { get; private set; }
+        public float Speed => _agent.speed;
 
         protected bool _isInited;
 
@@ -80,10 +81,14 @@ namespace StealthShooter
         public virtual void Init() {
             if (_isInited) return;
             _isInited = true;
-            _levelPreset = PlayerDataController.instance.LevelPreset;
-            EnemyRankData = EnemiesController.Instance.EnemiesRanksData[RankIndex];
-            _enemyModifiers = _enemyModifierController.EnemyModiffiresData.Select(em => em.Create()).ToList();
+            _levelPreset = GetComponentInParent<LevelPreset>();
+            EnemyRankData = GameManager.Instance.RankController.GetEnemyRankData(RankIndex);
+            _enemyModifiers = _enemyModifierController.GetIEnemyModifiers();
             _animatorController = _agent.GetComponent<AnimatorController>();
+            _enemyModifiers.ForEach(m => m.Init(this, _animatorController));
+            if (IsUseModifires) ResetMovementModifiers();
+            _enemyBase.SelectVisual(_enemyType);
+            if (GameManager.Instance.TestEnemies != TestEnemies.Nan) _enemyBase.TestEnemyChanger.SetTest(GameManager.Instance.TestEnemies, this);
             _agent.speed = _walkSpeed;
             // Ragdoll bodies begin kinematic so they follow the animator until AddForce releases
             // them.
@@ -141,17 +146,17 @@ namespace StealthShooter
                 return;
             }
          
-            _isNearAlertButton = EnemiesController.Instance.IsInRange(EnemiesController.Instance.EnemiesRanksData[_rankIndex].DistanceForPressingButton, transform.position, _followPoint.Value);
+            _isNearAlertButton = Vector3.Distance(transform.position, _followPoint.Value) <= EnemyRankData.DistanceForPressingButton;
             if (!_isNearAlertButton) return;
          
             // The alert progress is scaled to a tenth. For example, 60% elapsed gives a fill of
             // 0.06.
             float fillAmount = _alertSequence.ElapsedPercentage() * 0.1f;
             
-            IngameManagerPanel.Instance.EnemyAlertAnimation.BeginImageAnimation(fillAmount, (_alertSequence.Duration() - _alertSequence.Elapsed()));
+            GameManager.Instance.GameplayPage.EnemyAlertAnimation.BeginImageAnimation(fillAmount, (_alertSequence.Duration() - _alertSequence.Elapsed()));
             _delayForPushinhAlertButton = DOVirtual.DelayedCall(_alertSequence.Duration() - _alertSequence.Elapsed(), () => {
-                IngameManagerPanel.Instance.EnemyAlertAnimation.gameObject.SetActive(false);
-                StealthMainController.instance.DelayAimTowardTarget();
+                GameManager.Instance.GameplayPage.EnemyAlertAnimation.gameObject.SetActive(false);
+                GameManager.Instance.DelayAimTowardTarget();
                 CompleteMovement();
             });
         }
@@ -162,10 +167,10 @@ namespace StealthShooter
             
             // Eases the root a quarter of the way toward the hips each frame, so it trails the
             // tracked ragdoll smoothly instead of snapping to it.
-            transform.position = Vector3.Lerp(transform.position, AimController.Instance.RagdollController.CharacterHips.transform.position, 0.25f);
+            transform.position = Vector3.Lerp(transform.position, RagdollController.CharacterHips.transform.position, 0.25f);
             // The alert icon sits 20 screen pixels above the enemy's projected position.
-            _rankOffsetPosition = Camera.main.WorldToScreenPoint(transform.position).ToVector3(1) + new Vector3(0, 20f, 0);
-            IngameManagerPanel.Instance.EnemyAlertAnimation.transform.position = _rankOffsetPosition;
+            _rankOffsetPosition = Camera.main.WorldToScreenPoint(transform.position) + new Vector3(0, 20f, 0);
+            if (IsAlert) GameManager.Instance.GameplayPage.EnemyAlertAnimation.transform.position = _rankOffsetPosition;
         }
 
         private void DetectVisibleTargets()
@@ -216,13 +221,14 @@ namespace StealthShooter
         /// </summary>
         private void CompleteMovement() {
             StopMovement();
-            PlayerDataController.instance.TotalControllAI += 100f;
-            PlayerDataController.instance.CurrentControllAI -= 100f;
+            GameManager.Instance.MainCharacter.TotalControllAI += 100f;
+            GameManager.Instance.MainCharacter.CurrentControllAI -= 100f;
             _fieldOfView.DisableChecker(this);
             if (IsUseModifires)
             {   
                 ResetMovementModifiers();
             }
+            if (_levelPreset != null && _levelPreset.AlertButton != null) _levelPreset.AlertButton.StartAlert();
             _onCompleteMovement?.Invoke(this);
         }
 
@@ -230,7 +236,7 @@ namespace StealthShooter
         {
             foreach (IEnemyModifier enemyModifier in this._enemyModifiers) 
             {
-                enemyModifier.ResetMovement();
+                enemyModifier.StartModifier(true);
             }
         }
         /// <summary>
@@ -264,7 +270,7 @@ namespace StealthShooter
             if (IsUseModifires)
             {
                 foreach (IEnemyModifier enemyModifier in _enemyModifiers) {
-                    enemyModifier.HandleMovement();
+                    enemyModifier.Stop();
                 }
             }
         }
@@ -274,12 +280,29 @@ namespace StealthShooter
             _agent.isStopped = true;
         }
 
+        public void SetAgentDestination(Vector3 point) => _agent.SetDestination(point);
+
+        public void MovementOff() => StopMovement();
+
+        public void MovementOn() => SetEnableAI(true);
+
+        public Vector3 GetAlertPoint(Vector3 seenPosition) => _levelPreset != null && _levelPreset.AlertButton != null ? _levelPreset.AlertButton.MovementTarget.position : seenPosition;
+
+        protected void Alert()
+        {
+            GameManager.Instance.GameplayPage.EnemyAlertAnimation.gameObject.SetActive(false);
+            GameManager.Instance.DelayAimTowardTarget();
+            CompleteMovement();
+        }
+
         public virtual void StartAlert(Vector3 alertObjectPosition, bool isSeeBody, bool isInst = false) {
+            IsAlert = true;
             // Any running alert and pending delayed call are paused before the sequence is
             // replaced, so an old OnComplete cannot fire later.
             _alertSequence?.Pause();
             _delayForPushinhAlertButton?.Pause();
             _alertSequence = DOTween.Sequence();
+            _alertSequence.AppendInterval(_timeWaitForPressButton);
             // Independent update makes the countdown ignore Time.timeScale.
             _alertSequence.SetUpdate(isIndependentUpdate: true);
 
@@ -288,16 +311,17 @@ namespace StealthShooter
             _fieldOfView.EnableChecker(this);
             MoveTo(alertObjectPosition, true);
             _alertSequence.SetId("EnemyAlert");
+            _enemyBase.SetEmotion(EnemyEmotion.Alert);
             // Seeing a body costs 10 of CurrentControllAI. Any other alert costs 25. Either amount
             // is added to TotalControllAI.
             _alertSequence.OnPlay(() => {
                 if (isSeeBody == true) {
-                    PlayerDataController.instance.TotalControllAI += 10f;
-                    PlayerDataController.instance.CurrentControllAI -= 10f;
+                    GameManager.Instance.MainCharacter.TotalControllAI += 10f;
+                    GameManager.Instance.MainCharacter.CurrentControllAI -= 10f;
                 }
                 else  {
-                    PlayerDataController.instance.TotalControllAI += 25;
-                    PlayerDataController.instance.CurrentControllAI -= 25f;
+                    GameManager.Instance.MainCharacter.TotalControllAI += 25;
+                    GameManager.Instance.MainCharacter.CurrentControllAI -= 25f;
                 }
             });
             // Runs one detection pass right away instead of waiting for Update.
@@ -305,14 +329,14 @@ namespace StealthShooter
             
             _alertSequence.OnComplete(() =>
             {
-                IngameManagerPanel.Instance.EnemyAlertAnimation.gameObject.SetActive(false);
-                StealthMainController.instance.DelayAimTowardTarget();
+                GameManager.Instance.GameplayPage.EnemyAlertAnimation.gameObject.SetActive(false);
+                GameManager.Instance.DelayAimTowardTarget();
                 CompleteMovement();
             });
             
-            IngameManagerPanel.Instance.EnemyAlertAnimation.gameObject.SetActive(true);
+            GameManager.Instance.GameplayPage.EnemyAlertAnimation.gameObject.SetActive(true);
             EnemiesController.Instance.AlertAllEnemies(_followPoint.Value);                                                         
-            AudioController.Instance.PlayClipAtPoint("map_marker_alert");
+            AudioManager.Instance.PlayRandomSound<SoundStartAlert>();
         }
 
         public Enemy OnCompleteMovement(Action<Enemy> callback) 
@@ -326,21 +350,22 @@ namespace StealthShooter
         /// AI and starts the death animation.
         /// </summary>
         public virtual void Hit(KillEffect killEffect, GameObject hitRagdoll, Vector3 hitPosition, Vector3 ammoDiraction, Ammo ammo) {
+            if (!IsLive) return;
             if (_hittedAmmos == null) _hittedAmmos = new ();
             _hittedAmmos.Add(ammo);
 
             StartKillEffect(killEffect, hitPosition, ammoDiraction);
             AddForce(ammoDiraction);
             Kill(isKilledByPlayer: true);
+            GameManager.Instance.XpDropper.DropXpFromEnemy(hitPosition, EnemyRankData.DropXpCount);
         }
 
         public virtual void Kill(bool isKilledByPlayer)
         {
             IsLive = false;
+            _enemyModifiers?.ForEach(m => m.Stop());
             SetEnableAI(false);
-            // Clears the aim so the aim screen does not keep targeting a corpse.
-            if(AimScreenController.Instance.AimedEnemy == this) AimScreenController.Instance.AimedEnemy = null;
-            IngameManagerPanel.Instance.EnemyAlertAnimation.gameObject.SetActive(false);
+            GameManager.Instance.GameplayPage.EnemyAlertAnimation.gameObject.SetActive(false);
             
             _animatorController.StopGoingCoverMode();
             _agent.avoidancePriority = 1;
@@ -349,10 +374,10 @@ namespace StealthShooter
 
             // Reparenting the agent keeps the body in the scene under the content root,
             // independent of the enemy's own hierarchy.
-            _agent.transform.SetParent(ContentController.Instance.Parent);
+            _agent.transform.SetParent(transform.parent);
 
             _animatorController.SetTrigger("trigger_death");
-            _animatorController.PlayKillAnimation(StealthMainController.toggleButtonFirstButtons.CurrentButtonEnumObj.ToString(), isKilledByPlayer);
+            _animatorController.PlayKillAnimation(GameManager.Instance.MainCharacter.CharacterWeapon.WeaponType.ToString(), isKilledByPlayer);
         }
 
         /// <summary>
@@ -363,19 +388,19 @@ namespace StealthShooter
             _agent.avoidancePriority = 1;
             _isEnabledAi = false;
             
-            _agent.transform.SetParent(ContentController.Instance.Parent);
+            _agent.transform.SetParent(transform.parent);
             
             _agent.ResetPath();
             _agent.isStopped = true;
             _animatorController.StopGoingCoverMode();
-            GetComponent<AnimatorController>().SetAnimatorEnable(false);
+            _animatorController.SetAnimatorEnable(false);
             
             _agent.ResetPath();
             _agent.isStopped = true;
             _animatorController.StopGoingCoverMode();
 
             foreach (IEnemyModifier modifier in _enemyModifiers) {
-                modifier.Kill(gameObject, hitPosition, KillScreenController.HideMultiplier);
+                modifier.Stop();
             }
             
             if (gameObject.GetComponent<RagdollController>() != null) {
@@ -402,7 +427,7 @@ namespace StealthShooter
             this._rigidbody.isKinematic = true;
             this.IsLive = false;
             SetEnableAI(false);
-            _agent.transform.SetParent(ContentController.Instance.Parent);
+            _agent.transform.SetParent(transform.parent);
             
             OnKilled?.Invoke(false, this);
             EnemiesController.Instance.UnregistreEnemy(this);
@@ -414,7 +439,7 @@ namespace StealthShooter
         /// </summary>
         public void AddForce(Vector3 diraction) {
             _fieldOfView.DisableChecker(this);
-            IngameManagerPanel.Instance.EnemyAlertAnimation.gameObject.SetActive(false);
+            GameManager.Instance.GameplayPage.EnemyAlertAnimation.gameObject.SetActive(false);
             _alertSequence?.Pause();
             _isEnabledAi = false;
             _isMovement = false;
@@ -429,14 +454,14 @@ namespace StealthShooter
             {
                 gameObject.GetComponent<RagdollController>().CharacterHips.DetachJoints();
                 RagdollController.SetRigidBodiesKinematic(false);
-                RagdollController.AddForce(diraction.normalized * EnemiesController.Instance.EnemiesRanksData[RankIndex].ForceMultiplier);
+                RagdollController.AddForce(diraction.normalized * EnemyRankData.ForceMultiplier);
             }
         }
 
         public void StartKillEffect(KillEffect killEffect, Vector3 hitPosition, Vector3 ammoDiraction, bool isPlaySound = true) {
             _animatorController.SetAnimatorEnable(false);
             RagdollController.IsNeedControlPosition = false;
-            RagdollController.PlayEffect(_animatorController,(EnemyConfig)_enemyBase, killEffect, hitPosition, ammoDiraction,
+            RagdollController.PlayEffect(_animatorController, _enemyBase, killEffect, hitPosition, ammoDiraction,
                 isPlaySound: isPlaySound);
         }
 
@@ -453,7 +478,7 @@ namespace StealthShooter
             
             if (IsUseModifires)
             {
-                _enemyModifierController.ResetModifiers();
+                _enemyModifiers?.ForEach(m => m.Stop());
             }
 
             _fieldOfView.DisableChecker(this);
@@ -477,6 +502,7 @@ namespace StealthShooter
             _followObject = null;
             // Dropping the callback keeps a previous level's completion handler from running.
             _onCompleteMovement = null;
+            Died?.Invoke();
         }
     }
 }

@@ -76,8 +76,10 @@ namespace StealthShooter
         public Transform HeadPoint => _headPoint;
         public SpriteRenderer Rank => _rank;
         public Enemy Enemy { get; private set; }
-        public EnemyEmotion CurrentEmotion { get; private set; } = EnemyEmotion.Normal;
+        public EnemyEmotion CurrentEmotion { get; private set; } = EnemyEmotion.Default;
         
+        private void Awake() => Enemy = GetComponentInParent<Enemy>();
+
         private void Start()
         {
             // Enemy must be set before Start runs, or this subscription throws.
@@ -217,7 +219,7 @@ namespace StealthShooter
 
             // Indexes the array by the numeric value of EnemyType.Normal, so the entry at that
             // index must be the Normal type's visual data. The array must be at least that long.
-            foreach (var materialChanger in _enemyVisualDatas[(int)EnemyType.Normal].MaterialChangers)
+            foreach (var materialChanger in _enemyVisualDatas[(int)EnemyType.Simple].MaterialChangers)
                 materialChanger.ChangeRenderersMaterial(materialChanger.SimpleMaterial);
             
             SetEmission(_nanoEnemyColor, isInst: true);
@@ -324,7 +326,7 @@ namespace StealthShooter
 
             // Repeating the current emotion does nothing, so the icon pop doesn't replay. Once
             // Angry, the enemy never drops back to Normal here.
-            if (CurrentEmotion == emotion || (CurrentEmotion == EnemyEmotion.Angry && emotion == EnemyEmotion.Normal))
+            if (CurrentEmotion == emotion || (CurrentEmotion == EnemyEmotion.Alert && emotion == EnemyEmotion.Default))
                 return;
             
             if (styleName.Trim() != "")
@@ -334,7 +336,7 @@ namespace StealthShooter
             
             CurrentEmotion = emotion;
             
-            _rank.sprite = emotion == EnemyEmotion.Normal ? _emotion.DefaultSprite :_emotion.DetectedSprite;
+            _rank.sprite = emotion == EnemyEmotion.Default ? _emotion.DefaultSprite :_emotion.DetectedSprite;
             _rank.enabled = true;
             
             // The authored scale is read before zeroing, so the icon grows from nothing back to

@@ -1,4 +1,4 @@
-using StealthShooter.Core;
+using Core;
 using UnityEngine;
 using DG.Tweening;
 using RootMotion.FinalIK;
@@ -29,6 +29,9 @@ namespace StealthShooter
 
         public override void Init()
         {
+            _animatorController = _agent.GetComponent<AnimatorController>();
+            IsLive = true;
+            if (_isUseRandom) _enemySkinRandomizer.Randomize(this);
         }
 
 

@@ -1,4 +1,4 @@
-using StealthShooter.Core;
+using Core;
 using UnityEngine;
 
 namespace StealthShooter
@@ -21,7 +21,12 @@ namespace StealthShooter
         /// </summary>
         public IEnemyModifier GetIEnemyModifire()
         {
-            return EnemyModiffire.GetComponent<IEnemyModifier>();
+            return EnemyModiffire switch
+            {
+                Core.EnemyModiffire.Rotator => EnemyRotator,
+                Core.EnemyModiffire.Movement => EnemyMovement,
+                _ => null
+            };
         }
     }
 }

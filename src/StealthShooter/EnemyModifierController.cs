@@ -20,7 +20,7 @@ namespace StealthShooter
         /// </summary>
         public List<IEnemyModifier> GetIEnemyModifiers()
         {
-            return EnemyModifiers.Select(mod => mod.EnemyModifier).ToList();
+            return EnemyModifiers.Select(mod => mod.GetIEnemyModifire()).Where(m => m != null).ToList();
         }
     }
 }

@@ -4,7 +4,6 @@ using UnityEngine;
 using Sirenix.OdinInspector;
 using Core;
 using DG.Tweening;
-using Siccity.SerializableCallback;
 using System;
 
 namespace StealthShooter

@@ -18,10 +18,10 @@ namespace StealthShooter
                 if (EnemyBase == null)
                 {
                     GetEnemy();
-                    return _enemyBase.GetEnemy();
+                    return _enemyBase.Enemy;
                 }
 
-                return EnemyBase.GetEnemy();
+                return EnemyBase.Enemy;
             }
         }
 

@@ -50,7 +50,7 @@ namespace StealthShooter
             _modifierSequence.Kill(true);
                      
 
-            if (_modifierLoopType == ModifierLoopType.PingPong)
+            if (_modifierLoopType == ModifierLoopType.Yoyo)
             {
                 // The sign of the angle from world right picks the turn direction, so a guard
                 // facing the other way swings the opposite way.

@@ -25,13 +25,6 @@ namespace StealthShooter
             }
 
             Array.ForEach(_additionalObjectsGroups, group => group.Randomize());
-
-            EnemyGrenadeChecker enemyGetGrenadeComponent = GetComponent<EnemyGrenadeChecker>();
-
-            if (enemyGetGrenadeComponent != null)
-            {
-                enemyGetGrenadeComponent.Init(enemy);
-            }
         }
     }
 }

@@ -1,4 +1,4 @@
-using StealthShooter.Core;
+using Core;
 using System;
 using UnityEngine;
 using UnityEngine.Events;
@@ -12,13 +12,13 @@ namespace StealthShooter
         private FillTimer _fillTimer;
 
         /// <summary>
-        /// Skips base.Init. Seeing damage starts the fill timer instead of alerting at once, and
+        /// Seeing damage starts the fill timer instead of alerting at once, and
         /// Alert runs only when the timer completes.
         /// </summary>
         public override void Init()
         {
-            AgressivnesEmodsController.ChangeAgressivnesEmod(EmodTypes.Idle);
-            _seeTrigger.onDamageSee.AddListener(() => StartAlert(Vector3.zero, true, false));
+            base.Init();
+            _enemyBase.SetEmotion(EnemyEmotion.Default);
             _fillTimer.Init(Alert);
         }
 

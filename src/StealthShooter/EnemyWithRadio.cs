@@ -1,4 +1,4 @@
-using StealthShooter.Core;
+using Core;
 using UnityEngine;
 
 namespace StealthShooter
@@ -17,8 +17,7 @@ namespace StealthShooter
         {
             base.Init();
 
-            AgressivnesEmodsController.ChangeAgressivnesEmod(EmodTypes.Idle);
-            _seeTrigger.onDamageSee.AddListener(() => StartAlert(Vector3.zero, true, false));
+            _enemyBase.SetEmotion(EnemyEmotion.Default);
         }
        
         /// <summary>
@@ -30,7 +29,6 @@ namespace StealthShooter
         {
             if(radiofrequency!=_radiofrequency)
             {
-                CancelAlert();
                 base.StartAlert(moveTo, false, false);
             }
             if(radiofrequency==_radiofrequency)
@@ -48,11 +46,11 @@ namespace StealthShooter
         public override void Hit(KillEffect killEffect, GameObject hitRagdoll, Vector3 hitPosition, Vector3 ammoDiraction, Ammo ammo)
         {
             base.Hit(killEffect, hitRagdoll, hitPosition, ammoDiraction, ammo);
-            if (IsAlive)
+            if (IsLive)
             {
                 // The broadcast happens only if the hit did not kill, and it reaches the sender
                 // too because the list holds every enemy.
-                AllEnemyManager.Instance.AllEnemeis.ForEach(x => (x as EnemyWithRadio)?.ReceiveRadioWave(_radiofrequency, hitPosition, this));
+                EnemiesController.Instance.AllEnemeis.ForEach(x => (x as EnemyWithRadio)?.ReceiveRadioWave(_radiofrequency, hitPosition, this));
             }
         }
 
@@ -63,7 +61,7 @@ namespace StealthShooter
             // keep re-broadcasting.
             if(isSeeBody)
             {
-                AllEnemyManager.Instance.AllEnemeis.ForEach(x => (x as EnemyWithRadio)?.ReceiveRadioWave(_radiofrequency, transform.position, this));
+                EnemiesController.Instance.AllEnemeis.ForEach(x => (x as EnemyWithRadio)?.ReceiveRadioWave(_radiofrequency, transform.position, this));
                 _questionParticle.Play();
             }
         }

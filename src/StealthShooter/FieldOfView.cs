@@ -31,14 +31,20 @@ namespace StealthShooter
         [SerializeField] private MeshRenderer _meshRenderer;
 
         [SerializeField, Space] private List<Transform> _visibleTargets = new List<Transform>();
+        [SerializeField] private Color _alertColor;
 
         private Mesh _viewMesh;
+        private List<Enemy> _targetEnemies;
+        private Color? _startColor;
+
+        public Action<Vector3, bool, bool> StartAlert;
 
         public float ViewRadius => _viewRadius;
         public float ViewAngle => _viewAngle;
 
         public List<Transform> VisibleTargets => _visibleTargets;
         public Color CurrentColor => _meshRenderer.material.color;
+        public float RangeVision => _viewRadius;
 
         private void Start()
         {
@@ -50,6 +56,55 @@ namespace StealthShooter
         public void SetColor(Color color, float changeTime) 
         {
             _meshRenderer.material.DOColor(color, changeTime);        
+        }
+
+        public void SetEnableTargetEnemyesList(List<Enemy> enemies)
+        {
+            _targetEnemies = enemies;
+        }
+
+        public bool IsInFieldOfView(Transform eye, Vector3 point)
+        {
+            Vector3 dirToPoint = (point - eye.position).normalized;
+            if (Vector3.Angle(eye.forward, dirToPoint) >= _viewAngle / 2) return false;
+            return !Physics.Raycast(eye.position, dirToPoint, Vector3.Distance(eye.position, point), _obstacleMask);
+        }
+
+        public void UpdateFOV()
+        {
+            FindVisibleTargets();
+            DrawFieldOfView();
+
+            foreach (Transform target in _visibleTargets)
+            {
+                EnemyRagdollComponent ragdollComponent = target.GetComponentInParent<EnemyRagdollComponent>();
+                Enemy owner = ragdollComponent != null ? ragdollComponent.Enemy : null;
+                if (owner != null && _targetEnemies != null && _targetEnemies.Contains(owner)) continue;
+
+                StartAlert?.Invoke(target.position, ragdollComponent != null, false);
+                return;
+            }
+        }
+
+        public void UpdateEnemyFOV(Enemy enemy)
+        {
+            _targetEnemies ??= EnemiesController.Instance.AllEnemeis;
+            StartAlert ??= (point, isSeeBody, isInst) => enemy.StartAlert(enemy.GetAlertPoint(point), isSeeBody, isInst);
+
+            if (enemy.IsAlert) DrawFieldOfView();
+            else UpdateFOV();
+        }
+
+        public void EnableChecker(Enemy enemy)
+        {
+            _startColor ??= CurrentColor;
+            SetColor(_alertColor, 0.3f);
+        }
+
+        public void DisableChecker(Enemy enemy)
+        {
+            _startColor ??= CurrentColor;
+            SetColor(_startColor.Value, 0.3f);
         }
 
         public Vector3 DirFromAngle(float angleInDegrees, bool angleIsGlobal)
@@ -68,6 +123,7 @@ namespace StealthShooter
 
         public void FindVisibleTargets()
         {
+            _visibleTargets.Clear();
             Collider[] targetsInViewRadius = Physics.OverlapSphere(transform.position, _viewRadius, _targetMask);
 
             for (int i = 0; i < targetsInViewRadius.Length; i++)
@@ -228,6 +284,34 @@ namespace StealthShooter
             }
 
             return new EdgeInfo(minPoint, maxPoint);
+        }
+
+        public struct ViewCastInfo
+        {
+            public bool hit;
+            public Vector3 point;
+            public float dst;
+            public float angle;
+
+            public ViewCastInfo(bool hit, Vector3 point, float dst, float angle)
+            {
+                this.hit = hit;
+                this.point = point;
+                this.dst = dst;
+                this.angle = angle;
+            }
+        }
+
+        public struct EdgeInfo
+        {
+            public Vector3 pointA;
+            public Vector3 pointB;
+
+            public EdgeInfo(Vector3 pointA, Vector3 pointB)
+            {
+                this.pointA = pointA;
+                this.pointB = pointB;
+            }
         }
     }
 }

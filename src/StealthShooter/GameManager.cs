@@ -1,6 +1,4 @@
 using DG.Tweening;
-using DG.Tweening.Core;
-using DG.Tweening.Plugins;
 using UnityEngine;
 using System;
 using Core;
@@ -93,6 +91,7 @@ namespace StealthShooter
 		private void Start()
 		{
 			TutorialController.OnTutorialCompleted += () => { XpDropper.gameObject.SetActive(true); };
+			Init();
 		}
 
 		private void SetGameState(GameState gameState)
@@ -119,7 +118,7 @@ namespace StealthShooter
 		{
 			if (isIncrementLevelIndex)
 			{
-				LevelManager.SetLevelIndex(LevelManager.CurrentLevel + 1);
+				LevelManager.SetLevelIndex(CurrentLevelIndex + 1);
 			}
 
 			_gameplayPage.RestartLevelButton.gameObject.SetActive(false);
@@ -130,13 +129,13 @@ namespace StealthShooter
 		{
 			Time.timeScale = 1.0f;
 			SetGameState(GameState.Restarting);
-			MainCharacter.OnRevive();
-			switch (GameState)
+			_losePage.gameObject.SetActive(false);
+			switch (LevelManager.CurrentLevel.LevelType)
 			{
-				case GameState.Escape:
+				default:
 					ReviveEscape();
 					break;
-				case GameState.Chase:
+				case LevelType.Chase:
 					ReviveChase();
 					break;
 				
@@ -169,53 +168,35 @@ namespace StealthShooter
 					continue;
 				}
 
-				enemy.WalkAndShootController.Npc.enabled = false;
-				enemy.WalkAndShootController.enabled = false;
-				enemy.WalkController.Npc.enabled = false;
-				enemy.WalkController.enabled = false;
-				enemy.Animator.SetFloat("moveSpeed", 0);
+				enemy.SetEnableAI(false);
+				enemy.EnemyBase.Animator.SetFloat("moveSpeed", 0);
 				enemy.transform.DORotate(new Vector3(0, -150, 0), 1.0f);
 			}
 
 			// Escape is broadcast only after the enemies are stopped, so listeners see the frozen
 			// scene.
+			MainCharacter.ReviveEscape(MainCharacter.KilledEnemiesOnLevel, MainCharacter.XpForLevel, MainCharacter.SuperShoot.PercentCharging * 100f);
 			SetGameState(GameState.Escape);
 		}
 
 		private void ReviveChase()
 		{
-			// Only objects tagged "Character" are touched. One object may carry both an Enemy and
-			// a Walker, and then both blocks run on it.
+			// Only objects tagged "Character" are touched.
 			GameObject[] characters = GameObject.FindGameObjectsWithTag("Character");
 			foreach (GameObject character in characters)
 			{
 				if (character.TryGetComponent(out Enemy enemy))
 				{
-					enemy.WalkController.Npc.enabled = false;
-					enemy.WalkController.enabled = false;
-					enemy.WalkAndShootController.Npc.enabled = false;
-					enemy.WalkAndShootController.enabled = false;
-					enemy.MainGun.StopShooting();
+					enemy.SetEnableAI(false);
 					enemy.transform.rotation = Quaternion.Euler(0, 160, 0);
 					// This runs once per enemy found, so the page stays hidden if no enemy is
 					// tagged.
 					_gameplayPage.gameObject.SetActive(true);
-					enemy.Animator.SetFloat("moveSpeed", 0);
-				}
-
-				if (character.TryGetComponent(out Walker walker))
-				{
-					walker.WalkController.Npc.enabled = false;
-					walker.WalkController.enabled = false;
-					walker.MainGun.StopShooting();
-					walker.Animator.SetBool("Shooting", false);
-					// This rotation is relative, so each revive turns a walker a further 60
-					// degrees.
-					walker.transform.Rotate(new Vector3(0, 60, 0));
-					walker.Animator.SetFloat("moveSpeed", 0);
+					enemy.EnemyBase.Animator.SetFloat("moveSpeed", 0);
 				}
 			}
 
+			MainCharacter.ReviveChase(MainCharacter.KilledEnemiesOnLevel, MainCharacter.XpForLevel, MainCharacter.SuperShoot.PercentCharging * 100f);
 			SetGameState(GameState.Chase);
 		}
 	}

@@ -1,5 +1,4 @@
 using Core;
-using Core.Ads;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
@@ -12,16 +11,21 @@ namespace StealthShooter
         [SerializeField] private ProgressBar _progressBar;
         [SerializeField] private Text _counter;
         [SerializeField] private Text _xpMultiplier;
+        [SerializeField] private Button _restartLevelButton;
+        [SerializeField] private ProgressBar _enemyAlertAnimation;
 
         private Sequence _xpScaleSequence;
         private Sequence _xpMultiplierScaleSequence;
 
         public ProgressBar ProgressBar => _progressBar;
+        public Button RestartLevelButton => _restartLevelButton;
+        public ProgressBar EnemyAlertAnimation => _enemyAlertAnimation;
         
         private void OnEnable()
         {
-            SetXpForLevel(StorageManager.Instance.LevelProgressionStorage.XpForLevel, false);
-            SetXpMultiplier(AdsUtils.GetXpMultiplierFromAd(), false);
+            _level.text = "Level " + (GameManager.Instance.CurrentLevelIndex + 1);
+            SetXpForLevel(GameManager.Instance.MainCharacter.XpForLevel, false);
+            SetXpMultiplier(GameManager.Instance.MainCharacter.XpMultiplier, false);
         }
 
         public void SetXpForLevel(int count, bool isAnimated = true)

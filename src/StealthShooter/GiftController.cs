@@ -21,11 +21,11 @@ namespace StealthShooter
 		private BowWithEffectData[] _bowWithEffectDatas ;
 		public XpGiftData[] _xpGiftDatas ;
 
-		public BowWithEffectData[] BowWithEffectDatas => null;
-		public HandGiftData[] HandGiftDatas => null;
+		public BowWithEffectData[] BowWithEffectDatas => _bowWithEffectDatas;
+		public HandGiftData[] HandGiftDatas => _handGiftDatas;
 
-		public BowWithEffectData SelectedBowEffectData => null;
-		public HandGiftData SelectedHandGiftData => null;
+		public BowWithEffectData SelectedBowEffectData => _bowWithEffectDatas[PrefsContainer.SelectedBowIndex];
+		public HandGiftData SelectedHandGiftData => _handGiftDatas[PrefsContainer.SelectedHandIndex];
 
 
 		/// <summary>
@@ -33,12 +33,12 @@ namespace StealthShooter
 		/// </summary>
 		public BowWithEffectData GetBowData(Core.KillEffect killEffect)
 		{
-			return null;
+			return Array.Find(_bowWithEffectDatas, data => data.KillEffect == killEffect);
 		}
 
 		public HandGiftData GetHandData(Core.HandType handType)
 		{
-			return null;
+			return Array.Find(_handGiftDatas, data => data.HandType == handType);
 		}
 
 		/// <summary>
@@ -47,18 +47,19 @@ namespace StealthShooter
 		/// </summary>
 		public int GetBowDataIndex(GiftData data)
 		{
-			int index = default;
+			int index = Array.IndexOf(_bowWithEffectDatas, data as BowWithEffectData);
 			return index;
 		}
 
 		public int GetHandDataIndex(GiftData data)
 		{
-			int index = default;
+			int index = Array.IndexOf(_handGiftDatas, data as HandGiftData);
 			return index;
 		}
 
 		public void PlayAudioByKillEffect(KillEffect killEffect)
 		{
+			AudioManager.Instance.PlaySound(GetBowData(killEffect).SoundKillEffect);
 		}
 
 		/// <summary>
@@ -66,8 +67,21 @@ namespace StealthShooter
 		/// </summary>
 		public GiftData GetRandomLockedSkin()
 		{
-			return null;
+			GiftData[] lockedBows = Array.FindAll(_bowWithEffectDatas, data => !data.IsOpened());
+			GiftData[] lockedHands = Array.FindAll(_handGiftDatas, data => !data.IsOpened());
+			PrefsContainer.RandomIndexGiftType = (PrefsContainer.RandomIndexGiftType + 1) % 2;
+			GiftData[] lockedSkins = PrefsContainer.RandomIndexGiftType == 0 ? lockedBows : lockedHands;
+			if (lockedSkins.Length == 0)
+			{
+				lockedSkins = lockedBows.Length > 0 ? lockedBows : lockedHands;
+			}
+
+			return lockedSkins.Length > 0 ? lockedSkins.GetRandom() : null;
 		}
+
+		public bool HasNewItems(SkinPage skinPage) => PlayerPrefs.GetInt("NewItems_" + skinPage) == 1;
+
+		public void SetNewItems(SkinPage skinPage, bool hasNewItems) => PlayerPrefs.SetInt("NewItems_" + skinPage, hasNewItems ? 1 : 0);
 	}
 
 	/// <summary>
@@ -103,7 +117,7 @@ namespace StealthShooter
 		/// </summary>
 		protected bool IsOpened(string key, string postfix)
 		{
-			bool result = default;
+			bool result = UnlockType == UnlockGiftType.Force || PlayerPrefs.GetInt(key + postfix) == 1;
 			return result;
 		}
 
@@ -113,11 +127,14 @@ namespace StealthShooter
 
 		protected void SetOpen(string key, string postfix)
 		{
+			PlayerPrefs.SetInt(key + postfix, 1);
 		}
 
 		public virtual void Equip()
 		{
 		}
+
+		public virtual ApproveBehaviour Approve() => null;
 	}
 
 	/// <summary>
@@ -132,22 +149,29 @@ namespace StealthShooter
 
 		protected override string GetFoldountName()
 		{
-			return null;
+			return KillEffect.ToString();
 		}
 
 		public override bool IsOpened()
 		{
-			bool result = default;
+			bool result = IsOpened("Bow_", KillEffect.ToString());
 			return result;
 		}
 
 		public override void SetOpen(ChangeCondition changeCondition)
 		{
+			SetOpen("Bow_", KillEffect.ToString());
+			GameManager.Instance.GiftController.SetNewItems(SkinPage.Bow, true);
+			AnalyticsManager.Instance?.AnalyticsSendBowUnlock(NameInUI, PrefsContainer.Level, changeCondition);
 		}
 
 		public override void Equip()
 		{
+			PrefsContainer.SelectedBowIndex = GameManager.Instance.GiftController.GetBowDataIndex(this);
+			GameManager.Instance.MainCharacter.UpdateSkins();
 		}
+
+		public override ApproveBehaviour Approve() => new SelectSkinGift(this, RewardedType.KillEffect);
 
 		public BowWithEffectData()
 		{
@@ -161,22 +185,29 @@ namespace StealthShooter
 
 		protected override string GetFoldountName()
 		{
-			return null;
+			return HandType.ToString();
 		}
 
 		public override bool IsOpened()
 		{
-			bool result = default;
+			bool result = IsOpened("Hand_", HandType.ToString());
 			return result;
 		}
 
 		public override void SetOpen(ChangeCondition changeCondition)
 		{
+			SetOpen("Hand_", HandType.ToString());
+			GameManager.Instance.GiftController.SetNewItems(SkinPage.Hand, true);
+			AnalyticsManager.Instance?.AnalyticsSendHandUnlock(NameInUI, PrefsContainer.Level, changeCondition);
 		}
 
 		public override void Equip()
 		{
+			PrefsContainer.SelectedHandIndex = GameManager.Instance.GiftController.GetHandDataIndex(this);
+			GameManager.Instance.MainCharacter.Hands.UpdateSkin(HandType);
 		}
+
+		public override ApproveBehaviour Approve() => new SelectSkinGift(this, RewardedType.Hand);
 
 		public HandGiftData()
 		{
@@ -193,21 +224,62 @@ namespace StealthShooter
 
 		protected override string GetFoldountName()
 		{
-			return null;
+			return Xp.ToString();
 		}
 
 		public override void SetOpen(ChangeCondition changeCondition)
 		{
+			GameManager.Instance.RankController.AddXP(Xp);
 		}
 
 		public override bool IsOpened()
 		{
-			bool result = default;
+			bool result = false;
 			return result;
 		}
 
+		public override ApproveBehaviour Approve() => new XpGift(this);
+
 		public XpGiftData()
 		{
+		}
+	}
+
+	public enum RewardedType { KillEffect, Hand, Xp }
+
+	public class ApproveBehaviour
+	{
+		private readonly GiftData _gift;
+		public RewardedType _rewardType;
+
+		public ApproveBehaviour(GiftData gift, RewardedType rewardType)
+		{
+			_gift = gift;
+			_rewardType = rewardType;
+		}
+
+		public virtual void Give(Action<RewardedType> callback)
+		{
+			_gift.SetOpen(ChangeCondition.milestone);
+			_gift.Equip();
+			callback?.Invoke(_rewardType);
+		}
+	}
+
+	public class SelectSkinGift : ApproveBehaviour
+	{
+		public SelectSkinGift(GiftData gift, RewardedType rewardType) : base(gift, rewardType)
+		{
+		}
+	}
+
+	public class XpGift : ApproveBehaviour
+	{
+		public int Xp;
+
+		public XpGift(XpGiftData gift) : base(gift, RewardedType.Xp)
+		{
+			Xp = gift.Xp;
 		}
 	}
 }

@@ -17,14 +17,24 @@ namespace StealthShooter
 
 		private void OnEnable()
 		{
+			PlayAnimation();
+		}
+
+		public void Activate(XpGift xpGift)
+		{
+			gameObject.SetActive(true);
+			SetValue(xpGift.Xp);
+			PlayAnimation();
 		}
 
 		public void SetValue(int xp)
 		{
+			_xpCount.text = "+" + xp;
 		}
 
 		public void PlayAnimation()
 		{
+			_animator.Play(0, 0, 0);
 		}
 	}
 }

@@ -1,3 +1,4 @@
+using Core;
 using UnityEngine;
 
 namespace StealthShooter
@@ -9,17 +10,17 @@ namespace StealthShooter
 			base.Start();
 
 			// Sets the switch from the saved vibration flag before the change handlers are added.
-			Settings.EnableToggle(DataStorage.Main.IsVibrationActive, true);
+			IsActive = PrefsContainer.IsUseHaptic;
 
 			// Both directions write the incoming state straight to the saved vibration flag.
 			TurnOnActions(state =>
 			{
-				DataStorage.Main.IsVibrationActive = state;
+				PrefsContainer.IsUseHaptic = state;
 			});
 
 			TurnOffActions(state =>
 			{
-				DataStorage.Main.IsVibrationActive = state;
+				PrefsContainer.IsUseHaptic = state;
 			});
 		}
 	}

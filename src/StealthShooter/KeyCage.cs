@@ -1,3 +1,4 @@
+using System;
 using Core;
 using DG.Tweening;
 using TMPro;
@@ -35,24 +36,69 @@ namespace StealthShooter
 		private float _lifetimeMovementDuration;
 		private float _currentValueMoveForward;
 		private Vector3 _keyDropDiraction;
-
+		private Action<KeyCage> _onKeyOpen;
 
 		public bool Init(bool isGarantChest)
 		{
-			bool result = default;
+			_animtor = GetComponent<Animator>();
+			bool result = isGarantChest || GameManager.Instance.LootKeysManager.RandomChance();
+			gameObject.SetActive(result);
 			return result;
+		}
+
+		public void OnKeyOpen(Action<KeyCage> onKeyOpen)
+		{
+			_onKeyOpen += onKeyOpen;
 		}
 
 		public void Interact(Vector3 hitPosition)
 		{
+			if (_isInteracted)
+			{
+				return;
+			}
+
+			_isInteracted = true;
+			_animtor?.SetTrigger("Open");
+			_glowFX.Stop();
+			_keyDropDiraction = (_key.position - hitPosition).normalized;
+			_onKeyOpen?.Invoke(this);
 		}
 
 		private void Update()
 		{
+			if (!_isInteracted)
+			{
+				return;
+			}
+
+			if (!_isMoveToPlayer)
+			{
+				_currentValueMoveForward += Time.deltaTime;
+				_key.position += _keyDropDiraction * Time.deltaTime;
+				if (_currentValueMoveForward >= _durationMoveForward)
+				{
+					StartMoveKey();
+				}
+				return;
+			}
+
+			_lifetimeMovementDuration += Time.deltaTime;
+			Vector3 target = GameManager.Instance.MainCharacter.Camera.transform.position;
+			_key.position = Vector3.Lerp(_key.position, target, _lifetimeMovementDuration / _durationKeyMovement);
+			if (_lifetimeMovementDuration >= _durationKeyMovement)
+			{
+				enabled = false;
+				_key.gameObject.SetActive(false);
+				_pickUpFX.Play();
+				GameManager.Instance.LootKeysManager.AddKey();
+				AudioManager.Instance.PlaySound(SoundGameplay.LootKey);
+			}
 		}
 
 		public void StartMoveKey()
 		{
+			_isMoveToPlayer = true;
 		}
 	}
 }

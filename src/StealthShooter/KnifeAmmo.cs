@@ -26,13 +26,13 @@ namespace StealthShooter
 
         public override void Hit(Collider other, Vector3 hitPosition, Vector3 normal)
         {
-
+            base.Hit(other, hitPosition, normal);
         }
 
         public override void ResetAmmo()
         {
             // Clears the thrown state and hides the knife so the pool can hand it out again.
-            IsShooted = false;
+            base.ResetAmmo();
             gameObject.SetActive(false);
         }
     }

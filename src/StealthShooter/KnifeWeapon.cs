@@ -41,7 +41,7 @@ namespace StealthShooter
                     knife.ResetAmmo();
                 });
 
-            _knifeAmmo = (KnifeAmmo)_poolAmmo.Get();
+            _knifeAmmo = _poolAmmo.Get<KnifeAmmo>(null);
 
             // Parenting to the hand makes the new knife follow the spine until it is thrown.
             _knifeAmmo.transform.parent = _parent;

@@ -4,31 +4,12 @@ using System.Diagnostics;
 using Core;
 using UnityEngine;
 using UnityEngine.Events;
-using UnityEngine.SceneManagement;
 using UnityEngine.AI;
-using UnityEngine.Scripting;
 using Sirenix.OdinInspector;
 using System.Linq;
-using Services.Audio;
-using Core.Shooting;
 using UnityEngine.UI;
-using Core.Twigs;
-using Core.Debugging;
-using Client.Missions;
-using State;
-using Core.CharacterLogic;
-using Core.CharacterLogic.Enemies;
-using Core.Inputs;
-using Core.Localization;
-using Core.Weapons;
-using Core.Weapons.Ammo;
 using Debug = UnityEngine.Debug;
 using Random = UnityEngine.Random;
-using Client;
-using Service.Interfaces;
-using State.Controllers;
-using State.Services.PlayerStats;
-using Core.CharacterLogic.Hitable;
 using DG.Tweening;
 
 namespace StealthShooter
@@ -41,6 +22,7 @@ namespace StealthShooter
 		[SerializeField] private Sprite _groupSprite;
 		[SerializeField] private LevelThemeType _theme;
 		[SerializeField] private List<LevelThemeObject> _levelThemeObjects;
+		[SerializeField] private bool _isTutorial;
 
 		private float? _startLevelTime;
 		private float? _endLevelTime;
@@ -59,22 +41,18 @@ namespace StealthShooter
 		public Sprite GroupSprite => _groupSprite;
 		public LevelThemeType Theme => _theme;
 		public LevelThemeData LevelThemeData { get; private set; }
+		public bool IsTutorial => _isTutorial;
 
 		public virtual void LevelLose()
 		{
-			GameManager.Instance.View.WinView.gameObject.SetActive(false);
-			// Reads counts from the level GameManager holds, not from this instance.
-			int enemiesDead = GameManager.Instance.CurrentLevel.EnemiesOnLevel.Count(enemy => enemy.IsDead);
-			int totalEnemy = GameManager.Instance.CurrentLevel.EnemiesOnLevel.Length;
-
-			LevelUtils.TrackLoseEvent(GameManager.Instance.CurrentLevelIndex + 1, PlayerResources.Crystal,
-				PlayerResources.Equiped.GetEquippedLocation(), enemiesDead, totalEnemy, SceneManager.GetActiveScene().name, PlayerResources.SoftCurrency,
-				PlayerResources.WatchAdToReviveCount, PlayerResources.CrystalTotal, PlayerResources.ShowHintCount);
+			GameManager.Instance.WinPage.gameObject.SetActive(false);
+			AnalyticsManager.Instance?.AnalyticsSendLevelFail(GameManager.Instance.CurrentLevelIndex + 1, PrefsContainer.SelectedBowIndex.ToString(), PrefsContainer.SelectedHandIndex.ToString(), LevelType);
 		}
 
 		public virtual void LevelWin()
 		{
 			_endLevelTime = Time.time;
+			OnLevelWin?.Invoke();
 		}
 
 		public virtual void LevelStart()
@@ -91,6 +69,12 @@ namespace StealthShooter
 		{
 			// Init only clears the started flag; the start time stays until LevelStart sets it.
 			IsLevelStarted = false;
+			LevelThemeData = GameManager.Instance.LevelThemesManager.GetTheme(LevelType, _theme);
+		}
+
+		protected void UpdateUI()
+		{
+			GameManager.Instance.GameplayPage.SetXpForLevel(GameManager.Instance.MainCharacter.XpForLevel);
 		}
 
 		public virtual void Finish()

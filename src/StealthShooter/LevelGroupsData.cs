@@ -10,6 +10,10 @@ namespace StealthShooter
 
         public int LevelsCount => Levels != null ? Levels.Length : 0;
 
+        public int GetLevelIndex(int levelNumber) => Math.Min(levelNumber, LevelsCount);
+
+        public int GetPassedLevelsCount() => LevelsCount;
+
         /// <summary>
         /// Returns 0 both for a missing guid and for an empty array, so a miss cannot be told apart
         /// from the first level.
@@ -23,7 +27,7 @@ namespace StealthShooter
                 var levelBase = Levels[i];
 
                 // Null slots in Levels are skipped rather than throwing.
-                if (levelBase && levelBase.TypeLevel.Guid == guid)
+                if (levelBase && levelBase.GUID == guid)
                     return i;
             }
 

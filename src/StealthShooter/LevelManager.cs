@@ -1,34 +1,10 @@
 using Core;
-using Core.Debugging;
-using Core.SceneTransition;
-using State.Services.Ads;
-using State.Services.PlayerStats;
-using Services.UpgradeGrants;
 using StealthShooter;
-using StealthShooter.Analytics;
 using System.Linq;
-using Core.Hints;
-using Core.Localization;
-using Core.UI.Keys;
 using DG.Tweening;
 using TMPro;
-using Core.Pools;
-using UnityEngine.SceneManagement;
-using Client.Missions;
-using Core.CharacterLogic;
-using Core.CharacterLogic.Enemies;
-using Core.Dialogs;
-using Core.Inputs;
-using Core.Pooling;
-using State;
-using State.Controllers;
-using State.DynamicData;
-using State.PermanentData;
 using UnityEngine;
 using UnityEngine.Events;
-using Services.Audio;
-using Services.GameServices;
-using Service.Interfaces;
 
 namespace StealthShooter
 {
@@ -52,6 +28,7 @@ namespace StealthShooter
 		public DynamicLevelType CurrentLevel { get; private set; }
 		public Pool BackgroundCarPool => _backgroundCarPool;
 		public LODGroup LodPrefab => _lodPrefab;
+		public LevelGroupsData LastGroup => _levelGroupsDatas.Last();
 		public CarDestructionType RandomCarDestructType => (CarDestructionType)_randomCarDestructType.GetRandom();
 
 		public Vector3 OffsetCameraLook => _offsetCameraLook;
@@ -66,12 +43,7 @@ namespace StealthShooter
 			
 			// Builds the background car pool with one initial item, parented under the pool
 			// itself.
-			_backgroundCarPool.Init(_backgroundCarPool.transform, 1);
-
-			// Destructor lives under the manager so it goes away with it.
-			ObjectDestructor destructor = new GameObject("LevelObjects").AddComponent<ObjectDestructor>();
-			destructor.transform.parent = transform;
-			gameManager.Destructor = destructor;
+			_backgroundCarPool.Construct(_backgroundCarPool.Prefab, 1);
 		}
 
 		public void GenerateLevel()
@@ -79,7 +51,7 @@ namespace StealthShooter
 			var gameManager = GameManager.Instance;
 			// Indices inside _startLevels pick in fixed order; any later index gets a random loop
 			// level.
-			var level = Instantiate(gameManager.CurrentLevelIndex < _startLevels.Length ? _startLevels[gameManager.CurrentLevelIndex] : _loopLevels.TakeRandom().FirstOrDefault() );
+			var level = Instantiate(gameManager.CurrentLevelIndex < _startLevels.Length ? _startLevels[gameManager.CurrentLevelIndex] : _loopLevels.GetRandom() );
 
 			
 
@@ -89,55 +61,23 @@ namespace StealthShooter
 				level = _debugLevel;
 			level.name = nameof(Level);
 
-			LogService.LogInfo($"Level generated {level.name}");
+			Debug.Log($"Level generated {level.name}");
 
 
-			PlayerResources.CrystalTotal = 0;
-			GetCurrentLevelGroups(out var groupData, out int indexLevelInGroup);
-			UIView uiView = gameManager.View;
-			uiView.LevelMapView.OnLevelStart(groupData, indexLevelInGroup);
-			uiView.LevelProgressView.OnLevelStart(groupData, indexLevelInGroup, level.LevelType);
-			uiView.LevelSceneView.OnLevelStart(groupData, indexLevelInGroup);
-			uiView.LoadingView.OnLevelStart(groupData, indexLevelInGroup);
-			uiView.WinView.SetLevelGroups(groupData, indexLevelInGroup);
-			
-			CurrentLevel = new DynamicLevelType(gameManager.CurrentLevelIndex, gameManager.CurrentLevelIndex, level.LevelType);
-			
-			DestroyTransitions destroyTransitions = level.GetComponentInChildren<DestroyTransitions>();
-			DestroyObstructions destroyObstructions = level.GetComponentInChildren<DestroyObstructions>();
-			SceneTransitions sceneTransitions = level.GetComponentInChildren<SceneTransitions>();
-			
-			bool skipTransitionDeactivation = false;
-			if (destroyTransitions == null)
-				Debug.LogError("Отсутствует компонент DestroyTransitions");
-			else
-			{
-				// A present DestroyTransitions tells DestroyObstructions to skip its own
-				// transition deactivation.
-				skipTransitionDeactivation = true;
-				destroyTransitions.Init();
-			}
-			
-			
-			if (destroyObstructions == null)
-				Debug.LogError("Отсутствует компонент DestroyObstructions");
-			else
-				destroyObstructions.Init(skipTransitionDeactivation:skipTransitionDeactivation);
-			
-			if (sceneTransitions == null)
-				Debug.LogError("Отсутствует компонент SceneTransitions");
-			else
-				sceneTransitions.Init();
+			CurrentLevel = new DynamicLevelType(level);
 			
 			// The loading screen hides before level.Init, so nav mesh building and enemy setup
 			// happen with the level visible.
-			uiView.LoadingView.gameObject.SetActive(false);
-
-			LogService.LogChanged($"Номер уровня = {SceneManager.GetActiveScene().buildIndex}");
+			gameManager.FadeScreen.Fade(false);
 
 			// Init must come before LevelStart: Init clears IsLevelStarted and LevelStart sets it.
 			level.Init();
-			level.LevelStart();
+			level.LevelThemeData.Setup(_directionLight);
+		}
+
+		public void SetLevelIndex(int index)
+		{
+			PrefsContainer.Level = index;
 		}
 
 		public void GetCurrentLevelGroups(out LevelGroupsData groupData, out int indexLevelInGroup)

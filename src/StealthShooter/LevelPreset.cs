@@ -26,6 +26,7 @@ namespace StealthShooter
 
         [SerializeField] private List<Enemy> _enemiesAlertSlowmotion;
         [SerializeField] private bool _isEnabledAlertSlowmotion;
+        [SerializeField] private GameObject[] _additionalMapElementsForBuild;
         private List<KeyCage> _keyCages;
         private Tween _alertSlowmotionTween;
 
@@ -41,6 +42,9 @@ namespace StealthShooter
         public List<KeyCage> ActiveKeyCages => _keyCages;
         public LODGroup LODGroup => _lodGroup;
         public bool HasAdditionalPath => _hasAdditionalPath;
+        public Transform EnemiesContainer => transform;
+        public Transform KeysContainer => transform;
+        public GameObject[] AdditionalMapElementsForBuild => _additionalMapElementsForBuild;
 
         /// <summary>
         /// Must run before EnableAiOnPreset: it hides enemies and LOD extras and subscribes to
@@ -68,6 +72,7 @@ namespace StealthShooter
             if (keyCages != null)
             {
                 _keyCages = new List<KeyCage>(keyCages);
+                _keyCages.ForEach(cage => cage.Init(isGarantKeyCage));
 
                 // Without a guaranteed key, one random cage is hidden; with three cages, one of
                 // indices 0 to 2 is switched off. The hidden cage stays in _keyCages.
@@ -79,17 +84,8 @@ namespace StealthShooter
                 }
             }
 
-            foreach (var enemy in _enemies)
-            {
-                enemy.SetOffsetCameraLook(offsetCameraLook, offsetCameraLookBySide);
-                // Forwards through the field at call time, so handlers attached to OnRadioWave
-                // after Init still receive enemy waves.
-                enemy.OnRadioWave += (radius, position, sender) => OnRadioWave?.Invoke(radius, position, sender);
-            }
-
             foreach (var camera in _surveillanceCameras)
             {
-                camera.SetCameraLook(offsetCameraLook, offsetCameraLookBySide);
                 // A lone camera losing its target completes the preset; with several cameras each
                 // loss only raises a wave of radius 15 at that camera.
                 if (_surveillanceCameras.Length == 1)
@@ -104,7 +100,7 @@ namespace StealthShooter
             foreach (var enemy in _enemies)
             {
                 // Movement is started before the object is activated.
-                enemy._turn.Move();
+                enemy.SetEnableAI(true);
                 enemy.gameObject.SetActive(true);
             }
         }
@@ -121,9 +117,7 @@ namespace StealthShooter
         {
             foreach (var enemy in _enemies)
             {
-                // Fixed damage of 200 with a knock-down death for every enemy, whatever its
-                // health.
-                enemy.TakeDamageImmediate(false, Vector3.zero, AnimDeath.KnockDown, ammoHitPosition, 200);
+                if (enemy.IsLive) enemy.Kill(ammoHitPosition);
             }
         }
 
@@ -149,14 +143,10 @@ namespace StealthShooter
             bool isKilled = false;
             // isKilled is captured per call, so a later lost-contact after death does not try to
             // remove the enemy again.
-            enemy.OnDeath += () => {
+            enemy.OnKilled += (_, __) => {
                 RemoveAlertEnemy(enemy);
                 isKilled = true;
             };
-            enemy.OnLostContact += () => {
-
-                if (isKilled == false)
-                    RemoveAlertEnemy(enemy); };
 
             if (!_enemiesAlertSlowmotion.Contains(enemy))
             {

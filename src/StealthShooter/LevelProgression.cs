@@ -28,24 +28,24 @@ namespace StealthShooter
         /// </summary>
         public LevelGroupsData ResetProgression()
         {
-            LevelGroupsData currentData = StorageManager.Instance.PoolStorage.CurrentData;
+            GameManager.Instance.LevelManager.GetCurrentLevelGroups(out var currentData, out int currentIndex);
             
-            _poolIcons.ReleaseAll();
+            _poolIcons.ReturnAll();
             foreach (Pool pl in _poolBackgrounds)
             {
-                pl.ReleaseAll();
+                pl.ReturnAll();
             }
 
             foreach (Pool pl in _poolConnectors)
             {
-                pl.ReleaseAll();
+                pl.ReturnAll();
             }
 
             int index = 0;
             Vector2 offset = Vector2.zero;
-            foreach (Level lv in currentData.Levels )
+            foreach (LevelBase lv in currentData.Levels )
             {
-                GameObject levelIcon = _poolIcons.GetRecycled();
+                GameObject levelIcon = _poolIcons.Get(null);
                 levelIcon.transform.SetParent(_poolIcons.Parent);
                 levelIcon.transform.localScale = Vector3.one;
                 levelIcon.GetComponent<RectTransform>().anchoredPosition = offset;
@@ -53,7 +53,7 @@ namespace StealthShooter
                 text.text = (index + 1).ToString();
                 levelIcon.name = $"Level {index + 1}";
 
-                GameObject levelBackground = _poolBackgrounds[0].GetRecycled();
+                GameObject levelBackground = _poolBackgrounds[0].Get(null);
                 levelBackground.transform.SetParent(_poolBackgrounds[0].Parent);
                 levelBackground.transform.localScale = Vector3.one;
                 levelBackground.GetComponent<RectTransform>().anchoredPosition = offset;
@@ -61,7 +61,7 @@ namespace StealthShooter
 
                 if(index + 1 < currentData.Levels.Length)
                 {
-                    GameObject levelConnector = _poolConnectors[0].GetRecycled();
+                    GameObject levelConnector = _poolConnectors[0].Get(null);
                     levelConnector.transform.SetParent(_poolConnectors[0].Parent);
                     levelConnector.transform.localScale = Vector3.one;
                     RectTransform connectorTransform =  levelConnector.GetComponent<RectTransform>();
@@ -78,6 +78,7 @@ namespace StealthShooter
                 index += 1;
             }
 
+            SetFill((float)currentIndex / currentData.LevelsCount, true);
             return currentData;
         }
 
@@ -92,21 +93,21 @@ namespace StealthShooter
 
         public void SetNewGroupWithAnimation(LevelGroupsData group)
         {
-            _lastGroupData = StorageManager.Instance.LevelProgressionStorage.SelectedLevelSystem;
+            GameManager.Instance.LevelManager.GetCurrentLevelGroups(out _lastGroupData, out int currentIndex);
  
             // The first scale seen is kept so every later animation ends at that scale.
             _startScale ??= _fill.transform.localScale;
             // For the same group the fill is only updated, as current level divided by the group's
             // level count; 3 of 12 gives 0.25.
-            if (_lastGroupData.ID == group.ID)
+            if (_lastGroupData.Levels == group.Levels)
             {
-                SetFill((float)StorageManager.Instance.LevelProgressionStorage.CurrentLevel 
-                        / StorageManager.Instance.PoolStorage.Data.GetLevelGroup(_lastGroupData.ID).Levels.Length);
+                SetFill((float)currentIndex 
+                        / _lastGroupData.LevelsCount);
                 return;
             }   
             
             // The last group is swapped in at once and shown full, with no animation.
-            if (group.ID == StorageManager.Instance.PoolStorage.MaxGroup.ID)
+            if (group.Levels == GameManager.Instance.LevelManager.LastGroup.Levels)
             {
                 _lastGroupData = group;
                 SetNewGroup(_lastGroupData);

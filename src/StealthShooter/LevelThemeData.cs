@@ -14,7 +14,15 @@ public MinMax FogSize;
 /// <summary>
 /// Takes the scene's directional light so the theme can drive its color.
 /// </summary>
-public void Setup(Light directionLight){}
+public void Setup(Light directionLight){
+RenderSettings.ambientLight=AmbientColor;
+directionLight.color=DirectionLightColor;
+RenderSettings.fog=true;
+RenderSettings.fogColor=FogColor;
+RenderSettings.fogStartDistance=FogSize.Min;
+RenderSettings.fogEndDistance=FogSize.Max;
+if(Skybox)RenderSettings.skybox=Skybox;
+}
 public Material Skybox;
 }
 }

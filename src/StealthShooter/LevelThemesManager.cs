@@ -15,7 +15,7 @@ namespace StealthShooter
             LevelThemeData[] datas = _levelDatas[levelType];
 
             // First throws when no entry has the theme; duplicates return the earliest one.
-            return datas.First(data => data.LevelTheme == levelThemeType);
+            return datas.First(data => data.Theme == levelThemeType);
         }
     }
 }

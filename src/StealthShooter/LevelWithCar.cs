@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using SyraRel;
 using System;
 using DG.Tweening;
 using Sirenix.OdinInspector;
@@ -48,13 +47,14 @@ namespace StealthShooter
                 _randomCarPools = new Core.ControlledRandom<Core.Pool>(UnityEngine.Random.Range(0.85f, 1.15f));
                 _waitForAtackCars = new List<CarBot>();
                 _killedCars = 0;
+                _carsInGroupCount = _maxCarsOnLevel / _cars.Length + 5;
 
                 for (int i = 0; i < _cars.Length; i++)
                 {
                     // Each prefab pool gets an even share of the cap plus five spares. With a cap
                     // of 20 and 3 prefabs, integer division gives 20 / 3 = 6, so each pool holds
                     // 11.
-                    _randomCarPools.AddElement(new Core.Pool(_cars[i], _maxCarsOnLevel / _cars.Length + 5), (_maxCarsOnLevel / _cars.Length + 5), false);
+                    _randomCarPools.AddElement(Core.Pool.Create(_cars[i].gameObject, _maxCarsOnLevel / _cars.Length + 5, $"Pool({_cars[i].name})", transform), (_maxCarsOnLevel / _cars.Length + 5), false);
                 }
                 _carsOnLevel = new CarBot[_maxCarsOnLevel];
 
@@ -81,10 +81,10 @@ namespace StealthShooter
         {
             // This is the square of the player's forward speed, clamped to the range 0 to
             // _maxVelocity.
-            float currentVelocity = Mathf.Clamp(Utils.GetSquarEuclideanDistance(new Vector3(0, 0, _mainCarMover.CurrentVelocity.z)), 0, _maxVelocity);
+            float currentVelocity = Mathf.Clamp(new Vector3(0, 0, _mainCarMover.CurrentVelocity.z).sqrMagnitude, 0, _maxVelocity);
             foreach (var car in _carsOnLevel)
             {
-                if (car != null && car.GameObject.activeSelf)
+                if (car != null && car.gameObject.activeSelf)
                 {
                     // The push is scaled by 150, and its direction is flipped for cars moving
                     // right.
@@ -96,13 +96,13 @@ namespace StealthShooter
         {
             // Cars are sorted nearest first, so the checks below look at the cars closest to the
             // player.
-            _carsOnLevel = _carsOnLevel.OrderBy(p => (p.transform.position - _mainCarMover.transform.position).magnitude).ToArray();
-            int totalItemsOnLevel = _carsOnLevel.Where(p => p.gameObject.activeSelf).Count();
+            _carsOnLevel = _carsOnLevel.OrderBy(p => p ? (p.transform.position - _mainCarMover.transform.position).magnitude : float.MaxValue).ToArray();
+            int totalItemsOnLevel = _carsOnLevel.Where(p => p && p.gameObject.activeSelf).Count();
             // The loop runs once per inactive car, but it only inspects that many of the nearest
             // entries.
             for (int i = 0; i < _carsOnLevel.Length - totalItemsOnLevel; i++)
             {
-                if (_carsOnLevel[i].gameObject.activeSelf == false)
+                if (_carsOnLevel[i] && _carsOnLevel[i].gameObject.activeSelf == false)
                 {
                     Vector3 spawnPosition = new Vector3(_carSpawnX, 0, UnityEngine.Random.Range(transform.position.z - (float)(_maxCarsOnLevel * _carsInGroupCount) / 2, transform.position.z + (float)(_maxCarsOnLevel * _carsInGroupCount) / 2));
                     spawnPosition -= Vector3.up * spawnPosition.y;
@@ -118,12 +118,14 @@ namespace StealthShooter
 
         private void SpawnCar(Vector3 spawnPosition, int side)
         {
-            var car = _randomCarPools.GetRandomElement().Value;
+            var car = _randomCarPools.GetRandom().Get<CarBot>();
             car.gameObject.SetActive(true);
 
-            // The last argument is true when the spawn point lies within 100 units of the player's
-            // car.
-            car.Init(this, side, (spawnPosition - _mainCarMover.transform.position).magnitude < 100);
+            car.Init(_torqueMultiplayer, _maxTorque, _maxVelocity);
+            car.SetNewTarget(_mainCarMover.transform, _mainCarMover.GetRandomFollowPoint(side) - _mainCarMover.transform.position, Core.CarCompleteDestinationType.Nan);
+            car.OnKilled += KilledCar;
+            int slot = Array.FindIndex(_carsOnLevel, c => c == null);
+            if (slot >= 0) _carsOnLevel[slot] = car;
             car.transform.rotation = Quaternion.LookRotation(Vector3.forward * (side > 0 ? 1 : -1));
             // The final position is taken from the player's car, not from spawnPosition.
             car.transform.position = _mainCarMover.transform.position + new Vector3(_carSpawnX, 0, UnityEngine.Random.Range(_maxCarsOnLevel * _carsInGroupCount / 2, -_maxCarsOnLevel * _carsInGroupCount / 2));
@@ -131,6 +133,11 @@ namespace StealthShooter
         private void KilledCar(bool isKilledByPlayer, CarBot carBot)
         {
             Vector3 spawnPosition = _mainCarMover.transform.position + new Vector3(_carSpawnX, 0, UnityEngine.Random.Range(_maxCarsOnLevel * _carsInGroupCount / 2, -_maxCarsOnLevel * _carsInGroupCount / 2));
+            int slot = Array.IndexOf(_carsOnLevel, carBot);
+            if (slot >= 0) _carsOnLevel[slot] = null;
+            _killedCars++;
+            _carsOnLevelLeft--;
+            if (_carsOnLevelLeft == 0) LevelWin();
 
             if (_isSpawnNewCar)
             {
@@ -151,7 +158,6 @@ namespace StealthShooter
                 {
                     if (item.gameObject.activeInHierarchy == false)
                         item.gameObject.SetActive(true);
-                    item.ResetToStart();
 
                     // The body stays kinematic during the one-second tween so that physics does
                     // not fight the move.
@@ -161,7 +167,6 @@ namespace StealthShooter
                     item.Rigidbody.DOMove(new Vector3(item.transform.position.x - (item.RightMoving ? 5 : -5), item.transform.position.y, item.transform.position.z), 1).OnComplete(() =>
                     {
                         item.Rigidbody.isKinematic = false;
-                        item.Agent.enabled = false;
                     });
                 }
             }
@@ -169,24 +174,28 @@ namespace StealthShooter
 
         public override void LevelStart()
         {
-
+            base.LevelStart();
+            _dynamicEnvironment.gameObject.SetActive(true);
+            _runtimeEnvironmantController.Init();
         }
 
         public override void LevelWin()
         {
-
+            base.LevelWin();
+            _isSpawnNewCar = false;
         }
 
         public override void LevelLose()
         {
-
+            base.LevelLose();
+            _isSpawnNewCar = false;
         }
 
         public void KillAllCars()
         {
-            foreach (var car in _carsOnLevel.Where(p => p.gameObject.activeSelf))
+            foreach (var car in _carsOnLevel.Where(p => p && p.gameObject.activeSelf))
             {
-                car.KillAllPassengers(car.transform.position);
+                Array.ForEach(car.EnemiesInCar, e => e.KillInCar(car.Rigidbody.velocity, true));
                 car.Kill();
                 car.gameObject.SetActive(false);
             }
@@ -207,19 +216,18 @@ namespace StealthShooter
             }
             // If no calm inactive car is left to reuse, this car is brought back beside the right
             // mover.
-            if (_carsOnLevel.Where(p => p.gameObject.activeSelf == false && p.CarState.Equals(CarBot.State.Calm)).Count() == 0)
+            if (_carsOnLevel.Where(p => p.gameObject.activeSelf == false && !p.IsFollowPlayer).Count() == 0)
             {
                 Vector3 offset = Vector3.zero;
                 if (_maxCarsOnLevel < 10)
-                    offset = GameplayManager.Instance.CarsController.RightCarMover.transform.position - GameplayManager.Instance.CarsController.LeftCarMover.transform.position;
+                    offset = _mainCarMover.transform.position - _mainCarMover.transform.position;
                 carBot.Rigidbody.isKinematic = true;
-                carBot.transform.position = GameplayManager.Instance.CarsController.RightCarMover.transform.position + new Vector3(x: carBot.RightMoving ? _carSpawnX : -_carSpawnX, y: 0,
+                carBot.transform.position = _mainCarMover.transform.position + new Vector3(x: carBot.RightMoving ? _carSpawnX : -_carSpawnX, y: 0,
                     UnityEngine.Random.Range(_maxCarsOnLevel * _carsInGroupCount / 2, -_maxCarsOnLevel * _carsInGroupCount / 2));
 
                 carBot.Rigidbody.DOMove(new Vector3(carBot.transform.position.x - (carBot.RightMoving ? 5 : -5), carBot.transform.position.y, carBot.transform.position.z), 1).OnComplete(() =>
                 {
                     carBot.Rigidbody.isKinematic = false;
-                    carBot.Agent.enabled = false;
                 });
                 _killedCars--;
             }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using SyraRel;
 namespace StealthShooter
 {
     /// <summary>
@@ -15,6 +14,12 @@ namespace StealthShooter
         /// The x and y ranges are zero-width, so only z actually varies.
         /// </summary>
         public Vector3 RandomPoint => new Vector3(UnityEngine.Random.Range(_firstPoint.x, _secondPoint.x), UnityEngine.Random.Range(_firstPoint.y, _secondPoint.y), UnityEngine.Random.Range(_firstPoint.z, _secondPoint.z));
+
+        public bool TryGetRandomPoint(out Vector3 point)
+        {
+            point = RandomPoint;
+            return true;
+        }
 
         private void OnDrawGizmos()
         {

@@ -1,13 +1,12 @@
 using Core;
 using Core.UI;
 using DG.Tweening;
-using TP;
 using UnityEngine;
 
 namespace StealthShooter
 {
   /// <summary>
-  /// Slots in _keys fill in order: the first PlayerProgress.Keys entries are shown and the rest are
+  /// Slots in _keys fill in order: the first PrefsContainer.LootKey entries are shown and the rest are
   /// cleared.
   /// </summary>
   [RequireComponent(typeof(Animator))]
@@ -24,10 +23,19 @@ namespace StealthShooter
     private UiFader _windowFader;
     private bool _isGameplaySeted;
     private Timer _hideTimer;
+    private Tween _hideTween;
     private bool _isInited;
 
     private void OnEnable()
     {
+      if(!_isInited)
+        return;
+
+      UpdateKeys();
+      SetVisible(true);
+      _hideTween.Kill();
+      if(!_alwaysShow)
+        _hideTween = DOVirtual.DelayedCall(_delayToHide, () => SetVisible(false));
     }
 
     /// <summary>
@@ -42,6 +50,7 @@ namespace StealthShooter
         key.Init();
       }
       _isInited = true;
+      GameManager.Instance.LootKeysManager.OnChangedValue += UpdateKeys;
       UpdateKeys();
     }
 
@@ -55,6 +64,7 @@ namespace StealthShooter
         {
           _keys[i].AlphaShow(isInst);
         }
+        _windowFader.AlphaShow(isInst);
       }
       else
       {
@@ -62,7 +72,8 @@ namespace StealthShooter
         {
           // The window fades out only from the callback whose index is the last slot, so it waits
           // for the final key's hide.
-          _keys[i].Hide(isInst, (key, ind) => 
+          int ind = i;
+          _keys[i].Hide(isInst, () => 
             {
               if(ind + 1 == _keys.Length)
               _windowFader.AlphaHide();
@@ -76,7 +87,7 @@ namespace StealthShooter
       for (int i = 0; i < _keys.Length; i++)
       {
         // With Keys at 2 and five slots, slots 0 and 1 show and slots 2 to 4 are cleared.
-        if(i < PlayerProgress.Keys)
+        if(i < PrefsContainer.LootKey)
         _keys[i].Show();
         else
         _keys[i].SetCleared();

@@ -1,7 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Core.UI;
-using TP;
 
 namespace StealthShooter
 {
@@ -14,19 +12,18 @@ namespace StealthShooter
     private RewardedBlock _rewardedBlock;
 
     /// <summary>
-    /// The ad price is read once per component lifetime, while the level text is refreshed on every
+    /// The rewarded block is set up once per component lifetime, while the level text is refreshed on every
     /// enable.
     /// </summary>
     private void Start() 
     {
-      GameSettings settings = ResourceLoader.LoadAsset<GameSettings>("GameSettings");
-      _rewardedBlock.SetData(settings.LoseAdPrice);
+      _rewardedBlock.Init(AdRewardType.revive, GameManager.Instance.Revive, GameManager.Instance.RestartLevel);
     }
 
     private void OnEnable() 
     {
       // CurrentLevel is zero-based, so a value of 0 shows "Level 1".
-      _levelText.text = "Level " + (PlayerProgress.CurrentLevel + 1);
+      _levelText.text = "Level " + (GameManager.Instance.CurrentLevelIndex + 1);
     }
   }
 }

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using Core.UI;
 using DG.Tweening;
-using TP;
+using Core;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -72,7 +72,34 @@ namespace StealthShooter
       }
 
       _luckyWheel.RandomizeStartRotation();
+
+      _tapToSpinButton.onClick.AddListener(() =>
+      {
+        if(!_isFirstSpeen)
+          return;
+        _isFirstSpeen = false;
+        _tapToSpinParent.SetActive(false);
+        Spin();
+      });
+      _rewardedButton.OnRewarded.AddListener(Spin);
+      _noThanksButton.onClick.AddListener(() => gameObject.SetActive(false));
       _isInited = true;
+    }
+
+    private void Spin()
+    {
+      _rewardedFader.Hide(true);
+      _noThanksFader.Hide(true);
+      _spiningParticle.Play();
+      _luckyWheel.Spin(index =>
+      {
+        int count = _segments.Length;
+        _segments[((index % count) + count) % count].ClaimReward();
+        _stopingParticle.Play();
+        _rewardedParticle.Play();
+        _noThanksFader.Show();
+        _rewardedFader.Show();
+      });
     }
 
     /// <summary>
@@ -95,7 +122,7 @@ namespace StealthShooter
 
       _tapToSpinParent.SetActive(true);
 
-      _spiningParticle.EmitParticle();
+      _spiningParticle.Play();
     }
 
     private void OnDisable()
@@ -148,7 +175,7 @@ namespace StealthShooter
         RewardedGiftType[] rewardTypes = (RewardedGiftType[]) Enum.GetValues(typeof(RewardedGiftType));
         RewardedGiftType randomRewardType = rewardTypes[random.Next(rewardTypes.Length)];
 
-        RewardedGiftData rewardData = ScriptableObject.CreateInstance<RewardedGiftData>();
+        RewardedGiftData rewardData = new RewardedGiftData();
 
         switch(randomRewardType)
         {
@@ -158,18 +185,8 @@ namespace StealthShooter
             rewardData.SetReward(RewardedGiftType.Key, random.Next(1, 3)); 
           break;
 
-          case RewardedGiftType.Money:
-            rewardData.SetReward(RewardedGiftType.Money, random.Next(50, 201));
-          break;
-
-          case RewardedGiftType.LightGun: 
-            rewardData.SetReward(RewardedGiftType.LightGun, random.Next(5, 16)); 
-          break;
-
-          case RewardedGiftType.MediumGun: rewardData.SetReward(RewardedGiftType.MediumGun, random.Next(3, 11)); 
-          break;
-
-          case RewardedGiftType.HardGun: rewardData.SetReward(RewardedGiftType.HardGun, random.Next(1, 6)); 
+          case RewardedGiftType.Xp:
+            rewardData.SetReward(RewardedGiftType.Xp, random.Next(50, 201));
           break;
         }
         

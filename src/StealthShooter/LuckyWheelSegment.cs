@@ -1,3 +1,4 @@
+using Core;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -24,33 +25,18 @@ namespace StealthShooter
     {
       RewardedGiftData = data;
       
-      switch (RewardedGiftData.Type)
+      switch (RewardedGiftData.ChestRewardType)
       {
         case RewardedGiftType.Key:
           // Resources.Load takes paths relative to a Resources folder without an extension, and
           // returns null if nothing matches.
           _icon.sprite = Resources.Load<Sprite>("Assets/StealthShooter/Textures/LuckyWheels/KeyReward");
-          _descriptionText.text = "x" + RewardedGiftData.Value;
+          _descriptionText.text = "x" + RewardedGiftData.Xp;
         break;
 
-        case RewardedGiftType.Money:
+        case RewardedGiftType.Xp:
           _icon.sprite = Resources.Load<Sprite>("Assets/StealthShooter/Textures/LuckyWheels/CoinsReward");
-          _descriptionText.text = "x" + RewardedGiftData.Value;
-        break;
-
-        case RewardedGiftType.LightGun:
-          _icon.sprite = Resources.Load<Sprite>("Assets/StealthShooter/Textures/LuckyWheels/LightRewardIcon");
-          _descriptionText.text = "x" + RewardedGiftData.Value;
-        break;
-
-        case RewardedGiftType.MediumGun:
-          _icon.sprite = Resources.Load<Sprite>("Assets/StealthShooter/Textures/LuckyWheels/MediumLootIcon");
-          _descriptionText.text = "x" + RewardedGiftData.Value;
-        break;
-
-        case RewardedGiftType.HardGun:
-          _icon.sprite = Resources.Load<Sprite>("Assets/StealthShooter/Textures/LuckyWheels/HardRewardIcon");
-          _descriptionText.text = "x" + RewardedGiftData.Value;
+          _descriptionText.text = "x" + RewardedGiftData.Xp;
         break;
       }
     }
@@ -61,15 +47,7 @@ namespace StealthShooter
     /// </summary>
     public void ClaimReward()
     {
-      switch(RewardedGiftData.Type)
-      {
-        case RewardedGiftType.Key: PlayerProgress.Keys += RewardedGiftData.Value; break;
-        case RewardedGiftType.Money: PlayerProgress.Money += RewardedGiftData.Value; break;
-
-        case RewardedGiftType.LightGun: PlayerProgress.LightLoots += RewardedGiftData.Value; break;
-        case RewardedGiftType.MediumGun: PlayerProgress.MediumLoots += RewardedGiftData.Value; break;
-        case RewardedGiftType.HardGun: PlayerProgress.HardLoots += RewardedGiftData.Value; break;
-      }
+      RewardedGiftData.ClaimReward(ChangeCondition.lucky_wheel);
     }
   }
 }

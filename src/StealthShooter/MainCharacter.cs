@@ -1,6 +1,7 @@
 using System;
 using Core;
 using Core.Audio;
+using Core.Systems;
 using DG.Tweening;
 using Sirenix.OdinInspector;
 using UnityEngine;
@@ -34,6 +35,7 @@ namespace StealthShooter
         private Tween _waitMovementToNextPresset;
         private Sequence _slowMotion;
         private Sequence _movementSequence;
+        private bool _isTouchAiming;
         public CharacterWeapon CharacterWeapon => _characterWeapon;
         public bool IsMovement { get; private set; }
         public int XpForLevel { get; private set; }
@@ -45,6 +47,8 @@ namespace StealthShooter
         public SuperShoot SuperShoot => _superShoot;
         public Camera Camera => _camera;
         public bool IsLastKillAnimation { get; private set; }
+        public float TotalControllAI { get; set; }
+        public float CurrentControllAI { get; set; }
 
         /// <summary>
         /// Must run before experience is collected so the multiplier starts at 1 rather than 0.
@@ -52,7 +56,40 @@ namespace StealthShooter
         public void Init()
         {
             XpMultiplier = 1;
+            _hands.Init();
             UpdateSkins();
+            InputController.Instance.OnTouchHold += OnTouchHold;
+            InputController.Instance.OnTouchReleased += OnTouchReleased;
+            _superShoot.OnStartSuperShoot += () => _characterWeapon.StrartSuperShootCharge(KillEffect.Default);
+        }
+
+        private void OnTouchHold(TouchData touchData)
+        {
+            if (IsMovement || !(GameManager.Instance.GameState == GameState.Gameplay
+                                || GameManager.Instance.GameState == GameState.Escape
+                                || GameManager.Instance.GameState == GameState.Chase)) return;
+
+            _isTouchAiming = true;
+            _characterWeapon.OnTouchHold(touchData);
+        }
+
+        private void OnTouchReleased(TouchData touchData)
+        {
+            if (!_isTouchAiming) return;
+            _isTouchAiming = false;
+
+            if (Physics.Raycast(_camera.ScreenPointToRay(touchData.Position), out var hit))
+            {
+                var enemy = hit.collider.GetComponentInParent<Enemy>();
+                if (enemy != null && enemy.IsLive) KilledEnemy(enemy);
+                else if (hit.collider.GetComponentInParent<IInteract>() != null)
+                {
+                    _hands.ShootGun(CharacterWeapon.WeaponType);
+                    _characterWeapon.Shoot();
+                }
+            }
+
+            _characterWeapon.OnTouchReleased(touchData);
         }
 
         /// <summary>
@@ -109,6 +146,7 @@ namespace StealthShooter
             _hands.ShootGun(CharacterWeapon.WeaponType);
 
             _characterWeapon.Shoot();
+            if (_superShoot.IsContainSuperShoot) _superShoot.ShootSuper(KillEffect.Default);
             _superShoot.UpdateVisual();
             _killedEnemiesOnLevel += 1;
             _killedEnemiesOnPresset += 1;
@@ -121,6 +159,7 @@ namespace StealthShooter
         public void ZoomOnPosition(Vector3 position, float toTimeScale = 0.15f, float strange = 0.5f,
                                    Action onComlete = null)
         {
+            IsLastKillAnimation = true;
             ShakeCamera(0.3f, 0.3f);
             
             position.y = transform.position.y;
@@ -166,8 +205,6 @@ namespace StealthShooter
             }, _startFieldOfView - 20f, 0.4f));
 
             _slowMotion.SetEase(Ease.Linear).SetAutoKill(true).OnComplete(() => onComlete?.Invoke());
-
-            AudioController.Instance.SetLowPass();
         }
 
         public void UpdateSkins()
@@ -208,6 +245,13 @@ namespace StealthShooter
         public void IncreaseXpMultiplier(int value)
         {
             XpMultiplier += (float) value / 10f;
+        }
+
+        public void Damage()
+        {
+            GameManager.Instance.BloodScreen.Show();
+            ShakeCamera();
+            GameManager.Instance.LevelManager.CurrentLevel.GetLevel<LevelWithCar>()?.MainCarMover.Damage();
         }
 
         public void ShakeCamera(float duration = 0.5f, float strange = 0.5f, int vibrato = 10, float randomness = 90f)

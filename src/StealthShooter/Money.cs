@@ -21,6 +21,7 @@ namespace StealthShooter
 
         private void Start()
         {
+            _poolableElement.OnReturned += OnReturned;
         }
 
         /// <summary>
@@ -45,12 +46,19 @@ namespace StealthShooter
                 // This value is scaled down every frame and is never read, so it has no effect on
                 // movement.
                 _movementVelocity *= 1.25f * Time.deltaTime;
-                var direction = (Player.Instance.transform.position - transform.position).normalized;
+                var direction = (GameManager.Instance.MainCharacter.transform.position - transform.position).normalized;
                 var delta = direction * _movementSpeed * Time.deltaTime;
                 // Squared distance in the horizontal plane, so 2 means about 1.41 units. Inside
                 // that range the coin speeds up to 14.
-                var distance = Vector3.SqrMagnitude(Vector3.ProjectOnPlane(Player.Instance.transform.position - transform.position, Vector3.up));
+                var distance = Vector3.SqrMagnitude(Vector3.ProjectOnPlane(GameManager.Instance.MainCharacter.transform.position - transform.position, Vector3.up));
                 if (distance < 2) _movementSpeed = 14;
+                if (distance < 0.2f)
+                {
+                    GameManager.Instance.MainCharacter.CollectXp();
+                    GameManager.Instance.GameplayPage.SetXpForLevel(GameManager.Instance.MainCharacter.XpForLevel);
+                    _poolableElement.Return();
+                    return;
+                }
                 transform.localPosition = transform.localPosition + delta;
             }
             else if (transform.position.y > 1f) transform.position += Vector3.down * 1;

@@ -13,7 +13,7 @@ namespace StealthShooter
 
     private void Update()
     {
-      UiLinker.GetUiFader(StatePage.MoneyMultiplierPage).Show();
+      GameManager.Instance.WinPage.gameObject.SetActive(true);
       Destroy(gameObject);
     }
   }

@@ -26,6 +26,7 @@ namespace StealthShooter
     {
       _rectTransform = GetComponent<RectTransform>();
       _defaultPosition = _rectTransform.anchoredPosition;
+      _button.onClick.AddListener(() => Move(!_isOut));
     }
 
     public void Move(bool isOut)

@@ -41,14 +41,7 @@ namespace StealthShooter
 			// Picks one container uniformly at random, so an empty array throws. LastMuiltiplier
 			// keeps that value for callers reading it after Enable.
 			var container = _multiplierContainers[Random.Range(0, _multiplierContainers.Length)];
-			LastMuiltiplier = container.Multiplier;
-			foreach (var multiplierContainer in _multiplierContainers)
-			{
-				if (multiplierContainer == container)
-					multiplierContainer.Selected();
-				else
-					multiplierContainer.Disable();
-			}
+			LastMuiltiplier = container.MultiplyValue;
 		}
 	}
 }

@@ -4,7 +4,7 @@ namespace StealthShooter
 {
 	public class NewItemAlert : MonoBehaviour
 	{
-		[SerializeField] private HasNewItems[] _hasNewItems;
+		[SerializeField] private Core.SkinPage[] _hasNewItems;
 
 		/// <summary>
 		/// True as soon as any listed type reports new items; an empty list keeps the marker
@@ -13,7 +13,7 @@ namespace StealthShooter
 		public bool Check()
 		{
 			foreach (var type in _hasNewItems)
-				if (HasSolutionsComponent.Main.HasNewItems(type))
+				if (GameManager.Instance.GiftController.HasNewItems(type))
 					return true;
 			return false;
 		}

@@ -46,7 +46,7 @@ namespace StealthShooter
         public T Get<T>(GameObject prefab) where T : class
         {
             Pool pool = _pools.First(pool => pool.Prefab == prefab);
-            return pool.Get(out var element) ? element.GetComponent<T>() : (null);
+            return pool.Get<T>();
         }
 
         public T Get<T>(GameObject prefab, Action<T> actionBeforeEnable) where T : class

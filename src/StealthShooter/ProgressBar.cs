@@ -1,3 +1,4 @@
+using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -13,6 +14,12 @@ namespace StealthShooter
 		public void SetFill(float value, bool isInst = false)
 		{
 			_fill.fillAmount = value;
+		}
+
+		public void BeginImageAnimation(float fillAmount, float duration)
+		{
+			_fill.fillAmount = fillAmount;
+			_fill.DOFillAmount(1f, duration).SetUpdate(true);
 		}
 	}
 }

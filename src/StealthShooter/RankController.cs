@@ -2,7 +2,6 @@ using System;
 using DG.Tweening;
 using StealthShooter;
 using UnityEngine;
-using UnityEngine.Serialization;
 
 namespace StealthShooter
 {
@@ -36,7 +35,7 @@ namespace StealthShooter
             // thresholds are expected to increase.
             for (int i = 1; i < _rankDatas.Length; i++)
             {
-                if (PlayerProgressManager.ExperiencePoints >= _rankDatas[i].ReachAfter)
+                if (Core.PrefsContainer.XP >= _rankDatas[i].ReachAfter)
                 {
                     result = i;
                 }
@@ -48,20 +47,27 @@ namespace StealthShooter
         public RankData GetNextRankData()
         {
             int currentRankIndex = GetCurrentRankDataIndex();
-            // At the top rank this returns a default RankData with ReachAfter 0 and no icon.
+            // At the top rank this returns null.
             if (currentRankIndex == _rankDatas.Length - 1)
                 return default(RankData);
 
             return _rankDatas[currentRankIndex + 1];
         }
 
+        public RankData GetNextRankData(RankData rankData)
+        {
+            int index = Array.IndexOf(_rankDatas, rankData) + 1;
+            return index < _rankDatas.Length ? _rankDatas[index] : null;
+        }
+
         public void AddXP(int value)
         {
+            Core.PrefsContainer.XP += value;
         }
     }
 
     [System.Serializable]
-    public struct RankData
+    public class RankData
     {
         public int ReachAfter;
         public Sprite RankIcon;

@@ -37,6 +37,27 @@ namespace StealthShooter
 			_progressText.text = xp + "/" + nextRankXp;
 		}
 
+		public void UpdateRank(RankData rankData, int xp)
+		{
+			RankData nextRankData = GameManager.Instance.RankController.GetNextRankData(rankData);
+			_rankIcon.sprite = rankData.RankIcon;
+			_nextRankIcon.enabled = nextRankData != null;
+			if (nextRankData == null)
+			{
+				_progressionFill.fillAmount = 1f;
+				_progressText.text = xp.ToString();
+				return;
+			}
+
+			_nextRankIcon.sprite = nextRankData.RankIcon;
+			SetFill(xp, nextRankData.ReachAfter, rankData.ReachAfter);
+		}
+
+		public void UpdateRankNextLevel(RankData rankData, RankData nextRankData, int xp)
+		{
+			NextRankAnimation(rankData.RankIcon);
+		}
+
 		public void NextRankAnimation(Sprite icon)
 		{
 			_nextRankIcon.enabled = false;

@@ -1,3 +1,5 @@
+using System;
+using Core;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
@@ -19,11 +21,11 @@ namespace StealthShooter
 			{
 				var show = false;
 
-				// Shown once the stored count reaches its threshold, but never after the player
-				// has already given the top star rating.
-				if (PZPlayerPrefs.IsCountValueReached(6, 101)) show = true;
+				// Shown once a day, but never after the player has already given the top star
+				// rating.
+				if (PrefsContainer.RateUsDateShow != DateTime.UtcNow.ToString("yyyyMMdd")) show = true;
 
-				if (OptionsStorage.Main.Rate == _stars.Length) return false;
+				if (PrefsContainer.Rate == _stars.Length) return false;
 
 				return show;
 			}
@@ -66,18 +68,18 @@ namespace StealthShooter
 
 			// Restores the saved rating; zero leaves every star off and the submit button disabled
 			// until a star is clicked.
-			SetRate(OptionsStorage.Main.Rate);
+			SetRate(PrefsContainer.Rate);
 
-			// Any close button records the current UTC time of dismissal.
-			for (var i = 0; i < _closeButtons.Length; i++) _closeButtons[i].onClick.AddListener(() => OptionsStorage.Main.RateClosedAt = DateTimeService.Main.UtcNow);
+			// Any close button records the day of dismissal and hides the window.
+			for (var i = 0; i < _closeButtons.Length; i++) _closeButtons[i].onClick.AddListener(() => { SetupOnNextDay(); SetActive(false); });
 
 			_rateUsButton.onClick.AddListener(() =>
 			{
 				Rate(_rate);
-				OptionsStorage.Main.Rate = _rate;
+				PrefsContainer.Rate = _rate;
 				// The window hides 1.5 seconds after submitting, and hiding resets the shown
 				// rating to zero.
-				this.DelayedCall(1.5f, () => SetActive(false));
+				DOVirtual.DelayedCall(1.5f, () => SetActive(false));
 			});
 		}
 
@@ -92,21 +94,13 @@ namespace StealthShooter
 
 		private void Rate(int rateValue)
 		{
-			Analytics.LogEvent("rate_us", new object[]
-			{
-				"rate", rateValue,
-				"country", AppSettingsStorage.Main.Settings.Country,
-				"version", OptionsStorage.Main.CurrentVersion
-			});
-
-			AmplitudeManager.Rate(rateValue);
+			AnalyticsManager.Instance?.RateUs(rateValue);
 		}
 
 		public void SetupOnNextDay()
 		{
-			// Resets the stored count read by IsNeedShow, so the prompt waits for the count to
-			// build up again.
-			PZPlayerPrefs.SetValue(0, 6);
+			// Stores today's date, so IsNeedShow stays false until the next day.
+			PrefsContainer.RateUsDateShow = DateTime.UtcNow.ToString("yyyyMMdd");
 		}
 
 		public void SetActive(bool isActive)

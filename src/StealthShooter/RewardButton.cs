@@ -23,6 +23,7 @@ namespace StealthShooter
 		private Sequence _loadingAnimationTween;
 
 		public UnityEvent OnRewarded;
+		protected System.Action _onClickRewardedAd;
 
 		protected void OnEnable()
 		{
@@ -31,16 +32,16 @@ namespace StealthShooter
 
 			// Plain assignment replaces every handler on OnRewarded, while OnLoading is added to;
 			// OnDisable removes both.
-			RewardedAdManager.OnRewarded = RewardedLoaded;
+			AdvertisingManager.Instance.OnRewardedLoaded = RewardedLoaded;
 
-			RewardedAdManager.OnLoading += SetActiveLoading;
+			AdvertisingManager.Instance.OnLoading += SetActiveLoading;
 		}
 
 		protected void OnDisable()
 		{
-			RewardedAdManager.OnRewarded -= RewardedLoaded;
+			AdvertisingManager.Instance.OnRewardedLoaded -= RewardedLoaded;
 
-			RewardedAdManager.OnLoading -= SetActiveLoading;
+			AdvertisingManager.Instance.OnLoading -= SetActiveLoading;
 		}
 
 		protected virtual void RewardedLoaded()
@@ -58,18 +59,19 @@ namespace StealthShooter
 		{
 			// With an ad ready, shows it and raises OnRewarded once it finishes; otherwise starts
 			// loading and hides the spinner when the load callback runs.
-			if (RewardedAdManager.IsRewardedLoaded())
-				RewardedAdManager.Show(_adRewardType, () =>
+			if (AdvertisingManager.Instance.IsRewardedLoaded)
+				AdvertisingManager.Instance.ShowRewarded(_adRewardType, () =>
 				{
 					OnRewarded?.Invoke();
+					_onClickRewardedAd?.Invoke();
 				});
 			else
 			{
-				RewardedAdManager.LoadRewarded(() =>
+				AdvertisingManager.Instance.LoadRewarded(() =>
 				{
 					// Raised through the shared event so every subscribed button clears its
 					// spinner, not only this one.
-					RewardedAdManager.OnLoading?.Invoke(false);
+					AdvertisingManager.Instance.OnLoading?.Invoke(false);
 				});
 			}
 		}

@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
+using UnityEngine.Events;
 
 namespace StealthShooter
 {
@@ -14,15 +15,18 @@ namespace StealthShooter
 		[SerializeField] private CanvasGroup _noThanksCanvasGroup;
 		[SerializeField] private Button _alternativeButton;
 
-		public void Init(AdRewardType adRewardType, System.Action rewarded, System.Action noThanks)
+		public UnityEvent onWatch = new UnityEvent();
+
+		public void Init(AdRewardType adRewardType = AdRewardType.multiply, System.Action rewarded = null, System.Action noThanks = null)
 		{
 			// Init adds listeners each time it is called, so calling it twice makes each click run
 			// twice.
 			_rewardedButton.onClick.AddListener(() =>
 			{
-				RewardedAdManager.Show(adRewardType, () =>
+				AdvertisingManager.Instance.ShowRewarded(adRewardType, () =>
 				{
 					rewarded?.Invoke();
+					onWatch.Invoke();
 				}, () => DisableAll());
 				// Disabled right after the show request so a second tap cannot request the ad
 				// again before Show re-enables it.
@@ -38,7 +42,7 @@ namespace StealthShooter
 			_alternativeButton.onClick.AddListener(() =>
 			{
 				DisableAll();
-				AdsService.Main.ShowInter();
+				AdvertisingManager.Instance.TryShowInterstitial();
 			});
 
 			_noThanksButton.interactable = true;
@@ -62,31 +66,31 @@ namespace StealthShooter
 			_rewaededLoadedParent.SetActive(false);
 			_alternativeParent.SetActive(false);
 			_noThanksCanvasGroup.DOKill();
-			_noThanksCanvasGroup.RawSetActive(false);
+			_noThanksCanvasGroup.alpha = 0;
 		}
 
 		private void OnEnable()
 		{
 			DisableAll();
 
-			if (RewardedAdManager.IsRewardedLoaded())
+			if (AdvertisingManager.Instance.IsRewardedLoaded)
 			{
 				EnableRewarded();
 
 				// Replaces any other OnRewarded handler; after the reward this block switches to
 				// the alternative option.
-				RewardedAdManager.OnRewarded = () =>
+				AdvertisingManager.Instance.OnRewardedLoaded = () =>
 				{
 					_rewaededLoadedParent.SetActive(false);
 					_alternativeParent.SetActive(true);
 				};
 			}
-			else if (RewardedAdManager.IsInterReady())
+			else if (AdvertisingManager.Instance.IsInterstitialLoaded)
 			{
 				EnableAlternative();
 
 				// Replaces any earlier OnInterReady handler; Show clears it again.
-				RewardedAdManager.OnInterReady = () => EnableAlternative();
+				AdvertisingManager.Instance.OnInterReady = () => EnableAlternative();
 			}
 			else
 			{
@@ -95,16 +99,23 @@ namespace StealthShooter
 				_alternativeParent.SetActive(false);
 				_noThanksButton.interactable = false;
 				_noThanksCanvasGroup.DOFade(1f, 0.5f).From(0f);
-				_parentButtons.RawSetActive(false);
+				_parentButtons.alpha = 0;
 			}
 		}
+
+		public void SetReward(RewardedType rewardedType)
+		{
+			gameObject.SetActive(true);
+		}
+
+		public void OpenReward() => Show();
 
 		public void Show(bool isImmediate = false)
 		{
 			transform.localScale = Vector3.one;
-			RewardedAdManager.OnInterReady = null;
+			AdvertisingManager.Instance.OnInterReady = null;
 
-			_parentButtons.RawSetActive(true);
+			_parentButtons.alpha = 1;
 			_noThanksButton.interactable = true;
 			_rewardedButton.interactable = true;
 		}

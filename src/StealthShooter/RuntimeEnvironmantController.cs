@@ -47,7 +47,7 @@ namespace StealthShooter
                 if (distance > _target.transform.position.sqrMagnitude)
                     continue;
 
-                environmentObject.PoolableElement.ReturnToPool();
+                environmentObject.PoolableElement.Return();
                 _activeEnvironments.RemoveAt(i);
             }
         }

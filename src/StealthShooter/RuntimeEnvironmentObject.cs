@@ -27,7 +27,7 @@ namespace StealthShooter
             // spawn points again.
             _unusedSpawnPoints = new List<Transform>();
             _unusedSpawnPoints.AddRange(_enemySpawnPoints);
-            gameObject.SetLayerRecursively(Env.Enemy);
+            gameObject.SetLayerRecursively(LayerMask.NameToLayer("Enemy"));
         }
 
         private void Start()
@@ -35,8 +35,8 @@ namespace StealthShooter
             // Start runs only once, so the theme chosen here stays the same across pool reuses.
             PoolableElement = GetComponent<PoolableElement>();
 
-            var theme = GameManager.GetCurrentLevelTheme;
-            _levelThemeObjects.ForEach(themeObject => themeObject.gameObject.SetActive(themeObject.theme == theme));
+            var theme = GameManager.Instance.LevelManager.CurrentLevel.Theme;
+            _levelThemeObjects.ForEach(themeObject => themeObject.SetTheme(theme));
         }
 
 

@@ -1,3 +1,4 @@
+using Core;
 using UnityEngine;
 using UnityEngine.UI;
 using Toggle = UnityEngine.UI.Toggle;
@@ -27,6 +28,7 @@ namespace StealthShooter
         protected int _giftIndex;
 
         public GameObject RewardedBlock => _rewardedBlock;
+        public Toggle Toggle => _toggle;
 
         public int GiftIndex => _giftIndex;
         /// <summary>
@@ -36,10 +38,38 @@ namespace StealthShooter
 
         public virtual void Init(GiftData giftData, int giftIndex, ToggleGroup toggleGroup, SkinSelectorWindow selectorWindow)
         {
+            GiftData = giftData;
+            _giftIndex = giftIndex;
+            _name.text = giftData.NameInUI;
+            foreach (var icon in _icons)
+            {
+                icon.sprite = giftData.Icon;
+            }
+
+            _outline.color = _selectedColor;
+            _toggle.group = toggleGroup;
+            _toggle.onValueChanged.AddListener(isOn =>
+            {
+                if (isOn)
+                {
+                    selectorWindow.SelectedElement(this);
+                }
+            });
+            _rewardedButton.onClick.AddListener(() => AdvertisingManager.Instance.ShowRewarded(GiftData.AdRewardType, () =>
+            {
+                GiftData.SetOpen(ChangeCondition.ad_watch);
+                selectorWindow.RefreshSelectedPage();
+            }));
         }
 
         public virtual void RefreshData()
         {
+            bool isOpened = GiftData.IsOpened();
+            _closedParent.SetActive(!isOpened);
+            _rewardedBlock.SetActive(!isOpened);
+            _randomSkinClosed.SetActive(!isOpened && GiftData.UnlockType == UnlockGiftType.RandomUnlock);
+            _questionClosed.SetActive(!isOpened && GiftData.UnlockType == UnlockGiftType.Daily);
+            _outline.enabled = Selected();
         }
 
         /// <summary>

@@ -32,7 +32,8 @@ namespace StealthShooter
 
         public override void Hit(Collider other, Vector3 hitPosition, Vector3 normal)
         {
-
+            _visual.DOKill();
+            base.Hit(other, hitPosition, normal);
         }
 
         /// <summary>
@@ -40,7 +41,7 @@ namespace StealthShooter
         /// </summary>
         public override void ResetAmmo()
         {
-            IsShooted = false;
+            base.ResetAmmo();
             gameObject.SetActive(false);
         }
     }

@@ -39,7 +39,7 @@ namespace StealthShooter
                     shuriken.ResetAmmo();
                 });
 
-            _shurikenAmmo = (ShurikenAmmo)_poolAmmo.Get();
+            _shurikenAmmo = _poolAmmo.Get<ShurikenAmmo>(null);
 
             // Keeps the shuriken in the hand until it is thrown.
             _shurikenAmmo.transform.parent = _parent;

@@ -1,4 +1,5 @@
 using System;
+using Core;
 using UnityEngine;
 
 namespace StealthShooter
@@ -21,7 +22,7 @@ namespace StealthShooter
             {
                 // If several entries share a type, the last one is returned.
                 if (skinData.Type.Equals(type)) skinSelectorData = skinData;
-                skinData.Visual.ForEach(visual => visual.SetActive(skinData.Type.Equals(type)));
+                skinData.Visuals.ForEach(visual => visual.SetActive(skinData.Type.Equals(type)));
             });
             return skinSelectorData;
         }
@@ -39,7 +40,7 @@ namespace StealthShooter
 
         public void DisableAll()
         {
-            Array.ForEach(_skinSelectorData, skinData => skinData.Visual.ForEach(visual => visual.SetActive(false)));
+            Array.ForEach(_skinSelectorData, skinData => skinData.Visuals.ForEach(visual => visual.SetActive(false)));
         }
     }
 }

@@ -18,7 +18,15 @@ namespace StealthShooter
 
         public bool SelectButton(Button button)
         {
-            return false;
+            bool isFound = false;
+            foreach (var data in _skinButtonGroupDatas)
+            {
+                bool isSelected = data.Button == button;
+                data.SetSelected(isSelected, isSelected ? _selectedColor : _unselectedColor, isSelected ? _selectedHeight : _unselectedHeight);
+                isFound |= isSelected;
+            }
+
+            return isFound;
         }
     }
 
@@ -35,6 +43,9 @@ namespace StealthShooter
 
         public void SetSelected(bool isSelected, Color backgroundColor, float height)
         {
+            Backgroun.color = backgroundColor;
+            LayoutElement.preferredHeight = height;
+            Button.interactable = !isSelected;
         }
     }
 }

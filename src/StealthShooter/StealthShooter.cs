@@ -116,6 +116,8 @@ public struct EnemyMaterialDataForRandom
 	public Material Material;
 
 	public Emotion<Core.EnemyEmotion> Emotions;
+
+	public Material[] GetEnemyMaterials => new[] { Material };
 }
 
 [Serializable]
@@ -132,14 +134,42 @@ public struct EnemyRankData
 	public int DropXpCount;
 
 	public Sprite RankIcon;
+
+	public float ForceMultiplier;
+
+	public float DistanceForPressingButton;
 }
 
 [Serializable]
-public struct EnemyVisualMaterialChanger
+public class EnemyVisualMaterialChanger
 {
 	public Renderer[] Renderers;
 
 	public Material material;
+
+	public Material SimpleMaterial;
+
+	public float emissionValue;
+
+	private Material _material;
+
+	public Material DefaultMaterial => material;
+
+	public Color BaseEmValue => material.GetColor("_EmissionColor");
+
+	public Material Material
+	{
+		get => _material ??= Renderers[0].material;
+		set => _material = value;
+	}
+
+	public void ChangeRenderersMaterial(Material newMaterial)
+	{
+		foreach (var renderer in Renderers)
+			renderer.material = newMaterial;
+
+		Material = Renderers[0].material;
+	}
 }
 
 /// <summary>

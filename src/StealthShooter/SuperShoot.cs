@@ -24,6 +24,7 @@ namespace StealthShooter
         [SerializeField] private GameObject _tutorialFinger;
         private Timer _timerToCharge;
         public Action OnStartSuperShoot;
+        public bool IsContainSuperShoot { get; private set; }
         /// <summary>
         /// 0 when the timer is just restarted, 1 when fully charged; _timeToCharge must be
         /// non-zero.
@@ -40,6 +41,7 @@ namespace StealthShooter
 
                 PlayerPrefs.SetInt(ConstKeys.ActiveSupperShoot, 2);
                 PlayerPrefs.Save();
+                IsContainSuperShoot = true;
                 OnStartSuperShoot?.Invoke();
                 _timerToCharge.Time = _timeToCharge;
 
@@ -109,6 +111,12 @@ namespace StealthShooter
 
                 _fillCharging.color = Color.green;
             }
+        }
+
+        public void ShootSuper(KillEffect killEffect)
+        {
+            IsContainSuperShoot = false;
+            GameManager.Instance.LevelManager.CurrentLevel.LevelBase.KillAllEnemies(GameManager.Instance.MainCharacter.transform.position);
         }
 
         public void Charged() => Popup();

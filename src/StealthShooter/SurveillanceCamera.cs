@@ -1,6 +1,7 @@
-using StealthShooter.Core;
+using Core;
 using UnityEngine;
 using DG.Tweening;
+using System;
 namespace StealthShooter
 {
     /// <summary>
@@ -35,6 +36,8 @@ namespace StealthShooter
         public bool IsWorking => _isWorking;
         public bool IsAlert => _isAlert;
 
+        public Action OnLost;
+
         private Sequence _rotationSequence;
 
         private void Start()
@@ -45,19 +48,18 @@ namespace StealthShooter
             // two should share a start pose.
             _startLocalRotation = transform.localRotation.eulerAngles;
 
-            _fieldOfView.SetEnableTargetEnemyesList(AllEnemyManager.Instance.AllEnemeis);
+            _fieldOfView.SetEnableTargetEnemyesList(EnemiesController.Instance.AllEnemeis);
 
 
             _fieldOfView.StartAlert = StartAlert;
 
             StartRotation();
-
-            GameManager.Instance.GeneralManager.AlertSoundManager.AddSoundable(this); 
         }
 
         private void Update()
         {
             if (!_isEnabledAi) return;
+            DetectVisibleTargets();
         }
 
         private void FixedUpdate()
@@ -68,6 +70,7 @@ namespace StealthShooter
         private void DetectVisibleTargets()
         {
             if (!_isWorking || !_isEnabledAi) return;
+            _fieldOfView.UpdateFOV();
         }
 
         /// <summary>
@@ -97,6 +100,7 @@ namespace StealthShooter
             {
                 _isAlert = true;
                 _rotationSequence.Pause();
+                AudioManager.Instance.PlaySound(SoundGameplay.CameraAlarm);
             }
 
             _fillTimer.StartFill(isInst);
@@ -143,10 +147,29 @@ namespace StealthShooter
 
         public void Hit()
         {
+            _alertParticle.Play();
+            GameManager.Instance.DelayAimTowardTarget();
         }
 
         public void Interact(Vector3 hitPosition)
         {
+            if (!_isWorking) return;
+
+            _isWorking = false;
+            _isAlert = false;
+            _fillTimer.StopFill();
+            _rotationSequence.Pause();
+            _fieldOfView.SetColor(_brokenColor, .3f);
+            _brokenParticle.Play();
+            OnLost?.Invoke();
+
+            DOVirtual.DelayedCall(_delayForRepair, () =>
+            {
+                _isWorking = true;
+                _fieldOfView.SetColor(_startColorFieldOfView, .3f);
+                _brokenParticle.Stop();
+                _rotationSequence.Play();
+            });
         }
     }
 }

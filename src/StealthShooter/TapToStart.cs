@@ -1,4 +1,4 @@
-using Static;
+using Core;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -41,10 +41,10 @@ namespace StealthShooter
             {
                 _bowSelectorWindow.Init();
                 
-                _bowSelectorWindow.Set().Show();
+                _bowSelectorWindow.SetShow(true);
             });
             
-            _dailyRewardButton.onClick.AddListener(GameManager.CurrentInstance.DailyReward.Show);
+            _dailyRewardButton.onClick.AddListener(() => GameManager.Instance.DailyRewardPage.gameObject.SetActive(true));
         }
 
         private void OnEnable()
@@ -56,7 +56,10 @@ namespace StealthShooter
 
         public void RefreshPage()
         {
-            _level.text = CoreDataHandler.GetProgressData().lastClosedLevel.ToString();
+            _level.text = (PrefsContainer.Level + 1).ToString();
+            _dailyRewardButton.gameObject.SetActive(PrefsContainer.Level >= GameManager.Instance.ShowDailyRewardsOnLevel);
+            _rankProgressMenu.UpdateRank(GameManager.Instance.RankController.GetCurrentRankData(), PrefsContainer.XP);
+            _levelProgression.SetNewGroup(_levelProgression.ResetProgression());
         }
         
         /// <summary>
@@ -65,7 +68,7 @@ namespace StealthShooter
         /// </summary>
         public void PointerClick ()
         {
-            if(CoreUiManager.IsAnyWindowOpen())
+            if(GameManager.Instance.IsAnyWindowOpen)
             {
                 return;
             }
@@ -73,9 +76,9 @@ namespace StealthShooter
             // Hides this screen and shows the battlefield UI before the match starts.
             gameObject.SetActive(false);
             
-            GameManager.CurrentInstance.BattleFieldUi.SetActive(true);
+            GameManager.Instance.GameplayPage.gameObject.SetActive(true);
                     
-            GameManager.CurrentInstance.StartMatch();
+            GameManager.Instance.StartMatch();
         }
         
     }

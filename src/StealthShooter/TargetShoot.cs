@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -34,6 +35,12 @@ namespace StealthShooter
             // offset is added in world space before projecting.
             var shootPos = _camera.WorldToScreenPoint(_target.position + _offsetPosition);
             _rectTransform.anchoredPosition = shootPos;
+        }
+
+        public TargetShoot SubscribeToHpChange(Enemy enemy, Action onDied)
+        {
+            enemy.OnKilled += (_, __) => onDied();
+            return this;
         }
 
         public void Disable()

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Core;
 using Sirenix.OdinInspector;
-using Static;
 using UnityEngine;
 
 namespace StealthShooter
@@ -18,15 +17,15 @@ namespace StealthShooter
         [SerializeField]
         private Pool _targetShootPool;
         [SerializeField]
-        private Dictionary<TargetType, List<TargetShoot>> _typeToTargets;
+        private Dictionary<TargetType, List<TargetShoot>> _typeToTargets = new Dictionary<TargetType, List<TargetShoot>>();
         
         public TargetShoot EnableTarget(Transform follow, TargetType targetType, Vector3 offset)
         {
-            var target = _targetShootPool.Pull() as TargetShoot;
+            var target = _targetShootPool.Get<TargetShoot>(null);
             
             Add(targetType, target);
             
-            target.Init(follow, _uiCamera, offset);
+            target.Enable(follow, offset, _uiCamera);
             
             return target;
         }
@@ -35,20 +34,18 @@ namespace StealthShooter
         {
             // The marker sits 0.3 above the enemy's collider radius; with radius 0.5 it is 0.8
             // units over the enemy's origin.
-            return EnableTarget(enemy.transform, TargetType.Stickman, new Vector3(0f, enemy.SphereCollider.radius + 0.3f, 0f))
+            return EnableTarget(enemy.transform, TargetType.Enemy, new Vector3(0f, enemy.Agent.radius + 0.3f, 0f))
                 .SubscribeToHpChange(
-                    Settings.HealthData.Health,
+                    enemy,
                     () =>
                     {
-                        // On death the enemy is marked dead first, then the caller is told; with
-                        // isDisableAfterKill every Stickman marker is released, not just this one.
-                        enemy.SetDead();
-
+                        // On death the caller is told; with isDisableAfterKill every Enemy marker
+                        // is released, not just this one.
                         onKilledEnemy?.Invoke();
 
                         if (isDisableAfterKill)
                         {
-                            DisableAllTargets(TargetType.Stickman);
+                            DisableAllTargets(TargetType.Enemy);
                         }
                     });
         }
@@ -59,9 +56,9 @@ namespace StealthShooter
         /// </summary>
         public void DisableTarget(TargetShoot target, TargetType targetType)
         {
-            target.Close();
+            target.Disable();
             
-            _targetShootPool.Push(target);
+            _targetShootPool.Return(target.gameObject);
             
             _typeToTargets[targetType].Remove(target);
         }

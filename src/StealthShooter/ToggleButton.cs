@@ -46,6 +46,10 @@ namespace StealthShooter
             });
         }
 
+        protected void TurnOnActions(System.Action<bool> action) => OnStateChanged += state => { if (state) action(state); };
+
+        protected void TurnOffActions(System.Action<bool> action) => OnStateChanged += state => { if (!state) action(state); };
+
         private void StateChanged()
         {
             _icon.sprite = IsActive ? _state1 : _state0;

@@ -1,4 +1,3 @@
-using Director.Core;
 using UnityEngine;
 
 namespace StealthShooter

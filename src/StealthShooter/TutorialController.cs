@@ -20,30 +20,21 @@ namespace StealthShooter
         /// True until the first tutorial target kill writes the TargetKill key.
         /// </summary>
         public bool IsNeedEnemyTargets => !PlayerPrefs.HasKey($"TargetKill");
+
+        public Action OnTutorialCompleted;
          
         public void EnableEnemiesTargets(List<Enemy> _enemies, Action onKilledEnemy, bool isDisableAfterKill = true)
         {
             foreach (var enemy in _enemies)
             {
-                enemy.Target.Enable(killedEnemy =>
+                GameManager.Instance.TargetsManager.EnableEnemyTarget(enemy, () =>
                 {
-                    // The marker is hidden through its CanvasGroup on every kill, even when
-                    // isDisableAfterKill is false.
-                    killedEnemy.Target.GetComponent<CanvasGroup>().alpha = 0;
-                    WaitressVariant variant = killedEnemy as WaitressVariant;
-                    if (variant != null)
-                    {
-                        variant.WeaponHolster.SetActive(false);
-                    }
                     onKilledEnemy();
-                    if (isDisableAfterKill)
-                    {
-                        killedEnemy.Target.Disable();
-                    }
                     // Written after the callbacks, so onKilledEnemy still sees IsNeedEnemyTargets
                     // as true on the first kill.
                     PlayerPrefs.SetInt($"TargetKill", 1);
-                });
+                    OnTutorialCompleted?.Invoke();
+                }, isDisableAfterKill);
             }
         }
         
@@ -51,10 +42,8 @@ namespace StealthShooter
         {
             foreach (var key in _lootKeys)
             {
-                key.OnKeyOpen(openedKey =>
-                {
-                    openedKey.Target.GetComponent<DestroyAfterTime>().enabled = true;
-                });
+                var target = GameManager.Instance.TargetsManager.EnableTarget(key.transform, TargetType.LootKey, Vector3.zero);
+                key.OnKeyOpen(_ => GameManager.Instance.TargetsManager.DisableTarget(target, TargetType.LootKey));
             }
         }
 

@@ -10,6 +10,8 @@ namespace StealthShooter
         [SerializeField] private SpriteRenderer[] _sprites;
         private void Start()
         {
+            SetActive(GameManager.Instance.TutorialController.IsNeedEnemyTargets, true);
+            GameManager.Instance.TutorialController.OnTutorialCompleted += () => SetActive(false);
         }
 
         /// <summary>

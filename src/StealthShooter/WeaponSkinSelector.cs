@@ -8,6 +8,7 @@ namespace StealthShooter
     {
         public T KillEffect;
         public GameObject[] WeaponSkins;
+        public GameObject WeaponVisual;
 
         public void SetActive(bool isActive)
         {
@@ -19,7 +20,7 @@ namespace StealthShooter
     public class WeaponSkinSelector : MonoBehaviour
     {
         [SerializeField] private Transform _chargePoint;
-        [SerializeField] private SkinSelectorData[] _skinSelectorData;
+        [SerializeField] private WeaponVisualData<KillEffect>[] _skinSelectorData;
 
         public Transform ChargePoint => _chargePoint;
 
@@ -27,7 +28,7 @@ namespace StealthShooter
         /// Hides every skin of the effect, then shows one at random. The entry is a copy, so the
         /// chosen WeaponVisual lives only in the returned value.
         /// </summary>
-        public SkinSelectorData SelectSkin(KillEffect killEffect)
+        public WeaponVisualData<KillEffect> SelectSkin(KillEffect killEffect)
         {
             var skinData = GetSkinSelectorData(killEffect);
 
@@ -44,7 +45,7 @@ namespace StealthShooter
             return skinData;
         }
 
-        public SkinSelectorData GetSkinSelectorData(KillEffect killEffect)
+        public WeaponVisualData<KillEffect> GetSkinSelectorData(KillEffect killEffect)
         {
             // Finds the first entry for the effect. When none matches, the default value comes
             // back and WeaponSkins is null.

@@ -1,3 +1,5 @@
+using DG.Tweening;
+
 namespace StealthShooter
 {
     /// <summary>
@@ -15,19 +17,36 @@ namespace StealthShooter
         /// scene or prefab and starts at the enum's default on load.
         /// </summary>
         public Core.CarFollowType CarFollowType { get; private set; }
+        public UnityEngine.Vector3 MovementTarget => GetPosition();
         public void SetPosition(UnityEngine.Vector3 worldPosition)
         {
+            CarFollowType = Core.CarFollowType.Position;
+            _point = worldPosition;
+            _followObject = null;
         }
         public void SetTransform(UnityEngine.Transform transform)
         {
+            CarFollowType = Core.CarFollowType.Transform;
+            _followObject = transform;
         }
         public void SetDynamicPoint(UnityEngine.Transform followObject, UnityEngine.Vector3 offset)
         {
+            CarFollowType = Core.CarFollowType.DynamicPoint;
+            _followObject = followObject;
+            _dynamicOffset = offset;
         }
 
         public UnityEngine.Vector3 GetPosition()
         {
-            return default(UnityEngine.Vector3);
+            switch (CarFollowType)
+            {
+                case Core.CarFollowType.Transform:
+                    return _followObject.position;
+                case Core.CarFollowType.DynamicPoint:
+                    return _followObject.position + _dynamicOffset;
+                default:
+                    return _point;
+            }
         }
 
         public void Reset()
@@ -84,11 +103,19 @@ namespace StealthShooter
         private System.Collections.Generic.List<ChanceData<T>> _chances;
         public void AddChance(float _chanceValue, T value)
         {
-
+            _chances ??= new System.Collections.Generic.List<ChanceData<T>>();
+            float start = _chances.Count > 0 ? _chances[_chances.Count - 1].Range.y : 0f;
+            _chances.Add(new ChanceData<T> { Value = value, Range = new UnityEngine.Vector2(start, start + _chanceValue) });
         }
         public T GetRandom()
         {
-            return default(T);
+            float random = UnityEngine.Random.Range(0f, _chances[_chances.Count - 1].Range.y);
+            foreach (var chance in _chances)
+            {
+                if (random >= chance.Range.x && random < chance.Range.y)
+                    return chance.Value;
+            }
+            return _chances[_chances.Count - 1].Value;
         }
     }
 
@@ -104,22 +131,40 @@ namespace StealthShooter
         [UnityEngine.SerializeField] UnityEngine.Camera _camera;
         [UnityEngine.SerializeField] UnityEngine.Canvas _canvas;
         [UnityEngine.SerializeField] UnityEngine.Vector2 _canvasSize;
-        public UnityEngine.Vector2 CurrentAimScreenPoint { get; }
+        [UnityEngine.SerializeField] private UnityEngine.Animator _animator;
+        public UnityEngine.Vector2 CurrentAimScreenPoint => _currentAimScreenPoint;
+        public UnityEngine.Animator Animator => _animator;
+        public bool IsWeaponAvailableToRotate { get; set; }
+        public int SecondTouchId { get; set; } = -1;
+        public Core.Systems.ZoomData.Level ZoomLevel { get; set; } = Core.Systems.ZoomData.Level.First;
         private void Start()
         {
+            SecondTouchId = -1;
+            _screenSize = new UnityEngine.Vector2(UnityEngine.Screen.width, UnityEngine.Screen.height);
+            _canvasSize = _canvas.GetComponent<UnityEngine.RectTransform>().sizeDelta;
+            ResetAim();
         }
 
         public void Aiming( UnityEngine.Vector2 dragDelta )
         {
+            _currentAimScreenPoint += dragDelta * _swapSensitivity;
+            _currentAimScreenPoint.x = UnityEngine.Mathf.Clamp(_currentAimScreenPoint.x, 0f, _screenSize.x);
+            _currentAimScreenPoint.y = UnityEngine.Mathf.Clamp(_currentAimScreenPoint.y, 0f, _screenSize.y);
+            _aimSprite.anchoredPosition = UnityEngine.Vector2.Scale(_currentAimScreenPoint, new UnityEngine.Vector2(_canvasSize.x / _screenSize.x, _canvasSize.y / _screenSize.y));
+            _aimSprite.gameObject.SetActive(_isShowAim);
         }
 
         public void StopAiming()
         {
+            _aimSprite.gameObject.SetActive(false);
         }
             
         public void ResetAim()
         {
+            _currentAimScreenPoint = _screenSize * 0.5f + UnityEngine.Vector2.Scale(_screenSize, _currentAimPercentPoint);
         }
+
+        public void PrepareToShoot() => ResetAim();
     }
 
     public class CopyCameraFields : UnityEngine.MonoBehaviour
@@ -128,6 +173,7 @@ namespace StealthShooter
         [UnityEngine.SerializeField] UnityEngine.Camera _toCamera;
         private void Update()
         {
+            _toCamera.fieldOfView = _fromCamera.fieldOfView;
         }
     }
 
@@ -143,18 +189,41 @@ namespace StealthShooter
         [UnityEngine.SerializeField] private float _idleShakingStrange;
         [UnityEngine.SerializeField] private RootMotion.FinalIK.LimbIK _ziplineConstraint;
         [UnityEngine.SerializeField] private SkinSelector<Core.HandType> _skinsHand;
+        [UnityEngine.SerializeField] private UnityEngine.Transform _shellPosition;
+        [UnityEngine.SerializeField] private UnityEngine.Transform[] _shootPositions;
         private UnityEngine.Vector3 _handsStartLocalPosition;
         private DG.Tweening.Tween _idleShakingTween;
         private DG.Tweening.Tween _jumpTween;
         private DG.Tweening.Tween _ziplineConstraintTween;
         private BlendTree2DController<Core.HandsAnimationType> _handsBlendTreeController;
-        public BlendTree2DController<Core.HandsAnimationType> HandsBlendTreeController { get; }
+        public BlendTree2DController<Core.HandsAnimationType> HandsBlendTreeController => _handsBlendTreeController;
+        public UnityEngine.Transform ShellPosition => _shellPosition;
+        public UnityEngine.Transform[] ShootPositions => _shootPositions;
         public void Init()
         {
+            _handsBlendTreeController = new BlendTree2DController<Core.HandsAnimationType>(_handsAnimator, _blendTreeDatas);
+            _handsBlendTreeController.OnChangedState += ChangedAnimationState;
+            _handsStartLocalPosition = transform.localPosition;
+            _handsBlendTreeController.SetState(Core.HandsAnimationType.Idle, 0f);
         }
 
         public void RunAnimation()
         {
+            _handsBlendTreeController.SetState(Core.HandsAnimationType.Run1, 0.2f);
+        }
+
+        public void SetGun(UnityEngine.Transform gun) => gun.SetParent(transform, true);
+
+        public void PutOnStand(Core.WeaponType weaponType, bool isEnd = false)
+        {
+            if (isEnd) _handsBlendTreeController.SetState(Core.HandsAnimationType.Idle, 0.2f);
+            else RunAnimation();
+        }
+
+        public void ShootGun(Core.WeaponType weaponType)
+        {
+            _handsBlendTreeController.SetState(Core.HandsAnimationType.Shoot, 0.1f,
+                () => _handsBlendTreeController.SetState(Core.HandsAnimationType.Idle, 0.2f));
         }
 
         public void StartJump()
@@ -167,6 +236,10 @@ namespace StealthShooter
 
         private void ChangedAnimationState(Core.HandsAnimationType state)
         {
+            _idleShakingTween?.Kill();
+            transform.localPosition = _handsStartLocalPosition;
+            if (state == Core.HandsAnimationType.Idle && _idleShakingDuration > 0f)
+                _idleShakingTween = transform.DOShakePosition(_idleShakingDuration, _idleShakingStrange).SetLoops(-1);
         }
 
         public void SetZipline(bool isActive, bool isInst = false )
@@ -175,6 +248,7 @@ namespace StealthShooter
 
         public void UpdateSkin(Core.HandType handType)
         {
+            _skinsHand.SelectSkin(handType);
         }
     }
 
@@ -203,22 +277,44 @@ namespace StealthShooter
         [UnityEngine.SerializeField] int _liveCount;
         private UnityEngine.Vector3 _lastPosition;
         private float _timeToRandomShake;
+        public UnityEngine.Vector3 CurrentVelocity { get; private set; }
         private void Start()
         {
+            _life = _liveCount;
+            _lastPosition = transform.position;
+            GameManager.Instance.MainCharacter.transform.SetParent(_characterPivot, false);
         }
 
         private void FixedUpdate()
         {
+            if (_isMovement)
+                _rigidbody.velocity = _velocityMovement * _speedMovement;
+
+            UnityEngine.Vector3 position = transform.position;
+            CurrentVelocity = (position - _lastPosition) / UnityEngine.Time.fixedDeltaTime;
+            _lastPosition = position;
         }
         public UnityEngine.Vector3 GetRandomFollowPoint( int side )
         {
-            return default(UnityEngine.Vector3);
+            return transform.position + new UnityEngine.Vector3((side < 0 ? -1 : 1) * _roadSize / 2,
+                0, UnityEngine.Random.Range(-_distanceForFollow, _distanceForFollow));
         }
         public void StarLoseAnimation()
         {
+            _isMovement = false;
+            _rigidbody.velocity = UnityEngine.Vector3.zero;
+            transform.DORotate(new UnityEngine.Vector3(0, 180, 0), 1f, RotateMode.LocalAxisAdd)
+                .OnComplete(() => GameManager.Instance.DelayAimTowardTarget());
         }
         public void Damage()
         {
+            _life--;
+            int doorIndex = _liveCount - _life - 1;
+            if (doorIndex >= 0 && doorIndex < _doorsByDamage.Length)
+                _doorsByDamage[doorIndex].SetActive(false);
+            Core.AudioManager.Instance.PlayRandomSound<Core.SoundHitWithMainCar>();
+            if (_life <= 0)
+                StarLoseAnimation();
         }
     }
 }

@@ -1,5 +1,5 @@
 using DG.Tweening;
-using Service;
+using Core;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -7,7 +7,7 @@ namespace StealthShooter
 {
     /// <summary>
     /// Victory screen: counts the level's XP into the total, moves the rank bar across any
-    /// rank-ups, pays the money reward once, then saves progress and goes on to the card reward.
+    /// rank-ups, then saves progress and goes on to the card reward.
     /// </summary>
     public class WinPage : MonoBehaviour
     {
@@ -26,7 +26,6 @@ namespace StealthShooter
         [SerializeField]
         private RankProgressMenu _rankProgressMenu;
         private int _tmpXpForLevel;
-        private bool _moneyAdded = false;
 
         public CanvasGroup CanvasGroup => _canvasGroup;
 
@@ -34,24 +33,17 @@ namespace StealthShooter
 
         private void Start()
         {
-            _rewardedBlock.onWatch.AddListener(() =>
-            {
-                AddXp(true);
-            });
+            _rewardedBlock.Init(AdRewardType.multiply, () => AddXp(true), () => AddXp(false));
         }
 
         private void OnEnable()
         {
             // The level's XP is read once per activation and kept, so the doubled amount in AddXp
             // never changes the stored value.
-            _tmpXpForLevel = CoreDataHandler.GetProgressData().tmpXp;
+            _tmpXpForLevel = GameManager.Instance.MainCharacter.XpForLevel;
             
             _xpForLevel.text =
-                "+ " + CoreDataHandler.GetProgressData().tmpXp;
-
-            Services.CurrentServices.AdsService.SetRewardedBlock(_rewardedBlock);
-            
-            _rewardedBlock.Init();
+                "+ " + _tmpXpForLevel;
         }
 
         public void AddXp(bool withMultiplier)
@@ -60,18 +52,18 @@ namespace StealthShooter
                     
             if (withMultiplier)
             {
-                // Watching the rewarded ad doubles both the XP and the money; with 40 XP the
+                // Watching the rewarded ad doubles the XP; with 40 XP the
                 // animation adds 80.
                 tmpXp *= 2;
             }
             
-            int tmpTotalXp = CoreDataHandler.GetProgressData().totalXp;
+            int tmpTotalXp = PrefsContainer.XP;
             
             float timeXpAnimation = 1f;
             
-            var currentRankData = Services.CurrentServices.RankService.RankProgressStats.CurrentRankData;
+            var currentRankData = GameManager.Instance.RankController.GetCurrentRankData();
 
-            var nextRankData = Services.CurrentServices.RankService.RankProgressStats.NextRankData;
+            var nextRankData = GameManager.Instance.RankController.GetNextRankData();
 
             bool isNewRank = nextRankData != null;
 
@@ -85,30 +77,19 @@ namespace StealthShooter
             {
                 // The threshold is the next rank's requirement while one exists, otherwise the
                 // current rank's.
-                if (f < (isNewRank ? nextRankData.requireVictories : currentRankData.requireVictories))
+                if (f < (isNewRank ? nextRankData.ReachAfter : currentRankData.ReachAfter))
                 {
                     _rankProgressMenu.UpdateRank(currentRankData, f);
-
-                    // The money is paid on the first tick that stays below the threshold, and
-                    // _moneyAdded keeps it from being paid again.
-                    if (_moneyAdded == false)
-                    {
-                        uint moneyForLevel = Services.CurrentServices.LevelService.GetRewardValue();
-                        moneyForLevel = withMultiplier == true ? moneyForLevel * 2 : moneyForLevel;
-
-                        CoreDataManager.Instance.Add(CurrencyType.Money, moneyForLevel);
-                        _moneyAdded = true;
-                    }
                 }
                 else if (isNewRank)
                 {
                     // Fills the bar for the finished rank, then moves on to the next one; a later
                     // crossing in the same tween repeats this.
-                    _rankProgressMenu.UpdateRank(currentRankData, nextRankData.requireVictories);
+                    _rankProgressMenu.UpdateRank(currentRankData, nextRankData.ReachAfter);
 
                     currentRankData = nextRankData;
 
-                    nextRankData = Services.CurrentServices.RankService.RankProgressStats.GetNextRank(currentRankData);
+                    nextRankData = GameManager.Instance.RankController.GetNextRankData(currentRankData);
                     isNewRank = nextRankData != null;
                     if (nextRankData == null)
                     {
@@ -121,22 +102,17 @@ namespace StealthShooter
                 }
                 else
                 {
-                    _rankProgressMenu.UpdateRank(currentRankData, currentRankData.requireVictories);
+                    _rankProgressMenu.UpdateRank(currentRankData, currentRankData.ReachAfter);
                 }
-            }, tmpXp, timeXpAnimation).OnComplete(() =>
+            }, tmpTotalXp + tmpXp, timeXpAnimation).OnComplete(() =>
             {
-                // Runs once the count finishes; the rank reached is applied before wins and the
-                // level counter go up and progress is saved.
-                Services.CurrentServices.RankService.RankUp(currentRankData.id);
+                // Runs once the count finishes; the XP is added before the level counter goes up
+                // and progress is saved.
+                GameManager.Instance.RankController.AddXP(tmpXp);
                 
-                CoreDataHandler.GetProgressData().wins++;
-                
-                CoreDataHandler.GetProgressData().lastClosedLevel++;
+                GameManager.Instance.LevelManager.SetLevelIndex(GameManager.Instance.CurrentLevelIndex + 1);
 
-                // Stores the level's XP without the multiplier.
-                CoreDataHandler.GetProgressData().tmpXp = _tmpXpForLevel;
-
-                CoreDataHandler.SaveProgress();
+                PlayerPrefs.Save();
 
                 NextEvent();
             });
@@ -150,15 +126,12 @@ namespace StealthShooter
                 .AppendInterval(1f)
                 .AppendCallback(() =>
                 {
-                    _multiplierXp.Play();
+                    _multiplierXp.Enable(_tmpXpForLevel);
                 })
                 .AppendInterval(0.3f)
                 .AppendCallback(() =>
                 {
-                    GameManager.CurrentInstance.CardReward.Show(() =>
-                    {
-                        GameManager.CurrentInstance.CompleteMatch();
-                    });
+                    GameManager.Instance.ShowRewards(() => GameManager.Instance.CompleteMatch());
                 });
         }
     }

@@ -52,9 +52,9 @@ namespace Core.Cheat
                     continue;
                 }
 
-                var tmp = CheatMenu.Instance.CreateGroup();
+                var tmp = Instantiate(CheatManager.Instance.GroupPrefab, _body);
 
-                // A top-level group has no parent group and is not attached to this window here.
+                // A top-level group stays under this window's body; a nested one moves into its parent.
                 thisGroup?.Add(tmp.transform);
                 
                 tmp.Init(tmpSegentPath);

@@ -7,11 +7,11 @@ namespace Core.Settings
     public class AudioSettingsManager : ScriptableObject
     {
         /// <summary>
-        /// Reads Unity's AudioSettings, not data stored in this asset.
+        /// Reads AudioManager's saved volumes, not data stored in this asset.
         /// </summary>
-        public float MasterVolume => AudioSettings.MasterVolume;
-        public float SoundVolume => AudioSettings.SoundVolume;
-        public float MusicVolume => AudioSettings.MusicVolume;
+        public float MasterVolume => AudioManager.MasterVolume;
+        public float SoundVolume => AudioManager.SoundVolume;
+        public float MusicVolume => AudioManager.MusicVolume;
 
         public List<SoundGroupData> SoundGroupDatas;
         

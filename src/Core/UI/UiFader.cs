@@ -64,5 +64,70 @@ namespace Core.UI
                     });
             }
         }
+
+        public void Init()
+        {
+            _canvasGroup = GetComponent<CanvasGroup>();
+        }
+
+        public void Show() => SetActive(true);
+
+        public void Hide(bool isInst = false, Action onHidden = null)
+        {
+            SetActive(false, isInst);
+
+            if (onHidden == null)
+                return;
+
+            if (isInst)
+            {
+                onHidden();
+                return;
+            }
+
+            Action<bool> handler = null;
+            handler = isActive =>
+            {
+                OnComplete -= handler;
+                if (!isActive)
+                    onHidden();
+            };
+            OnComplete += handler;
+        }
+
+        public void HideHard() => Hide(true);
+
+        public void SetCleared() => Hide(true);
+
+        public void AlphaShow(bool isInst = false) => SetAlpha(_activeFade, isInst);
+
+        public void AlphaHide(bool isInst = false) => SetAlpha(0f, isInst);
+
+        public Tween PlayFade(float duration, float alpha, float delay)
+        {
+            Init();
+            gameObject.SetActive(true);
+            _canvasGroup.DOKill();
+
+            return _canvasGroup
+                .DOFade(alpha, duration)
+                .SetDelay(delay)
+                .OnComplete(() =>
+                {
+                    _canvasGroup.interactable = alpha > 0;
+                    _canvasGroup.blocksRaycasts = alpha > 0;
+                });
+        }
+
+        private void SetAlpha(float alpha, bool isInst)
+        {
+            Init();
+            _canvasGroup.DOKill();
+
+            if (isInst)
+                _canvasGroup.alpha = alpha;
+            else
+                _canvasGroup.DOFade(alpha, _fadeDuration).SetEase(Ease.Linear);
+        }
     }
 }

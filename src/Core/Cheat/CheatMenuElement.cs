@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Core.Cheat
+{
+    public abstract class CheatMenuElement : MonoBehaviour
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace StealthShooter
+{
+    public class EnemyMovementPoint : MonoBehaviour
+    {
+    }
+}

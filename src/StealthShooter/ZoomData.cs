@@ -1,0 +1,7 @@
+namespace Core.Systems
+{
+    public class ZoomData
+    {
+        public enum Level { First, Second, Third }
+    }
+}
