@@ -190,6 +190,7 @@ namespace StealthShooter
 
 			Time.timeScale = 1f;
 			SetGameState(GameState.Win);
+			AudioManager.Instance?.PlaySound(SoundGameplay.Win);
 			AnalyticsManager.Instance?.AnalyticsSendLevelComplete(CurrentLevelIndex + 1, PrefsContainer.SelectedBowIndex.ToString(), PrefsContainer.SelectedHandIndex.ToString(), _levelManager.CurrentLevel.LevelType);
 			_gameplayPage.gameObject.SetActive(false);
 			_winPage.gameObject.SetActive(true);
@@ -234,6 +235,7 @@ namespace StealthShooter
 			}
 
 			SetGameState(GameState.Lose);
+			AudioManager.Instance?.PlaySound(SoundGameplay.Lose);
 			_levelManager.CurrentLevel.LevelBase.LevelLose();
 			_bloodScreen.Show();
 			_gameplayPage.gameObject.SetActive(false);

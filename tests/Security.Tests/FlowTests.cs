@@ -1,0 +1,155 @@
+using System.Linq;
+using Core;
+using Host;
+using StealthShooter;
+using UnityEngine;
+using Xunit;
+
+namespace Security.Tests
+{
+    // The game's start-up and level flow, on the scene host/ builds, as a player drives it.
+    public class FlowTests : TestPrefs
+    {
+        private static readonly Vector3 ScreenCentre = new Vector3(540f, 960f, 0f);
+
+        public FlowTests()
+        {
+            SceneBuilder.Load();
+            Program.Frames(5);
+        }
+
+        private static GameManager Game => GameManager.Instance;
+        private static Level Level => (Level)Game.LevelManager.CurrentLevel.LevelBase;
+
+        private static void StartAndReachPreset()
+        {
+            Program.Tap(ScreenCentre);
+            for (int i = 0; i < 1200 && Game.GameState != GameState.Gameplay; i++)
+                Program.Frames(1);
+            Program.Frames(10);
+        }
+
+        private static void ClearPreset()
+        {
+            LevelPreset preset = Level.CurrentPresset;
+            preset.KillAllEnemies(preset.transform.position);
+            Program.Frames(10);
+        }
+
+        private static void ClearPresetsFrom(int first)
+        {
+            for (int preset = first; preset < Level.LevelPresets.Length; preset++)
+            {
+                for (int i = 0; i < 1200 && Game.GameState == GameState.MoveToNextPreset; i++)
+                    Program.Frames(1);
+                Program.Frames(10);
+                ClearPreset();
+            }
+            Program.Frames(120);
+        }
+
+        private static void Press(string button, GameState until)
+        {
+            for (int i = 0; i < 3000 && Game.GameState != until; i++)
+            {
+                if (i % 60 == 0) Program.Click(button);
+                Program.Frames(1);
+            }
+        }
+
+        [Fact]
+        public void StartUpShowsTheStartScreenWithTheFirstLevel()
+        {
+            Assert.Equal(GameState.TapToPlay, Game.GameState);
+            Assert.True(Game.TapToStart.gameObject.activeInHierarchy);
+            Assert.Contains("level: \"1\"", Program.Screen());
+        }
+
+        [Fact]
+        public void ATapWalksToTheFirstPresetAndWakesItsGuards()
+        {
+            StartAndReachPreset();
+
+            Assert.Equal(GameState.Gameplay, Game.GameState);
+            Assert.Equal(0, Level.CurrentPressetIndex);
+            Assert.True(Game.GameplayPage.gameObject.activeInHierarchy);
+            Assert.All(Level.CurrentPresset.Enemies, enemy => Assert.True(enemy.gameObject.activeInHierarchy && enemy.IsLive));
+            Assert.All(Level.CurrentPresset.Enemies, enemy => Assert.Contains(enemy, EnemiesController.Instance.AllEnemeis));
+        }
+
+        [Fact]
+        public void ClearingAPresetWalksOnAndClearingTheLastWinsAndSavesTheXp()
+        {
+            StartAndReachPreset();
+            ClearPreset();
+            Assert.Equal(GameState.MoveToNextPreset, Game.GameState);
+            Assert.Equal(1, Level.CurrentPressetIndex);
+
+            Game.MainCharacter.CollectXp(40);
+            ClearPresetsFrom(1);
+            Assert.Equal(GameState.Win, Game.GameState);
+            Assert.True(Game.WinPage.gameObject.activeInHierarchy);
+
+            Press("WinPage/noThanksButton", GameState.Chests);
+            Assert.True(PrefsContainer.XP >= 40);
+            Assert.Equal(1, PrefsContainer.Level);
+        }
+
+        [Fact]
+        public void AnAlarmShowsTheLosePageOnce()
+        {
+            StartAndReachPreset();
+            int loses = 0;
+            Game.OnGameStateChanged += state => { if (state == GameState.Lose) loses++; };
+
+            Game.DelayAimTowardTarget();
+            Game.DelayAimTowardTarget();
+            Program.Frames(30);
+
+            Assert.Equal(1, loses);
+            Assert.NotNull(Object.FindObjectOfType<LosePage>());
+            Assert.False(Game.GameplayPage.gameObject.activeInHierarchy);
+        }
+
+        [Fact]
+        public void TheLosePagesRewardedReviveResumesPlay()
+        {
+            StartAndReachPreset();
+            Game.DelayAimTowardTarget();
+            Program.Frames(30);
+
+            Assert.True(Program.Click("LosePage/rewardedButton"));
+            Program.Frames(30);
+
+            Assert.True(Game.IsPlaying);
+            Assert.Null(Object.FindObjectOfType<LosePage>());
+        }
+
+        [Fact]
+        public void RestartReloadsTheSameLevel()
+        {
+            StartAndReachPreset();
+            GameManager before = Game;
+
+            Assert.True(Program.Click("restartLevelButton"));
+            Program.Frames(60);
+
+            Assert.NotSame(before, Game);
+            Assert.Equal(GameState.TapToPlay, Game.GameState);
+            Assert.Equal(0, PrefsContainer.Level);
+        }
+
+        [Fact]
+        public void AfterAWinTheNextLevelIsSavedAndLoaded()
+        {
+            StartAndReachPreset();
+            ClearPresetsFrom(0);
+            Press("WinPage/noThanksButton", GameState.TapToPlay);
+            Press("ClaimGiftPage/claimButton", GameState.TapToPlay);
+
+            Assert.Equal(GameState.TapToPlay, Game.GameState);
+            Assert.Equal(1, PrefsContainer.Level);
+            Assert.Contains("level: \"2\"", Program.Screen());
+        }
+    }
+}
