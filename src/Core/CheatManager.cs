@@ -60,6 +60,7 @@ namespace Core
 
             rootWindow.SetTitle(_rootWindowName);
             (_windows ??= new List<Window>()).Add(rootWindow);
+            AddButton(buttonText: "Next level", action: () => GameManager.Instance.NextLevel());
 
         }
 
@@ -85,8 +86,9 @@ namespace Core
             Window w = CheatManager.Instance._windows.Find(w  => w.Title == window);
             
             // Every added button registers one more background listener; any background click
-            // hides this window.
-            Instance._backgroundButton.onClick.AddListener(() => w.gameObject.SetActive(false));
+            // hides this window, except the root window, which the Space key shows and hides.
+            if (w.Title != _rootWindowName)
+                Instance._backgroundButton.onClick.AddListener(() => w.gameObject.SetActive(false));
 
             Button b = Instantiate(Instance._buttonPrefab);
 

@@ -45,6 +45,7 @@ namespace Core
     {
         Default,
         Particle,
+        FX_SuperShoot,
     }
 
     /// <summary>

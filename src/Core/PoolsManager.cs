@@ -9,12 +9,11 @@ namespace Core
 {
     public class PoolsManager : MonoBehaviour
     {
-        /// <summary>
-        /// Assigned nowhere in this class, so it stays null unless set elsewhere.
-        /// </summary>
         public static PoolsManager Instance { get; private set; }
         
         private Dictionary<string, PoolsGameplayData> _keyToPoolData;
+
+        private void Awake() => Instance = this;
 
         /// <summary>
         /// Rebuilds the lookup from scratch, so a second call drops every pool registered before

@@ -52,6 +52,7 @@ namespace Core
 
             if (isPlaySound)
                 AudioManager.Instance.PlaySound(GetKillSound(killEffect));
+            TapticManager.Instance?.CallTaptic(TapticType.Impact);
         }
 
         private static SoundKillEffect GetKillSound(KillEffect killEffect) => killEffect switch

@@ -36,7 +36,7 @@ namespace StealthShooter {
         /// </summary>
         protected Vector3 _worldHitPoint { get { return transform.TransformPoint(_hitPoint); } }
         protected PoolableElement _poolableElement;
-        protected bool IsShooted { get => _isShooted; set => _isShooted = value; }
+        protected bool IsShooted { get => _isShooted; set { _isShooted = value; _lastPosition = transform.position; } }
 
         public Action<KillEffect> OnHitted;
         public KillEffect KillEffect { get; protected set; }
@@ -65,7 +65,6 @@ namespace StealthShooter {
             }
             if(_isShooted) {
                 if(_isHitted == false) {
-                    _lastPosition = transform.position;
                     transform.position += transform.forward * _speed * Time.deltaTime;
                 }
             }
@@ -153,6 +152,9 @@ namespace StealthShooter {
                     Vector3 start = transform.position;
                     Vector3 end = transform.position + transform.forward * _speed * Time.deltaTime;
                     Debug.DrawLine(start, end, Color.green, 3f);
+                    // The checked stretch moves on by exactly what was checked, so no stretch of the flight
+                    // is skipped however frames and fixed steps interleave.
+                    _lastPosition += transform.forward * _speed * Time.deltaTime;
                 }
             }
         }
@@ -176,6 +178,7 @@ namespace StealthShooter {
             OnHitted?.Invoke(KillEffect);
             OnHitted = null;
             gameObject.SetActive(false);
+            _poolableElement.Return();
         }
 
         public virtual void DestructHit(Collider other) {
@@ -192,10 +195,12 @@ namespace StealthShooter {
             _hitGroundParticle.Play();
             transform.parent = other.transform;
             gameObject.SetActive(false);
+            _poolableElement.Return();
         }
         
         public virtual void Shoot() {
             _isShooted = true;
+            _lastPosition = transform.position;
             if(_trailParticle != null) {
                 _trailParticle.Play(true);
             }

@@ -89,6 +89,7 @@ namespace StealthShooter
 
                 System.Action onAway = () =>
                 {
+                    if (!_timerLevelDuratuion.IsTicking) return;
                     CarBot newCar = LoopSpawnCar(data);
                     // LoopSpawnCar already applies this force, so a respawned car receives it
                     // twice.

@@ -224,7 +224,7 @@ namespace StealthShooter
                             GameManager.Instance.MainCharacter.Damage();
                             // Kill destroys this object, so the return skips the timed reset that
                             // follows.
-                            Kill();
+                            Kill(false);
                             return;
                         }
                         else
@@ -366,7 +366,7 @@ namespace StealthShooter
             // The guard makes repeated kills harmless and ensures OnKilled fires only once.
             if(!IsLive) return;
             IsLive = false;
-            DestructWithEffect(Core.CarDestructionType.Kill);
+            DestructWithEffect(GameManager.Instance.LevelManager.RandomCarDestructType);
             OnKilled?.Invoke(isKilledByPlayer, this);
             // Death statistics are recorded only for kills not made by the player. The enemy
             // argument is passed on as given, which may be null.
@@ -375,7 +375,7 @@ namespace StealthShooter
         
         private void DestructWithEffect(Core.CarDestructionType carDestructionType, bool isPlaySound = true)
         {
-            void InstantiateBrokenCar()
+            GameObject InstantiateBrokenCar()
             {
                 GameObject brokenCar =
                     Instantiate(_brokenCar, transform.position, transform.rotation);
@@ -384,6 +384,7 @@ namespace StealthShooter
                 Vector3 newRandomAngle = new Vector3(Random.Range(_randomAngleAfterDeath, -_randomAngleAfterDeath),
                     transform.localEulerAngles.y, Random.Range(_randomAngleAfterDeath, -_randomAngleAfterDeath));
                 brokenCar.transform.localEulerAngles = newRandomAngle;
+                return brokenCar;
             }
             
             IsLive = false;
@@ -395,11 +396,18 @@ namespace StealthShooter
                 Destroy(gameObject);
                 return;
             }
+            if (carDestructionType == Core.CarDestructionType.BrokenWheels)
+                foreach (var wheel in _wheels) wheel.Break();
+            if (carDestructionType == Core.CarDestructionType.Explosion)
+            {
             _rigidbody.AddExplosionForce(100, transform.position, 0.1f);
 
             Instantiate(_explosion, transform.position, Quaternion.identity);
+            }
             
-            InstantiateBrokenCar();
+            GameObject wreck = InstantiateBrokenCar();
+            if (carDestructionType == Core.CarDestructionType.Spin)
+                wreck.transform.DORotate(new Vector3(0, 360, 0), 1f, RotateMode.LocalAxisAdd);
             
             _fire.Stop();
             _brokenSmoke.Play();
@@ -408,7 +416,7 @@ namespace StealthShooter
             _brokenSmoke.transform.SetParent(null);
             _brokenSmoke.transform.localEulerAngles = new Vector3(0, 90, 0);
 
-            if (isPlaySound) 
+            if (isPlaySound && carDestructionType == Core.CarDestructionType.Explosion) 
                 Core.AudioManager.Instance.PlaySound(Core.SoundEnemyCarDestruction.Explosion);
             
             Destroy(_brokenSmoke.gameObject, 10);

@@ -60,6 +60,7 @@ namespace StealthShooter
         [HideInInspector] public Transform[] shootPositions;
 
         public WeaponType WeaponType => _weaponType;
+        public bool IsReloaded => _isReloaded;
         protected Transform[] _shootingPoints => shootPositions;
         protected int AmmoCount => _ammoPoint.Count;
 
@@ -143,6 +144,12 @@ namespace StealthShooter
             _spine.rotation = Quaternion.Euler(_parent.rotation.eulerAngles - _spineRotationOffset);
         }
 
+        // A release turns the spine onto the touched point at once, so a short tap aims as well as a long hold.
+        public void AimAt(Vector3 point)
+        {
+            _spine.rotation = Quaternion.Euler(Quaternion.LookRotation(point - _parent.position).eulerAngles - _spineRotationOffset);
+        }
+
         public void OnPointerDown()
         {
             _aimController.IsWeaponAvailableToRotate = true;
@@ -162,7 +169,7 @@ namespace StealthShooter
                 return;
             }
 
-            if (_isPointerDown == false)
+            if (_isReloaded == false && _isShooting == false)
                 PrepareShoot();
             _isPointerDown = true;
             // Clearing the flag makes the next Update reset the spine to idle before aiming takes

@@ -50,7 +50,7 @@ namespace StealthShooter
                 _noThanksFader = _noThanksButton.gameObject.AddComponent<UiFader>();
                 _continueFader = _continueButton.gameObject.AddComponent<UiFader>();
 
-                _chestUiElements = _content.GetComponentsInChildren<ChestUiElement>();
+                _chestUiElements = _content.GetComponentsInChildren<ChestUiElement>(true);
                 _chestUiElements.ForEach((element, i) =>
                 {
                     element.Init();

@@ -6,8 +6,8 @@ using RootMotion.FinalIK;
 namespace StealthShooter
 {
     /// <summary>
-    /// A guard that rides in a car; only Kill behaviour differs from the base Enemy, and Init and
-    /// Update are left empty.
+    /// A guard that rides in a car; only Kill behaviour differs from the base Enemy, and Update
+    /// is left empty.
     /// </summary>
     public class EnemyInCar : Enemy
     {
@@ -29,8 +29,7 @@ namespace StealthShooter
 
         public override void Init()
         {
-            _animatorController = _agent.GetComponent<AnimatorController>();
-            IsLive = true;
+            base.Init();
             if (_isUseRandom) _enemySkinRandomizer.Randomize(this);
         }
 

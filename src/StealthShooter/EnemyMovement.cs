@@ -81,6 +81,7 @@ public class EnemyMovement : IEnemyModifier
             {
                 _enemy.SetAgentDestination(CurrentPosition);
                 ChangeIndex();
+                _waitForMovement = WalkTo(CurrentPosition, currentPoint);
             });
         }
         else
@@ -89,10 +90,15 @@ public class EnemyMovement : IEnemyModifier
             {
                 _enemy.SetAgentDestination(lastPosition);
                 ChangeIndex();
+                _waitForMovement = WalkTo(lastPosition, lastPointt);
             });
         }
         
     }
+
+    private Tween WalkTo(Vector3 position, Transform point) =>
+        _enemy.transform.DOMove(position, Vector3.Distance(_enemy.transform.position, position) / _enemy.Speed)
+            .OnComplete(() => WaitMovement(_path[_indexCurrentPoint], point));
 
     public void Stop() { _waitForMovement.Kill(); }
 

@@ -130,6 +130,13 @@ namespace StealthShooter
 			Time.timeScale = 1.0f;
 			SetGameState(GameState.Restarting);
 			_losePage.gameObject.SetActive(false);
+			if (LevelManager.CurrentLevel.GetLevel<LevelWithCar>() is LevelWithCar levelWithCar)
+			{
+				_gameplayPage.gameObject.SetActive(true);
+				levelWithCar.Revive(0, 0);
+				SetGameState(GameState.Gameplay);
+				return;
+			}
 			switch (LevelManager.CurrentLevel.LevelType)
 			{
 				default:

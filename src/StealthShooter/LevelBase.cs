@@ -51,6 +51,7 @@ namespace StealthShooter
 
 		public virtual void LevelWin()
 		{
+			if (_endLevelTime.HasValue) return;
 			_endLevelTime = Time.time;
 			OnLevelWin?.Invoke();
 		}

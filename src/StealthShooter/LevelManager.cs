@@ -44,6 +44,8 @@ namespace StealthShooter
 			// Builds the background car pool with one initial item, parented under the pool
 			// itself.
 			_backgroundCarPool.Construct(_backgroundCarPool.Prefab, 1);
+			_randomCarDestructType = new ControlledRandom<int>();
+			for (int type = (int)CarDestructionType.Smoke; type <= (int)CarDestructionType.Explosion; type++) _randomCarDestructType.Add(type);
 		}
 
 		public void GenerateLevel()
@@ -58,7 +60,10 @@ namespace StealthShooter
 			// The debug level replaces the instance reference without instantiating it, and the
 			// already created level is left in the scene.
 			if (_isUseDebugLevel == true && _debugLevel != null)
+			{
+				Destroy(level.gameObject);
 				level = _debugLevel;
+			}
 			level.name = nameof(Level);
 
 			Debug.Log($"Level generated {level.name}");

@@ -135,9 +135,12 @@ namespace StealthShooter
             Vector3 spawnPosition = _mainCarMover.transform.position + new Vector3(_carSpawnX, 0, UnityEngine.Random.Range(_maxCarsOnLevel * _carsInGroupCount / 2, -_maxCarsOnLevel * _carsInGroupCount / 2));
             int slot = Array.IndexOf(_carsOnLevel, carBot);
             if (slot >= 0) _carsOnLevel[slot] = null;
-            _killedCars++;
-            _carsOnLevelLeft--;
-            if (_carsOnLevelLeft == 0) LevelWin();
+            if (isKilledByPlayer)
+            {
+                _killedCars++;
+                _carsOnLevelLeft--;
+                if (_carsOnLevelLeft == 0) LevelWin();
+            }
 
             if (_isSpawnNewCar)
             {
@@ -154,7 +157,8 @@ namespace StealthShooter
             {
                 _killedCars -= killedCars;
                 _carsOnLevelLeft += carsLeft;
-                foreach (var item in _carsOnLevel)
+                _mainCarMover.Revive();
+                foreach (var item in _carsOnLevel.Where(p => p))
                 {
                     if (item.gameObject.activeInHierarchy == false)
                         item.gameObject.SetActive(true);
@@ -182,12 +186,6 @@ namespace StealthShooter
         public override void LevelWin()
         {
             base.LevelWin();
-            _isSpawnNewCar = false;
-        }
-
-        public override void LevelLose()
-        {
-            base.LevelLose();
             _isSpawnNewCar = false;
         }
 

@@ -61,7 +61,7 @@ namespace StealthShooter
       _rewardedFader.Init();
       _noThanksFader.Init();
 
-      _segments = _segmentsParent.GetComponentsInChildren<LuckyWheelSegment>();
+      _segments = _segmentsParent.GetComponentsInChildren<LuckyWheelSegment>(true);
       for (int i = 0; i < _segments.Length; i++)
       {
         // Segments beyond the configured rewards get random non-best rewards.

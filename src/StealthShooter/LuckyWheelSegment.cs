@@ -38,6 +38,11 @@ namespace StealthShooter
           _icon.sprite = Resources.Load<Sprite>("Assets/StealthShooter/Textures/LuckyWheels/CoinsReward");
           _descriptionText.text = "x" + RewardedGiftData.Xp;
         break;
+
+        case RewardedGiftType.RandomSkin:
+          _icon.sprite = RewardedGiftData.Icon;
+          _descriptionText.text = RewardedGiftData.Gift?.NameInUI;
+        break;
       }
     }
 

@@ -57,6 +57,7 @@ namespace StealthShooter
         {
             XpMultiplier = 1;
             _hands.Init();
+            _hands.UpdateSkin(GameManager.Instance.GiftController.SelectedHandGiftData.HandType);
             UpdateSkins();
             InputController.Instance.OnTouchHold += OnTouchHold;
             InputController.Instance.OnTouchReleased += OnTouchReleased;
@@ -78,8 +79,9 @@ namespace StealthShooter
             if (!_isTouchAiming) return;
             _isTouchAiming = false;
 
-            if (Physics.Raycast(_camera.ScreenPointToRay(touchData.Position), out var hit))
+            if (_characterWeapon.IsReloaded && Physics.Raycast(_camera.ScreenPointToRay(touchData.Position), out var hit))
             {
+                _characterWeapon.AimAt(hit.point);
                 var enemy = hit.collider.GetComponentInParent<Enemy>();
                 if (enemy != null && enemy.IsLive) KilledEnemy(enemy);
                 else if (hit.collider.GetComponentInParent<IInteract>() != null)

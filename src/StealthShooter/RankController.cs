@@ -62,7 +62,10 @@ namespace StealthShooter
 
         public void AddXP(int value)
         {
+            int rankIndex = GetCurrentRankDataIndex();
             Core.PrefsContainer.XP += value;
+            if (GetCurrentRankDataIndex() != rankIndex)
+                AnalyticsManager.Instance?.AnalyticsSendRankUpdate(GetCurrentRankDataIndex(), Core.PrefsContainer.Level, ChangeCondition.milestone);
         }
     }
 

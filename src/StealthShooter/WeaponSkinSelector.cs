@@ -25,8 +25,8 @@ namespace StealthShooter
         public Transform ChargePoint => _chargePoint;
 
         /// <summary>
-        /// Hides every skin of the effect, then shows one at random. The entry is a copy, so the
-        /// chosen WeaponVisual lives only in the returned value.
+        /// Hides every skin of every effect, then shows one of this effect's at random. The entry is a
+        /// copy, so the chosen WeaponVisual lives only in the returned value.
         /// </summary>
         public WeaponVisualData<KillEffect> SelectSkin(KillEffect killEffect)
         {
@@ -35,6 +35,8 @@ namespace StealthShooter
             // An empty skin array gives index 0 and throws when indexed.
             var randomIndex = Random.Range(0, skinData.WeaponSkins.Length);
 
+            foreach (var data in _skinSelectorData)
+                data.SetActive(false);
             skinData.SetActive(false);
 
             var skin = skinData.WeaponSkins[randomIndex];

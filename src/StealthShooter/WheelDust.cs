@@ -82,6 +82,10 @@ namespace StealthShooter
         }
         public void Break()
         {
+            transform.SetParent(null, true);
+            BrokenWheel = gameObject.AddComponent<UnityEngine.Rigidbody>();
+            BrokenWheel.AddForce(UnityEngine.Vector3.up * 5f, UnityEngine.ForceMode.Impulse);
+            Destroy(gameObject, 5f);
         }
     }
 
@@ -305,6 +309,13 @@ namespace StealthShooter
             _rigidbody.velocity = UnityEngine.Vector3.zero;
             transform.DORotate(new UnityEngine.Vector3(0, 180, 0), 1f, RotateMode.LocalAxisAdd)
                 .OnComplete(() => GameManager.Instance.DelayAimTowardTarget());
+        }
+        public void Revive()
+        {
+            _life = _liveCount;
+            _isMovement = true;
+            foreach (var door in _doorsByDamage) door.SetActive(true);
+            transform.DORotate(new UnityEngine.Vector3(0, 180, 0), 1f, RotateMode.LocalAxisAdd);
         }
         public void Damage()
         {

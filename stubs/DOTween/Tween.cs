@@ -123,7 +123,7 @@ namespace DG.Tweening
         {
             if (loopType == LoopType.Yoyo && loop % 2 == 1)
                 raw = 1f - raw;
-            Render(easeCurve != null ? easeCurve.Evaluate(raw) : EaseMath.Evaluate(ease, raw), loopType == LoopType.Incremental ? loop : 0);
+            Render(easeCurve != null ? easeCurve.Evaluate(raw * easeCurve[easeCurve.length - 1].time) : EaseMath.Evaluate(ease, raw), loopType == LoopType.Incremental ? loop : 0);
         }
 
         internal void ResetNested()

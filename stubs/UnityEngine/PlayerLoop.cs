@@ -22,7 +22,7 @@ namespace UnityEngine
             Component[] snapshot = ObjectLifecycle.looping.ToArray();
             foreach (Component c in snapshot)
             {
-                if (c.running && !c.started)
+                if (c.running && !c.started && !ObjectLifecycle.pendingDestroys.Any(p => p.at <= Time.time && (p.obj == (Object)c || p.obj == (Object)c.gameObject)))
                 {
                     c.started = true;
                     ObjectLifecycle.Send(c, ObjectLifecycle.Messages(c.GetType()).Start);

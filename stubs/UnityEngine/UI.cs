@@ -154,6 +154,7 @@ namespace UnityEngine.UI
 
     public class Button : Selectable, IPointerClickHandler
     {
+        [System.Serializable]
         public class ButtonClickedEvent : UnityEvent
         {
         }
@@ -180,6 +181,7 @@ namespace UnityEngine.UI
 
     public class Toggle : Selectable, IPointerClickHandler
     {
+        [System.Serializable]
         public class ToggleEvent : UnityEvent<bool>
         {
         }

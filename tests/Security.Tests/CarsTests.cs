@@ -1,0 +1,167 @@
+using System.Linq;
+using System.Reflection;
+using Core;
+using StealthShooter;
+using UnityEngine;
+using Xunit;
+
+namespace Security.Tests
+{
+    public class CarsTests : TestPrefs
+    {
+        private static void Frames(float seconds)
+        {
+            for (int i = 0; i < seconds * 60; i++) PlayerLoop.Step(1 / 60f);
+        }
+
+        private static T Start<T>(string level) where T : LevelBase
+        {
+            Host.SceneBuilder.DebugLevel = level;
+            Host.SceneBuilder.Load();
+            Frames(0.2f);
+            GameManager.Instance.StartMatch();
+            Frames(0.2f);
+            return GameManager.Instance.LevelManager.CurrentLevel.GetLevel<T>();
+        }
+
+        private static bool Eventually(System.Func<bool> condition, float seconds)
+        {
+            for (int i = 0; i < seconds * 60 && !condition(); i++) PlayerLoop.Step(1 / 60f);
+            return condition();
+        }
+
+        private static object Field(object target, string name) =>
+            target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
+
+        private static void Shoot(Enemy enemy) =>
+            enemy.Hit(KillEffect.Default, enemy.gameObject, enemy.transform.position, Vector3.forward, null);
+
+        // Each car drives ahead of the player toward a point further ahead: when its ram check next comes, it hits.
+        private static void RamWithEveryCar(LevelWithCar level)
+        {
+            Transform main = level.MainCarMover.transform;
+            foreach (CarBot car in level.CarsOnLevel.Where(c => c))
+            {
+                car.SetNewTarget(main, new Vector3(4f, 0f, 8f), CarCompleteDestinationType.Nan);
+                car.transform.position = main.position + new Vector3(4f, 0f, 4f);
+            }
+            Frames(5f);
+        }
+
+        [Fact]
+        public void ShootingTheDriversWinsTheLevelWithCarAndRamsLoseIt()
+        {
+            var level = Start<LevelWithCar>("car");
+            Assert.Equal(GameState.Gameplay, GameManager.Instance.GameState);
+
+            RamWithEveryCar(level);
+            Assert.Equal(GameState.Lose, GameManager.Instance.GameState);
+            Assert.Equal(3, level.CarsOnLevelLeft);
+
+            GameManager.Instance.Revive();
+            Frames(1.2f);
+            Assert.Equal(GameState.Gameplay, GameManager.Instance.GameState);
+            Assert.All(level.CarsOnLevel.Where(c => c), c => Assert.InRange(Mathf.Abs(c.transform.position.z - level.MainCarMover.transform.position.z), 0f, 20f));
+
+            CarBot first = level.CarsOnLevel.First(c => c && c.IsLive);
+            Shoot(first.enemy);
+            Frames(1f);
+            first.Kill();
+            Assert.Equal(1, level.KilledCars);
+            for (int i = 0; i < 2; i++)
+            {
+                Shoot(level.CarsOnLevel.First(c => c && c.IsLive).enemy);
+                Frames(1f);
+            }
+            Assert.Equal(3, level.KilledCars);
+            Assert.Equal(GameState.Win, GameManager.Instance.GameState);
+        }
+
+        [Fact]
+        public void TheBonusLevelsGuardsGiveXpUntilItsTimerWinsOnce()
+        {
+            var level = Start<BonusLevel>("bonus");
+            int wins = 0;
+            level.OnLevelWin += () => wins++;
+            Frames(3f);
+            Enemy[] guards = Object.FindObjectsOfType<Enemy>().Where(e => e.IsLive).ToArray();
+            Assert.Equal(3, guards.Length);
+            Assert.Equal("17", GameManager.Instance.BonusLevelTimer.GetComponentInChildren<UnityEngine.UI.Text>().text);
+
+            Shoot(guards[0]);
+            Frames(1f);
+            level.KillAllEnemies(Vector3.zero);
+            Assert.DoesNotContain(guards, g => g && g.IsLive);
+
+            Frames(17f);
+            Assert.Equal(GameState.Win, GameManager.Instance.GameState);
+            ((Timer)Field(level, "_timerLevelDuratuion")).ResetTimer(0f);
+            Frames(0.1f);
+            Assert.Equal(1, wins);
+            Assert.Equal(GameState.Win, GameManager.Instance.GameState);
+        }
+
+        [Fact]
+        public void TheBonusLevelWithCarRespawnsShotCarsUntilItsTimerEnds()
+        {
+            var level = Start<BonusLevelWithCar>("bonuscar");
+            CarBot[] cars = ((CarBot[])Field(level, "_carsOnLevel"));
+            Assert.Equal(2, cars.Length);
+
+            Shoot(cars[0].enemy);
+            Frames(1f);
+            Assert.False(cars[0]);
+            Assert.True(Eventually(() => ((CarBot[])Field(level, "_carsOnLevel")).Any(c => !cars.Contains(c)), 4f));
+
+            Frames(20f);
+            Assert.Equal(GameState.Win, GameManager.Instance.GameState);
+            Assert.Empty(((CarBot[])Field(level, "_carsOnLevel")));
+        }
+
+        [Fact]
+        public void TheNightThemeLightsTheLevelAndBackgroundTrafficReturnsToItsPool()
+        {
+            var level = Start<LevelWithCar>("car");
+            Assert.Equal(LevelThemeType.Night, level.LevelThemeData.Theme);
+            Assert.True(RenderSettings.fog);
+            Assert.Equal(level.LevelThemeData.FogColor, RenderSettings.fogColor);
+            Assert.True(level.transform.Find("ThemeObjectDefault").gameObject.activeSelf);
+            Assert.False(level.transform.Find("ThemeObjectBonus").gameObject.activeSelf);
+            Transform roadside = level.transform.Find("DynamicEnvironment/Roadside");
+            Assert.True(roadside.Find("LampNight/Visual").gameObject.activeSelf);
+            Assert.False(roadside.Find("LampDay/Visual").gameObject.activeSelf);
+
+            Frames(3.5f);
+            BackgroundCar car = Object.FindObjectsOfType<BackgroundCar>().OrderBy(c => c.transform.position.z).First();
+            Vector3 from = car.transform.position;
+            Frames(0.5f);
+            Assert.True(car.transform.position.z > from.z);
+            Assert.True(Eventually(() => !car.gameObject.activeSelf, 4.5f));
+            Assert.Same(GameManager.Instance.LevelManager.BackgroundCarPool.transform, car.transform.parent);
+        }
+
+        [Fact]
+        public void ChanceSelectorAndControlledRandomKeepToTheirWeights()
+        {
+            Random.InitState(8);
+            var chances = new ChanceSelector<string>();
+            chances.AddChance(1f, "rare");
+            chances.AddChance(3f, "common");
+            var weights = new ControlledRandom<string>();
+            weights.AddElement("rare", 1, false);
+            weights.AddElement("common", 3, false);
+
+            int rareChances = Enumerable.Range(0, 4000).Count(_ => chances.GetRandom() == "rare");
+            int rareWeights = Enumerable.Range(0, 4000).Count(_ => weights.GetRandom() == "rare");
+
+            Assert.InRange(rareChances, 850, 1150);
+            Assert.InRange(rareWeights, 850, 1150);
+
+            var once = new ControlledRandom<string>();
+            once.AddElement("only", 5, true);
+            Assert.True(once.Get(out var picked));
+            Assert.Equal("only", picked);
+            Assert.False(once.Get(out _));
+        }
+    }
+}

@@ -1,0 +1,316 @@
+using System.Linq;
+using System.Reflection;
+using Core;
+using DG.Tweening;
+using StealthShooter;
+using TMPro;
+using UnityEngine;
+using SceneManager = UnityEngine.SceneManagement.SceneManager;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Security.Tests
+{
+    public class CombatTests : TestPrefs
+    {
+        private const float Frame = 1f / 60f;
+
+        public CombatTests()
+        {
+            Host.SceneBuilder.DebugLevel = null;
+            SceneManager.Register(99, "CombatEmpty", () => { });
+            SceneManager.LoadScene(99);
+            DOTween.KillAll();
+        }
+
+        private static object Field(object target, string name)
+        {
+            for (var type = target.GetType(); type != null; type = type.BaseType)
+            {
+                var field = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
+                if (field != null) return field.GetValue(target);
+            }
+            return null;
+        }
+
+        // Loads the game's scene, taps the start page and waits until the character stands at the first preset
+        // and the camera has turned back.
+        private static Level StartLevel()
+        {
+            Host.SceneBuilder.Load();
+            Host.Program.Frames(5);
+            Host.Program.Tap(new Vector3(540, 900, 0));
+            WaitForGameplay();
+            return (Level)GameManager.Instance.LevelManager.CurrentLevel.LevelBase;
+        }
+
+        private static void WaitForGameplay()
+        {
+            for (int i = 0; i < 600 && GameManager.Instance.GameState != GameState.Gameplay; i++) PlayerLoop.Step(Frame);
+            Run(0.6f);
+        }
+
+        private static void TapGuard(Enemy guard)
+        {
+            Host.Program.Tap(Camera.main.WorldToScreenPoint(guard.transform.position + Vector3.up));
+            Run(1f);
+        }
+
+        private static void Run(float seconds)
+        {
+            for (float t = 0f; t < seconds; t += Frame) PlayerLoop.Step(Frame);
+        }
+
+        // A knife weapon on a hand with a parent and a grandparent, under a bare GameManager.
+        private KnifeWeapon KnifeRig(out Transform hand)
+        {
+            var manager = new GameObject("GameManager").AddComponent<GameManager>();
+            manager.enabled = false;
+            var character = new GameObject("MainCharacter").AddComponent<MainCharacter>();
+            var aim = new GameObject("Aim").AddComponent<AimController>();
+            aim.enabled = false;
+            SetField(aim, "_animator", aim.gameObject.AddComponent<Animator>());
+            SetField(character, "_camera", new GameObject("Camera").AddComponent<Camera>());
+            SetField(character, "_aimController", aim);
+            SetField(manager, "_mainCharacter", character);
+
+            var prefab = new GameObject("KnifeAmmo");
+            prefab.SetActive(false);
+            var ammo = prefab.AddComponent<KnifeAmmo>();
+            var blade = new GameObject("Blade").transform;
+            blade.SetParent(prefab.transform);
+            SetField(ammo, "_visual", blade);
+            SetField(ammo, "_speed", 20f);
+            SetField(ammo, "_hitGroundParticle", prefab.AddComponent<ParticleSystem>());
+
+            var rig = new GameObject("Rig").transform;
+            var arm = new GameObject("Arm").transform;
+            arm.SetParent(rig);
+            hand = new GameObject("Hand").transform;
+            hand.SetParent(rig);
+            var weapon = new GameObject("Knife").AddComponent<KnifeWeapon>();
+            weapon.transform.SetParent(arm);
+            SetField(weapon, "_weaponAmmoPrefab", ammo);
+            SetField(weapon, "_parent", hand);
+            SetField(weapon, "_spine", arm);
+            weapon.SetUp();
+            return weapon;
+        }
+
+        private static void Throw(CharacterWeapon weapon)
+        {
+            var touch = new TouchData(0, new Vector2(540, 960));
+            weapon.OnTouchHold(touch);
+            weapon.Shoot();
+            weapon.OnTouchReleased(touch);
+        }
+
+        private static KnifeAmmo Flying(Transform hand) =>
+            Object.FindObjectsOfType<KnifeAmmo>().MaxBy(k => Vector3.Distance(k.transform.position, hand.position));
+
+        [Fact]
+        public void TheReloadDelayBlocksASecondShotUntilItEnds()
+        {
+            var weapon = KnifeRig(out var hand);
+            Throw(weapon);
+            Run(0.4f);
+            var knife = Flying(hand);
+            var flown = Vector3.Distance(knife.transform.position, hand.position);
+
+            weapon.OnTouchHold(new TouchData(0, Vector2.zero));
+            Assert.False(weapon.IsReloaded);
+            Throw(weapon);
+            Run(0.1f);
+            Assert.True(Vector3.Distance(knife.transform.position, hand.position) > flown);
+
+            Run(0.5f);
+            weapon.OnTouchHold(new TouchData(0, Vector2.zero));
+            Assert.True(weapon.IsReloaded);
+        }
+    
+
+        [Fact]
+        public void AKnifeThatHitsNothingComesBackToItsPoolAndFliesAgain()
+        {
+            var weapon = KnifeRig(out var hand);
+            Throw(weapon);
+            Run(1f);
+            var knife = Flying(hand);
+            Assert.True(Vector3.Distance(knife.transform.position, hand.position) > 15f);
+
+            Throw(weapon);
+            Run(0.1f);
+            Assert.InRange(Vector3.Distance(knife.transform.position, hand.position), 1f, 3f);
+        }
+
+        [Fact]
+        public void TheSuperShotChargesOnItsTimerAndIgnoresAPressWhileCharging()
+        {
+            var super = new GameObject("SuperShoot").AddComponent<SuperShoot>();
+            var fill = new GameObject("Fill").AddComponent<Image>();
+            var counter = new GameObject("Counter").AddComponent<TextMeshProUGUI>();
+            var button = new GameObject("Button").AddComponent<Button>();
+            SetField(super, "_timeToCharge", 10f);
+            SetField(super, "_fillCharging", fill);
+            SetField(super, "_rewardIcon", new GameObject("Icon").AddComponent<Image>());
+            SetField(super, "_counter", counter);
+            SetField(super, "_chargetParticle", super.gameObject.AddComponent<ParticleSystem>());
+            SetField(super, "_shoot", button);
+            SetField(super, "_tutorialFinger", new GameObject("Finger"));
+            var started = 0;
+            super.OnStartSuperShoot += () => started++;
+            PlayerLoop.Step(Frame);
+
+            super.StartCharge();
+            Run(3f);
+            button.Press();
+            Assert.Equal(0, started);
+            Assert.False(super.IsContainSuperShoot);
+            Assert.Equal("07", counter.text);
+            Assert.InRange(fill.fillAmount, 0.69f, 0.71f);
+            Assert.Equal(Color.red, fill.color);
+
+            Run(7.1f);
+            Assert.Equal(Color.green, fill.color);
+            button.Press();
+            Assert.Equal(1, started);
+            Assert.True(super.IsContainSuperShoot);
+            Assert.InRange(super.PercentCharging, 0f, 0.01f);
+        }
+    
+
+        [Fact]
+        public void TappingAGuardShootsAnArrowThatKillsItWithTheEquippedBowsEffectAndTheArrowFliesAgain()
+        {
+            PrefsContainer.SelectedBowIndex = 1;
+            var guards = StartLevel().CurrentPresset.Enemies;
+
+            TapGuard(guards[0]);
+            Assert.False(guards[0].IsLive);
+            Assert.True(((GameObject)Field(guards[0].EnemyBase, "_ice")).activeSelf);
+            Assert.True(guards[1].IsLive);
+            var arrow = guards[0].Agent.GetComponentInChildren<ArrowAmmo>(true);
+            Assert.Equal(KillEffect.Freese, arrow.KillEffect);
+            Assert.False(arrow.GetComponent<PoolableElement>().IsBusy);
+
+            TapGuard(guards[1]);
+            Assert.False(guards[1].IsLive);
+            Assert.Same(arrow, guards[1].Agent.GetComponentInChildren<ArrowAmmo>(true));
+        }
+    
+
+        [Fact]
+        public void TheSavedBowAndHandsAreSetUpWhenTheGameStarts()
+        {
+            PrefsContainer.SelectedBowIndex = 2;
+            PrefsContainer.SelectedHandIndex = 2;
+            Host.SceneBuilder.Load();
+            Host.Program.Frames(5);
+
+            var player = GameManager.Instance.MainCharacter;
+            var bow = (BowWeapon)player.CharacterWeapon;
+            Assert.Equal(KillEffect.Electro, bow.KillEffect);
+            Assert.True(bow.WeaponSkinSelector.transform.Find("BowElectro").gameObject.activeSelf);
+            Assert.False(bow.WeaponSkinSelector.transform.Find("BowDefault").gameObject.activeSelf);
+            Assert.True(player.Hands.transform.Find("HandsLizard").gameObject.activeSelf);
+            Assert.False(player.Hands.transform.Find("HandsDefault").gameObject.activeSelf);
+            Assert.Same(player.Hands.transform, bow.transform.parent);
+        }
+
+        [Fact]
+        public void KillingEveryGuardOfAPresetWalksTheCharacterToTheNextOne()
+        {
+            var level = StartLevel();
+            foreach (var guard in level.CurrentPresset.Enemies) TapGuard(guard);
+            WaitForGameplay();
+
+            Assert.Equal(1, level.CurrentPressetIndex);
+            Assert.Equal(level.CurrentPresset.PathToPresset.Last(), GameManager.Instance.MainCharacter.transform.position);
+        }
+
+        [Fact]
+        public void APressedSuperShotKillsEveryGuardOfThePresetAtTheNextShotThenRecharges()
+        {
+            var guards = StartLevel().CurrentPresset.Enemies;
+            var player = GameManager.Instance.MainCharacter;
+            Run(10f);
+            ((Button)Field(player.SuperShoot, "_shoot")).Press();
+            Assert.True(((Component)Field(player.CharacterWeapon, "_lastSuperShootEffect")).gameObject.activeInHierarchy);
+
+            TapGuard(guards[0]);
+            Assert.All(guards, guard => Assert.False(guard.IsLive));
+            Assert.False(player.SuperShoot.IsContainSuperShoot);
+            Assert.InRange(player.SuperShoot.PercentCharging, 0.05f, 0.15f);
+        }
+
+        private static object[] MarkedTargets() => Object.FindObjectsOfType<TargetShoot>().Select(marker => Field(marker, "_target")).ToArray();
+
+        [Fact]
+        public void TutorialMarkersShowOverTheGuardsUntilTheFirstKill()
+        {
+            var guards = StartLevel().CurrentPresset.Enemies;
+            Assert.All(guards, guard => Assert.Contains(guard.transform, MarkedTargets()));
+
+            TapGuard(guards[0]);
+            Assert.All(guards, guard => Assert.DoesNotContain(guard.transform, MarkedTargets()));
+            Assert.False(GameManager.Instance.TutorialController.IsNeedEnemyTargets);
+        }
+
+        [Fact]
+        public void AKillDropsItsCoinsOnceAndTheyFlyToThePlayerAddingToTheLevelXp()
+        {
+            PlayerPrefs.SetInt("TargetKill", 1);
+            var guard = StartLevel().CurrentPresset.Enemies[0];
+            var player = GameManager.Instance.MainCharacter;
+            TapGuard(guard);
+            Assert.Equal(guard.EnemyRankData.DropXpCount, Object.FindObjectsOfType<Money>().Length);
+
+            Run(30f);
+            Assert.Empty(Object.FindObjectsOfType<Money>());
+            Assert.Equal(guard.EnemyRankData.DropXpCount, player.XpForLevel);
+            Assert.Equal(player.XpForLevel.ToString(), ((Text)Field(GameManager.Instance.GameplayPage, "_counter")).text);
+        }
+
+        [Fact]
+        public void TheLastKillSlowsTimeDownAndTheWinSetsItBackToOne()
+        {
+            var level = StartLevel();
+            foreach (var guard in level.CurrentPresset.Enemies) TapGuard(guard);
+            WaitForGameplay();
+            var guards = level.CurrentPresset.Enemies;
+            TapGuard(guards[0]);
+            Host.Program.Tap(Camera.main.WorldToScreenPoint(guards[1].transform.position + Vector3.up));
+
+            float slowest = 1f;
+            for (int i = 0; i < 600 && GameManager.Instance.GameState != GameState.Win; i++)
+            {
+                PlayerLoop.Step(Frame);
+                slowest = Mathf.Min(slowest, Time.timeScale);
+            }
+            Assert.True(GameManager.Instance.MainCharacter.IsLastKillAnimation);
+            Assert.InRange(slowest, 0.1f, 0.5f);
+            Assert.Equal(GameState.Win, GameManager.Instance.GameState);
+            Assert.Equal(1f, Time.timeScale);
+        }
+
+        [Fact]
+        public void AReviveAfterALossKeepsTheKillsXpAndSuperShotCharge()
+        {
+            PlayerPrefs.SetInt("TargetKill", 1);
+            var guards = StartLevel().CurrentPresset.Enemies;
+            var player = GameManager.Instance.MainCharacter;
+            TapGuard(guards[0]);
+            Run(30f);
+            GameManager.Instance.DelayAimTowardTarget();
+            Assert.Equal(GameState.Lose, GameManager.Instance.GameState);
+
+            GameManager.Instance.Revive();
+            Run(0.1f);
+            Assert.Equal(GameState.Escape, GameManager.Instance.GameState);
+            Assert.Equal(1, player.KilledEnemiesOnLevel);
+            Assert.Equal(guards[0].EnemyRankData.DropXpCount, player.XpForLevel);
+            ((Button)Field(player.SuperShoot, "_shoot")).Press();
+            Assert.True(player.SuperShoot.IsContainSuperShoot);
+        }
+    }
+}
