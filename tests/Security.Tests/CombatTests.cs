@@ -17,7 +17,6 @@ namespace Security.Tests
 
         public CombatTests()
         {
-            Host.SceneBuilder.DebugLevel = null;
             SceneManager.Register(99, "CombatEmpty", () => { });
             SceneManager.LoadScene(99);
             DOTween.KillAll();
