@@ -9,29 +9,15 @@ namespace Security.Tests
 {
     public class CarsTests : TestPrefs
     {
-        private static void Frames(float seconds)
-        {
-            for (int i = 0; i < seconds * 60; i++) PlayerLoop.Step(1 / 60f);
-        }
-
         private static T Start<T>(string level) where T : LevelBase
         {
             Host.SceneBuilder.DebugLevel = level;
             Host.SceneBuilder.Load();
-            Frames(0.2f);
+            Run(0.2f);
             GameManager.Instance.StartMatch();
-            Frames(0.2f);
+            Run(0.2f);
             return GameManager.Instance.LevelManager.CurrentLevel.GetLevel<T>();
         }
-
-        private static bool Eventually(System.Func<bool> condition, float seconds)
-        {
-            for (int i = 0; i < seconds * 60 && !condition(); i++) PlayerLoop.Step(1 / 60f);
-            return condition();
-        }
-
-        private static object Field(object target, string name) =>
-            target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
 
         private static void Shoot(Enemy enemy) =>
             enemy.Hit(KillEffect.Default, enemy.gameObject, enemy.transform.position, Vector3.forward, null);
@@ -45,7 +31,7 @@ namespace Security.Tests
                 car.SetNewTarget(main, new Vector3(4f, 0f, 8f), CarCompleteDestinationType.Nan);
                 car.transform.position = main.position + new Vector3(4f, 0f, 4f);
             }
-            Frames(5f);
+            Run(5f);
         }
 
         [Fact]
@@ -59,19 +45,19 @@ namespace Security.Tests
             Assert.Equal(3, level.CarsOnLevelLeft);
 
             GameManager.Instance.Revive();
-            Frames(1.2f);
+            Run(1.2f);
             Assert.Equal(GameState.Gameplay, GameManager.Instance.GameState);
             Assert.All(level.CarsOnLevel.Where(c => c), c => Assert.InRange(Mathf.Abs(c.transform.position.z - level.MainCarMover.transform.position.z), 0f, 20f));
 
             CarBot first = level.CarsOnLevel.First(c => c && c.IsLive);
             Shoot(first.enemy);
-            Frames(1f);
+            Run(1f);
             first.Kill();
             Assert.Equal(1, level.KilledCars);
             for (int i = 0; i < 2; i++)
             {
                 Shoot(level.CarsOnLevel.First(c => c && c.IsLive).enemy);
-                Frames(1f);
+                Run(1f);
             }
             Assert.Equal(3, level.KilledCars);
             Assert.Equal(GameState.Win, GameManager.Instance.GameState);
@@ -83,20 +69,20 @@ namespace Security.Tests
             var level = Start<BonusLevel>("bonus");
             int wins = 0;
             level.OnLevelWin += () => wins++;
-            Frames(3f);
+            Run(3f);
             Enemy[] guards = Object.FindObjectsOfType<Enemy>().Where(e => e.IsLive).ToArray();
             Assert.Equal(3, guards.Length);
             Assert.Equal("17", GameManager.Instance.BonusLevelTimer.GetComponentInChildren<UnityEngine.UI.Text>().text);
 
             Shoot(guards[0]);
-            Frames(1f);
+            Run(1f);
             level.KillAllEnemies(Vector3.zero);
             Assert.DoesNotContain(guards, g => g && g.IsLive);
 
-            Frames(17f);
+            Run(17f);
             Assert.Equal(GameState.Win, GameManager.Instance.GameState);
-            ((Timer)Field(level, "_timerLevelDuratuion")).ResetTimer(0f);
-            Frames(0.1f);
+            ((Timer)GetField(level, "_timerLevelDuratuion")).ResetTimer(0f);
+            Run(0.1f);
             Assert.Equal(1, wins);
             Assert.Equal(GameState.Win, GameManager.Instance.GameState);
         }
@@ -105,17 +91,17 @@ namespace Security.Tests
         public void TheBonusLevelWithCarRespawnsShotCarsUntilItsTimerEnds()
         {
             var level = Start<BonusLevelWithCar>("bonuscar");
-            CarBot[] cars = ((CarBot[])Field(level, "_carsOnLevel"));
+            CarBot[] cars = ((CarBot[])GetField(level, "_carsOnLevel"));
             Assert.Equal(2, cars.Length);
 
             Shoot(cars[0].enemy);
-            Frames(1f);
+            Run(1f);
             Assert.False(cars[0]);
-            Assert.True(Eventually(() => ((CarBot[])Field(level, "_carsOnLevel")).Any(c => !cars.Contains(c)), 4f));
+            Assert.True(Eventually(() => ((CarBot[])GetField(level, "_carsOnLevel")).Any(c => !cars.Contains(c)), 4f));
 
-            Frames(20f);
+            Run(20f);
             Assert.Equal(GameState.Win, GameManager.Instance.GameState);
-            Assert.Empty(((CarBot[])Field(level, "_carsOnLevel")));
+            Assert.Empty(((CarBot[])GetField(level, "_carsOnLevel")));
         }
 
         [Fact]
@@ -131,10 +117,10 @@ namespace Security.Tests
             Assert.True(roadside.Find("LampNight/Visual").gameObject.activeSelf);
             Assert.False(roadside.Find("LampDay/Visual").gameObject.activeSelf);
 
-            Frames(3.5f);
+            Run(3.5f);
             BackgroundCar car = Object.FindObjectsOfType<BackgroundCar>().OrderBy(c => c.transform.position.z).First();
             Vector3 from = car.transform.position;
-            Frames(0.5f);
+            Run(0.5f);
             Assert.True(car.transform.position.z > from.z);
             Assert.True(Eventually(() => !car.gameObject.activeSelf, 4.5f));
             Assert.Same(GameManager.Instance.LevelManager.BackgroundCarPool.transform, car.transform.parent);

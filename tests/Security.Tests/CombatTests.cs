@@ -13,23 +13,12 @@ namespace Security.Tests
 {
     public class CombatTests : TestPrefs
     {
-        private const float Frame = 1f / 60f;
 
         public CombatTests()
         {
             SceneManager.Register(99, "CombatEmpty", () => { });
             SceneManager.LoadScene(99);
             DOTween.KillAll();
-        }
-
-        private static object Field(object target, string name)
-        {
-            for (var type = target.GetType(); type != null; type = type.BaseType)
-            {
-                var field = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
-                if (field != null) return field.GetValue(target);
-            }
-            return null;
         }
 
         // Loads the game's scene, taps the start page and waits until the character stands at the first preset
@@ -53,11 +42,6 @@ namespace Security.Tests
         {
             Host.Program.Tap(Camera.main.WorldToScreenPoint(guard.transform.position + Vector3.up));
             Run(1f);
-        }
-
-        private static void Run(float seconds)
-        {
-            for (float t = 0f; t < seconds; t += Frame) PlayerLoop.Step(Frame);
         }
 
         // A knife weapon on a hand with a parent and a grandparent, under a bare GameManager.
@@ -186,7 +170,7 @@ namespace Security.Tests
 
             TapGuard(guards[0]);
             Assert.False(guards[0].IsLive);
-            Assert.True(((GameObject)Field(guards[0].EnemyBase, "_ice")).activeSelf);
+            Assert.True(((GameObject)GetField(guards[0].EnemyBase, "_ice")).activeSelf);
             Assert.True(guards[1].IsLive);
             var arrow = guards[0].Agent.GetComponentInChildren<ArrowAmmo>(true);
             Assert.Equal(KillEffect.Freese, arrow.KillEffect);
@@ -233,8 +217,8 @@ namespace Security.Tests
             var guards = StartLevel().CurrentPresset.Enemies;
             var player = GameManager.Instance.MainCharacter;
             Run(10f);
-            ((Button)Field(player.SuperShoot, "_shoot")).Press();
-            Assert.True(((Component)Field(player.CharacterWeapon, "_lastSuperShootEffect")).gameObject.activeInHierarchy);
+            ((Button)GetField(player.SuperShoot, "_shoot")).Press();
+            Assert.True(((Component)GetField(player.CharacterWeapon, "_lastSuperShootEffect")).gameObject.activeInHierarchy);
 
             TapGuard(guards[0]);
             Assert.All(guards, guard => Assert.False(guard.IsLive));
@@ -242,7 +226,7 @@ namespace Security.Tests
             Assert.InRange(player.SuperShoot.PercentCharging, 0.05f, 0.15f);
         }
 
-        private static object[] MarkedTargets() => Object.FindObjectsOfType<TargetShoot>().Select(marker => Field(marker, "_target")).ToArray();
+        private static object[] MarkedTargets() => Object.FindObjectsOfType<TargetShoot>().Select(marker => GetField(marker, "_target")).ToArray();
 
         [Fact]
         public void TutorialMarkersShowOverTheGuardsUntilTheFirstKill()
@@ -267,7 +251,7 @@ namespace Security.Tests
             Run(30f);
             Assert.Empty(Object.FindObjectsOfType<Money>());
             Assert.Equal(guard.EnemyRankData.DropXpCount, player.XpForLevel);
-            Assert.Equal(player.XpForLevel.ToString(), ((Text)Field(GameManager.Instance.GameplayPage, "_counter")).text);
+            Assert.Equal(player.XpForLevel.ToString(), ((Text)GetField(GameManager.Instance.GameplayPage, "_counter")).text);
         }
 
         [Fact]
@@ -308,7 +292,7 @@ namespace Security.Tests
             Assert.Equal(GameState.Escape, GameManager.Instance.GameState);
             Assert.Equal(1, player.KilledEnemiesOnLevel);
             Assert.Equal(guards[0].EnemyRankData.DropXpCount, player.XpForLevel);
-            ((Button)Field(player.SuperShoot, "_shoot")).Press();
+            ((Button)GetField(player.SuperShoot, "_shoot")).Press();
             Assert.True(player.SuperShoot.IsContainSuperShoot);
         }
     }

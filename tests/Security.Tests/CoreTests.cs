@@ -17,11 +17,6 @@ namespace Security.Tests
 {
     public class CoreTests : TestPrefs
     {
-        private static void Frames(int count)
-        {
-            for (var i = 0; i < count; i++) PlayerLoop.Step(1 / 60f);
-        }
-
         private static string Log(Action action)
         {
             var old = Console.Out;
@@ -38,7 +33,7 @@ namespace Security.Tests
             if (AudioManager.Instance != null) Object.DestroyImmediate(AudioManager.Instance.gameObject);
             var audio = new GameObject("Audio").AddComponent<AudioManager>();
             SetField(audio, "_enumToAudioClip", clips);
-            Frames(1);
+            Host.Program.Frames(1);
             return audio;
         }
 
@@ -67,7 +62,7 @@ namespace Security.Tests
             AudioStream chest = Audio(Clips("Chest")).PlaySound(SoundGameplay.Chest);
             Assert.Equal("Chest", chest.AudioSource.clip.name);
             Assert.Equal(1f, chest.AudioSource.pitch);
-            Frames(70);
+            Host.Program.Frames(70);
             Assert.False(chest.AudioSource.isPlaying);
             Assert.False(chest.gameObject.activeSelf);
         }
@@ -94,7 +89,7 @@ namespace Security.Tests
             Host.Program.Run("click AudioToggle");
             Assert.Equal(0f, music.AudioSource.volume);
             Host.SceneBuilder.Load();
-            Frames(5);
+            Host.Program.Frames(5);
             Assert.False(Object.FindObjectOfType<AudioSettings>().IsActive);
             Host.Program.Run("click AudioToggle");
             Assert.Equal(1f, music.AudioSource.volume);
@@ -105,7 +100,7 @@ namespace Security.Tests
         {
             if (TapticManager.Instance == null) new GameObject("Taptic").AddComponent<TapticManager>();
             var haptics = Toggle<HapticSettings>(new GameObject("Settings"));
-            Frames(1);
+            Host.Program.Frames(1);
             Assert.True(haptics.IsActive);
             Assert.Contains("[Haptics]", Log(() => TapticManager.Instance.CallTaptic(TapticType.Impact)));
 
@@ -129,7 +124,7 @@ namespace Security.Tests
             var pool = new GameObject("Pool").AddComponent<Pool>();
             SetField(pool, "_prefab", prefab);
             SetField(pool, "_initElementsCount", 2);
-            Frames(1);
+            Host.Program.Frames(1);
             Assert.Equal(2, pool.transform.childCount);
 
             GameObject coin = pool.Get(null);
@@ -176,7 +171,7 @@ namespace Security.Tests
             if (AudioManager.Instance != null) Object.DestroyImmediate(AudioManager.Instance.gameObject);
             if (CheatManager.Instance != null) Object.DestroyImmediate(CheatManager.Instance.gameObject);
             Host.SceneBuilder.Load();
-            Frames(5);
+            Host.Program.Frames(5);
         }
 
         [Fact]
@@ -203,7 +198,7 @@ namespace Security.Tests
             Assert.True(canvas.activeSelf);
             Assert.True(GameManager.Instance.IsCheatMenuOpen);
             canvas.GetComponentInChildren<Core.Cheat.Button>().GetComponentInChildren<UiButton>().Press();
-            Frames(30);
+            Host.Program.Frames(30);
             Assert.Equal(1, PrefsContainer.Level);
 
             Host.Program.Run("key Space");
@@ -242,7 +237,7 @@ namespace Security.Tests
             stars[4].Press();
             Assert.Equal(1f, stars[2].GetComponent<CanvasGroup>().alpha);
             Assert.Contains("design rate_us = 5", Log(() => submit.Press()));
-            Frames(100);
+            Host.Program.Frames(100);
             Assert.Equal(0f, go.GetComponent<CanvasGroup>().alpha);
             Assert.False(rate.IsNeedShow);
         }
@@ -281,7 +276,7 @@ namespace Security.Tests
             scenes.ChangeScene(ScenesName.Game);
             Assert.Equal(1, built);
             scenes.ChangeScene(ScenesName.Game, true);
-            Frames(120);
+            Host.Program.Frames(120);
             Assert.Equal(2, built);
             Assert.Equal(1f, progress.Last());
             Assert.Equal(new[] { ScenesName.Game, ScenesName.Game }, ended);

@@ -12,7 +12,6 @@ namespace Security.Tests
 {
     public class EnemiesTests : TestPrefs
     {
-        private const float Frame = 1f / 60f;
         private const int TargetLayer = 8, ObstacleLayer = 9;
 
         private readonly GameManager _game;
@@ -64,11 +63,6 @@ namespace Security.Tests
             _player.gameObject.layer = TargetLayer;
             _player.position = new Vector3(0f, 0f, 100f);
             Run(Frame);
-        }
-
-        private static void Run(float seconds)
-        {
-            for (float t = 0f; t < seconds; t += Frame) PlayerLoop.Step(Frame);
         }
 
         private static T Add<T>(string name, Transform parent) where T : Component
