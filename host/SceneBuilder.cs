@@ -685,7 +685,9 @@ namespace Host
                 float from = p * 20f;
                 Set(preset, "_pathToPresset", new[] { new Vector3(0f, 0f, from), new Vector3(0f, 0f, from + 10f), new Vector3(0f, 0f, from + 20f) });
                 Set(preset, "_lookPoint", Obj("LookPoint", preset.gameObject).transform);
-                Set(preset, "_enemies", new[] { BuildGuard(preset.gameObject, "Guard" + (p * 2 + 1), new Vector3(-2f, 0f, from + 35f)), BuildGuard(preset.gameObject, "Guard" + (p * 2 + 2), new Vector3(2f, 0f, from + 37f)) });
+                Component watcher = BuildGuard(preset.gameObject, "Guard" + (p * 2 + 2), new Vector3(2f, 0f, from + 37f));
+                if (p == 1) Patrol(watcher, preset.gameObject, from);
+                Set(preset, "_enemies", new[] { BuildGuard(preset.gameObject, "Guard" + (p * 2 + 1), new Vector3(-2f, 0f, from + 35f)), watcher });
                 presets.Add(preset);
             }
             Set(level, "_levelPresets", presets);
@@ -746,6 +748,19 @@ namespace Host
             Set(enemy, "_runSpeed", 4f);
             Set(enemy, "_timeWaitForPressButton", 3f);
             return enemy;
+        }
+
+        // The last preset's second guard turns round and walks toward the player and back, so waiting there
+        // ends in an alarm.
+        private static void Patrol(Component guard, GameObject preset, float from)
+        {
+            GameObject path = Obj("PatrolPath", preset);
+            foreach (float z in new[] { from + 37f, from + 27f })
+                Add(Obj("Point", path), "StealthShooter.EnemyMovementPoint").transform.localPosition = new Vector3(2f, 0f, z);
+            object walk = Plain("StealthShooter.EnemyMovement", "_parentPath", path.transform, "_delayStay", 2f);
+            Set(guard, "_isUseModifires", true);
+            Set(guard, "_enemyModifierController", Plain("StealthShooter.EnemyModifierController", "EnemyModifiers",
+                new[] { Plain("StealthShooter.EnemyModiffiresData", "EnemyModiffire", "Movement", "EnemyMovement", walk) }));
         }
 
         private static void Bone<C>(GameObject go, Component enemyBase, Action<C> shape) where C : Collider

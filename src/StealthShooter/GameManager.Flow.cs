@@ -9,6 +9,7 @@ namespace StealthShooter
 	public partial class GameManager
 	{
 		private int _deadEnemies;
+		private bool _isLevelLost;
 		private Action _onLuckyWheelClosed;
 
 		public int CurrentLevelIndex => PrefsContainer.Level;
@@ -229,11 +230,12 @@ namespace StealthShooter
 
 		public void DelayAimTowardTarget()
 		{
-			if (!IsPlaying)
+			if (!IsPlaying || _isLevelLost)
 			{
 				return;
 			}
 
+			_isLevelLost = true;
 			SetGameState(GameState.Lose);
 			AudioManager.Instance?.PlaySound(SoundGameplay.Lose);
 			_levelManager.CurrentLevel.LevelBase.LevelLose();

@@ -112,7 +112,7 @@ namespace Security.Tests
         }
 
         [Fact]
-        public void TheLosePagesRewardedReviveResumesPlay()
+        public void TheLosePagesRewardedReviveResumesPlayAndTheLevelIsNotLostTwice()
         {
             StartAndReachPreset();
             Game.DelayAimTowardTarget();
@@ -123,6 +123,9 @@ namespace Security.Tests
 
             Assert.True(Game.IsPlaying);
             Assert.Null(Object.FindObjectOfType<LosePage>());
+
+            Game.DelayAimTowardTarget();
+            Assert.True(Game.IsPlaying);
         }
 
         [Fact]
