@@ -112,6 +112,20 @@ namespace Security.Tests
         }
 
         [Fact]
+        public void WaitingInAPatrollingGuardsConeEndsInTheLosePage()
+        {
+            StartAndReachPreset();
+            ClearPreset();
+            for (int i = 0; i < 1200 && Game.GameState != GameState.Gameplay; i++)
+                Program.Frames(1);
+            for (int i = 0; i < 1200 && Game.GameState == GameState.Gameplay; i++)
+                Program.Frames(1);
+
+            Assert.Equal(GameState.Lose, Game.GameState);
+            Assert.NotNull(Object.FindObjectOfType<LosePage>());
+        }
+
+        [Fact]
         public void TheLosePagesRewardedReviveResumesPlayAndTheLevelIsNotLostTwice()
         {
             StartAndReachPreset();
