@@ -126,9 +126,11 @@ namespace Host
             foreach (Component preset in prefabs.GetComponentsInChildren<MonoBehaviour>(true).Where(T("StealthShooter.LevelPreset").IsInstanceOfType))
             {
                 var enemies = (Array)Get(preset, "_enemies");
-                Vector3 at = ((Component)enemies.GetValue(0)).transform.position + new Vector3(-3f, 1f, -2f);
+                Vector3 at = ((Component)enemies.GetValue(0)).transform.position + new Vector3(-1f, 1f, -2f);
                 GameObject cage = Obj("KeyCage", preset.gameObject);
                 cage.transform.position = at;
+                cage.layer = EnemyLayer;
+                cage.AddComponent<Animator>();
                 cage.AddComponent<SphereCollider>().radius = 0.6f;
                 Component keyCage = Add(cage, "StealthShooter.KeyCage");
                 Set(keyCage, "_key", Obj("Key", cage).transform);

@@ -21,5 +21,4 @@ public T ScriptableStateId => Key;
 public string ValueName1 => BlendTreeType == BlendTreeType._2D ? FirstKeyAnimator2D : KeyAnimator;
 public string ValueName2 => SecondKeyAnimator2D;
 public float Value1D => Value;
-public BlendTreeType BlendTree2DType => BlendTreeType;
 }

@@ -171,7 +171,7 @@ namespace Core
 
         public void StopPlayingGroup(SoundType soundType)
         {
-            // Stops every stream the group tracks but leaves the entries in SoundGroupsDatas.
+            // Each stopped stream leaves SoundGroupsDatas and goes back to the pool.
             foreach (SoundGroupData sgd in _soundTypeToAudioStreamGroup[soundType].SoundGroupsDatas)
             {
                 sgd.SoundDatas.ForEach(sd => { sd.audioStream.Stop(); });

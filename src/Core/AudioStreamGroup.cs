@@ -71,7 +71,7 @@ namespace Core
         public AudioStream PlaySound(SoundGroupData sgd)
         {
             var clips = sgd.generator();
-            if (clips == null || clips.Length == 0)
+            if (clips.Length == 0)
                 return null;
 
             var clip = clips.GetRandom();

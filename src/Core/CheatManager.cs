@@ -81,7 +81,7 @@ namespace Core
         public static void AddButton(string window = _rootWindowName ,string groupPath = "",
             string buttonText = "Button" , Action action = null , KeyCode? keyCode = null)
         {
-            // Find returns null if no window has this title, and the w.AddButton call then throws
+            // Find returns null if no window has this title, and the w.Title check then throws
             // NullReferenceException.
             Window w = CheatManager.Instance._windows.Find(w  => w.Title == window);
             

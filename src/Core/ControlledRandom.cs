@@ -14,8 +14,6 @@ namespace Core
         private readonly List<Element> _elements = new List<Element>();
         private readonly float _repeatFactor;
 
-        public int Count => _elements.Count;
-
         public ControlledRandom(float repeatFactor = 1f)
         {
             _repeatFactor = repeatFactor;

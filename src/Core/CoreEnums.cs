@@ -106,7 +106,6 @@ namespace Core
 
     public enum MovementTrafficType
     {
-        None,
         Ladder,
         Fan,
         Zipline,

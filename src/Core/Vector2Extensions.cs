@@ -102,7 +102,5 @@ namespace Core
         {
             return new Vector3(vector.x, 0, vector.y);
         }
-
-        public static Vector3 ToVector3(this Vector3 vector, float z) => new Vector3(vector.x, vector.y, z);
     }
 }

@@ -42,6 +42,7 @@ namespace StealthShooter
 
         public override void Init()
         {
+            LevelType = LevelType.Bonus;
             base.Init();
 
             _timerLevelDuratuion = new Timer();

@@ -1,6 +1,5 @@
 using DG.Tweening;
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine;
 using UnityEngine.AI;
 using Core;
@@ -36,6 +35,7 @@ namespace StealthShooter
 
         public override void Init()
         {
+            LevelType = LevelType.BonusWithCar;
             base.Init();
             _spawnChanceSelector = new ChanceSelector<BonusLevelWithCarObjectsData>();
             foreach (var data in _spawnObjectsDatas)
@@ -64,13 +64,13 @@ namespace StealthShooter
         {
             foreach (var spawnerData in _spawnerDatas)
             {
-                CarBot car = LoopSpawnCar(spawnerData);
+                LoopSpawnCar(spawnerData);
             }
         }
 
         /// <summary>
-        /// Spawns a car that schedules its own replacement from the same data when killed, without
-        /// checking whether the level has already been won.
+        /// Spawns a car that schedules its own replacement from the same data when killed, while the
+        /// level timer still runs.
         /// </summary>
         private CarBot LoopSpawnCar(BonusLevelWithCarSpawnerData data)
         {
@@ -85,7 +85,7 @@ namespace StealthShooter
                 Destroy(killedCar.gameObject);
                 // Remove and Include return new arrays, so the field is reassigned on every
                 // change.
-                _carsOnLevel = _carsOnLevel.Where(c => c != killedCar).ToArray();
+                _carsOnLevel = _carsOnLevel.Remove(killedCar);
 
                 System.Action onAway = () =>
                 {
@@ -110,7 +110,6 @@ namespace StealthShooter
             CarBot[] cars = _spawnChanceSelector.GetRandom().Cars;
             CarBot car = Instantiate(cars[Random.Range(0, cars.Length)], position, Quaternion.identity);
             car.Init(_torqueMultiplayer, _maxTorque, _maxVelocity);
-            car.SetNewTarget(data.DestinationPoint, Core.CarCompleteDestinationType.Nan);
 
             // Refreshes the UI on the inner enemy's kill, separately from the car's own OnKilled
             // handler.
@@ -122,10 +121,12 @@ namespace StealthShooter
             // The missing path is only logged; the car still spawns and is added to the list.
             if (!data.DestinationPoint)
                 Debug.LogError("SPAWNER DATA HAVE NULL PATH (" + car.name + " - " + name + ")");
+            else
+                car.SetNewTarget(data.DestinationPoint.position, Core.CarCompleteDestinationType.Nan);
 
             car.transform.SetParent(transform, true);
 
-            _carsOnLevel = _carsOnLevel.Append(car).ToArray();
+            _carsOnLevel = _carsOnLevel.Include(car);
 
             UpdateUI();
 
@@ -152,7 +153,7 @@ namespace StealthShooter
             // Clearing OnKilled first stops the despawn from triggering a respawn.
             car.OnKilled = null;
             Destroy(car.gameObject);
-            _carsOnLevel = _carsOnLevel.Where(c => c != car).ToArray();
+            _carsOnLevel = _carsOnLevel.Remove(car);
         }
     }
 }

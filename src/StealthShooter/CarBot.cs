@@ -170,7 +170,9 @@ namespace StealthShooter
             
             Debug.DrawLine(transform.position, transform.position + targetMove * 10, Color.blue);
             Debug.DrawLine(transform.position, transform.position + transform.forward * 10, Color.white);
-            if (isBrake)
+            // A car bound for a fixed point (a bonus car on its path) rams only once it turns on the
+            // player.
+            if (isBrake && _carFollowData.CarFollowType != Core.CarFollowType.Position)
             {
                 // Renderers are fetched each physics step, and .material creates per-renderer
                 // material instances for the colour tweens.
@@ -368,9 +370,6 @@ namespace StealthShooter
             IsLive = false;
             DestructWithEffect(GameManager.Instance.LevelManager.RandomCarDestructType);
             OnKilled?.Invoke(isKilledByPlayer, this);
-            // Death statistics are recorded only for kills not made by the player. The enemy
-            // argument is passed on as given, which may be null.
-            if (isKilledByPlayer) return;
         }
         
         private void DestructWithEffect(Core.CarDestructionType carDestructionType, bool isPlaySound = true)
@@ -400,9 +399,9 @@ namespace StealthShooter
                 foreach (var wheel in _wheels) wheel.Break();
             if (carDestructionType == Core.CarDestructionType.Explosion)
             {
-            _rigidbody.AddExplosionForce(100, transform.position, 0.1f);
+                _rigidbody.AddExplosionForce(100, transform.position, 0.1f);
 
-            Instantiate(_explosion, transform.position, Quaternion.identity);
+                Instantiate(_explosion, transform.position, Quaternion.identity);
             }
             
             GameObject wreck = InstantiateBrokenCar();

@@ -32,11 +32,11 @@ namespace StealthShooter
                 case DailyRewardType.Skins:
                     if (data.Bow != KillEffect.Default)
                     {
-                        giftController.GetBowData(data.Bow)?.SetOpen(ChangeCondition.daily_bonus);
+                        giftController.GetBowData(data.Bow).SetOpen(ChangeCondition.daily_bonus);
                     }
                     if (data.Hands != HandType.Default)
                     {
-                        giftController.GetHandData(data.Hands)?.SetOpen(ChangeCondition.daily_bonus);
+                        giftController.GetHandData(data.Hands).SetOpen(ChangeCondition.daily_bonus);
                     }
                     break;
             }

@@ -16,8 +16,7 @@ namespace StealthShooter
         private string modiffireName => EnemyModiffire.ToString();
 
         /// <summary>
-        /// Returns null if the modifier object has no IEnemyModifier component; throws if
-        /// EnemyModiffire is unassigned.
+        /// Returns null for a modifier kind that has no class (LoveDance).
         /// </summary>
         public IEnemyModifier GetIEnemyModifire()
         {

@@ -79,7 +79,7 @@ namespace StealthShooter
             {
                 EnemyRagdollComponent ragdollComponent = target.GetComponentInParent<EnemyRagdollComponent>();
                 Enemy owner = ragdollComponent != null ? ragdollComponent.Enemy : null;
-                if (owner != null && _targetEnemies != null && _targetEnemies.Contains(owner)) continue;
+                if (owner != null && _targetEnemies.Contains(owner)) continue;
 
                 StartAlert?.Invoke(target.position, ragdollComponent != null, false);
                 return;
@@ -131,8 +131,6 @@ namespace StealthShooter
                 Transform target = targetsInViewRadius[i].transform;
                 Vector3 dirToTarget = (target.position - transform.position).normalized;
 
-                // Targets outside the cone or behind an obstacle are removed, but targets that
-                // leave the radius are never checked, so they stay in the list.
                 if (Vector3.Angle(transform.forward, dirToTarget) < _viewAngle / 2)
                 {
                     float distanceToTarget = Vector3.Distance(transform.position, target.position);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Core;
 using UnityEngine;
 
 namespace StealthShooter
@@ -12,6 +13,7 @@ namespace StealthShooter
         {
             public Queue<Transform> _nextAmmoPoint;
             public Func<Ammo> OnReload;
+            private Ammo _lastAmmo;
 
             public StrategyClassic(int ammoCount, List<Transform> ammoPoints, Func<Ammo> onReload)
             {
@@ -29,7 +31,12 @@ namespace StealthShooter
                 var ammoPoint = _nextAmmoPoint.Dequeue();
                 _nextAmmoPoint.Enqueue(ammoPoint);
 
-                var ammo = OnReload();
+                // The ammo shot before goes back to its pool first, as a thrown knife does, so one that
+                // hit nothing is not lost.
+                if (_lastAmmo != null)
+                    _lastAmmo.GetComponent<PoolableElement>().Return();
+
+                var ammo = _lastAmmo = OnReload();
                 ammo.transform.SetParent(ammoPoint.parent, true);
                 ammo.transform.position = shootPoint.position;
                 ammo.transform.rotation = Quaternion.LookRotation(direction);

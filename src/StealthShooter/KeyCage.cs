@@ -59,7 +59,7 @@ namespace StealthShooter
 			}
 
 			_isInteracted = true;
-			_animtor?.SetTrigger("Open");
+			_animtor.SetTrigger("Open");
 			_glowFX.Stop();
 			_keyDropDiraction = (_key.position - hitPosition).normalized;
 			_onKeyOpen?.Invoke(this);

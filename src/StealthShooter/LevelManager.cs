@@ -45,7 +45,10 @@ namespace StealthShooter
 			// itself.
 			_backgroundCarPool.Construct(_backgroundCarPool.Prefab, 1);
 			_randomCarDestructType = new ControlledRandom<int>();
-			for (int type = (int)CarDestructionType.Smoke; type <= (int)CarDestructionType.Explosion; type++) _randomCarDestructType.Add(type);
+			for (int type = (int)CarDestructionType.Smoke; type <= (int)CarDestructionType.Explosion; type++)
+			{
+				_randomCarDestructType.Add(type);
+			}
 		}
 
 		public void GenerateLevel()
@@ -58,7 +61,7 @@ namespace StealthShooter
 			
 
 			// The debug level replaces the instance reference without instantiating it, and the
-			// already created level is left in the scene.
+			// already created level is destroyed.
 			if (_isUseDebugLevel == true && _debugLevel != null)
 			{
 				Destroy(level.gameObject);

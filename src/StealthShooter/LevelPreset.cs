@@ -135,17 +135,13 @@ namespace StealthShooter
         }
 
         /// <summary>
-        /// Each call adds fresh OnDeath and OnLostContact handlers, so repeated calls for the same
+        /// Each call adds a fresh OnKilled handler, so repeated calls for the same
         /// enemy stack subscriptions even though the list keeps one entry.
         /// </summary>
         public void AddAlertEnemy(Enemy enemy)
         {
-            bool isKilled = false;
-            // isKilled is captured per call, so a later lost-contact after death does not try to
-            // remove the enemy again.
             enemy.OnKilled += (_, __) => {
                 RemoveAlertEnemy(enemy);
-                isKilled = true;
             };
 
             if (!_enemiesAlertSlowmotion.Contains(enemy))

@@ -180,8 +180,7 @@ namespace StealthShooter
         switch(randomRewardType)
         {
           case RewardedGiftType.Key: 
-            // The upper bound of Next is exclusive: keys 1 to 2, money 50 to 200, light 5 to 15,
-            // medium 3 to 10, hard 1 to 5.
+            // The upper bound of Next is exclusive: keys 1 to 2, XP 50 to 200.
             rewardData.SetReward(RewardedGiftType.Key, random.Next(1, 3)); 
           break;
 

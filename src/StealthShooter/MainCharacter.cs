@@ -35,7 +35,6 @@ namespace StealthShooter
         private Tween _waitMovementToNextPresset;
         private Sequence _slowMotion;
         private Sequence _movementSequence;
-        private bool _isTouchAiming;
         public CharacterWeapon CharacterWeapon => _characterWeapon;
         public bool IsMovement { get; private set; }
         public int XpForLevel { get; private set; }
@@ -70,15 +69,11 @@ namespace StealthShooter
                                 || GameManager.Instance.GameState == GameState.Escape
                                 || GameManager.Instance.GameState == GameState.Chase)) return;
 
-            _isTouchAiming = true;
             _characterWeapon.OnTouchHold(touchData);
         }
 
         private void OnTouchReleased(TouchData touchData)
         {
-            if (!_isTouchAiming) return;
-            _isTouchAiming = false;
-
             if (_characterWeapon.IsReloaded && Physics.Raycast(_camera.ScreenPointToRay(touchData.Position), out var hit))
             {
                 _characterWeapon.AimAt(hit.point);
@@ -326,7 +321,7 @@ namespace StealthShooter
                 })).SetSpeedBased().SetEase(KeysCurve.Curve(new Keyframe(0f,0f),new Keyframe(1f,1f), keyframe =>
             {
                 keyframe.SetInTangent(1f).SetOutTangent(2f);
-            })));
+            }))).OnComplete(CompleteMovementToPresset);
         }
 
         /// <summary>

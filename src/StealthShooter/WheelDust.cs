@@ -151,16 +151,10 @@ namespace StealthShooter
 
         public void Aiming( UnityEngine.Vector2 dragDelta )
         {
-            _currentAimScreenPoint += dragDelta * _swapSensitivity;
-            _currentAimScreenPoint.x = UnityEngine.Mathf.Clamp(_currentAimScreenPoint.x, 0f, _screenSize.x);
-            _currentAimScreenPoint.y = UnityEngine.Mathf.Clamp(_currentAimScreenPoint.y, 0f, _screenSize.y);
-            _aimSprite.anchoredPosition = UnityEngine.Vector2.Scale(_currentAimScreenPoint, new UnityEngine.Vector2(_canvasSize.x / _screenSize.x, _canvasSize.y / _screenSize.y));
-            _aimSprite.gameObject.SetActive(_isShowAim);
         }
 
         public void StopAiming()
         {
-            _aimSprite.gameObject.SetActive(false);
         }
             
         public void ResetAim()

@@ -66,9 +66,11 @@ namespace Security.Tests
         [Fact]
         public void TheBonusLevelsGuardsGiveXpUntilItsTimerWinsOnce()
         {
+            PlayerPrefs.SetInt("TargetKill", 1);
             var level = Start<BonusLevel>("bonus");
             int wins = 0;
             level.OnLevelWin += () => wins++;
+            Assert.True(level.transform.Find("ThemeObjectBonus").gameObject.activeSelf);
             Run(3f);
             Enemy[] guards = Object.FindObjectsOfType<Enemy>().Where(e => e.IsLive).ToArray();
             Assert.Equal(3, guards.Length);
@@ -81,6 +83,7 @@ namespace Security.Tests
 
             Run(17f);
             Assert.Equal(GameState.Win, GameManager.Instance.GameState);
+            Assert.True(Eventually(() => GameManager.Instance.MainCharacter.XpForLevel == guards[0].EnemyRankData.DropXpCount, 15f));
             ((Timer)GetField(level, "_timerLevelDuratuion")).ResetTimer(0f);
             Run(0.1f);
             Assert.Equal(1, wins);
@@ -90,18 +93,22 @@ namespace Security.Tests
         [Fact]
         public void TheBonusLevelWithCarRespawnsShotCarsUntilItsTimerEnds()
         {
+            PlayerPrefs.SetInt("TargetKill", 1);
             var level = Start<BonusLevelWithCar>("bonuscar");
             CarBot[] cars = ((CarBot[])GetField(level, "_carsOnLevel"));
             Assert.Equal(2, cars.Length);
+            int xp = cars[0].enemy.EnemyRankData.DropXpCount;
 
             Shoot(cars[0].enemy);
             Run(1f);
             Assert.False(cars[0]);
             Assert.True(Eventually(() => ((CarBot[])GetField(level, "_carsOnLevel")).Any(c => !cars.Contains(c)), 4f));
+            Assert.True(Eventually(() => cars[1].transform.position.x < -18f, 6f));
 
             Run(20f);
             Assert.Equal(GameState.Win, GameManager.Instance.GameState);
             Assert.Empty(((CarBot[])GetField(level, "_carsOnLevel")));
+            Assert.True(Eventually(() => GameManager.Instance.MainCharacter.XpForLevel == xp, 15f));
         }
 
         [Fact]

@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using Core;
 using DG.Tweening;
 using StealthShooter;
@@ -44,86 +43,47 @@ namespace Security.Tests
             Run(1f);
         }
 
-        // A knife weapon on a hand with a parent and a grandparent, under a bare GameManager.
-        private KnifeWeapon KnifeRig(out Transform hand)
+        // Shoots the equipped bow straight up, where the arrow hits nothing.
+        private static ArrowAmmo ShootAtTheSky(CharacterWeapon bow)
         {
-            var manager = new GameObject("GameManager").AddComponent<GameManager>();
-            manager.enabled = false;
-            var character = new GameObject("MainCharacter").AddComponent<MainCharacter>();
-            var aim = new GameObject("Aim").AddComponent<AimController>();
-            aim.enabled = false;
-            SetField(aim, "_animator", aim.gameObject.AddComponent<Animator>());
-            SetField(character, "_camera", new GameObject("Camera").AddComponent<Camera>());
-            SetField(character, "_aimController", aim);
-            SetField(manager, "_mainCharacter", character);
-
-            var prefab = new GameObject("KnifeAmmo");
-            prefab.SetActive(false);
-            var ammo = prefab.AddComponent<KnifeAmmo>();
-            var blade = new GameObject("Blade").transform;
-            blade.SetParent(prefab.transform);
-            SetField(ammo, "_visual", blade);
-            SetField(ammo, "_speed", 20f);
-            SetField(ammo, "_hitGroundParticle", prefab.AddComponent<ParticleSystem>());
-
-            var rig = new GameObject("Rig").transform;
-            var arm = new GameObject("Arm").transform;
-            arm.SetParent(rig);
-            hand = new GameObject("Hand").transform;
-            hand.SetParent(rig);
-            var weapon = new GameObject("Knife").AddComponent<KnifeWeapon>();
-            weapon.transform.SetParent(arm);
-            SetField(weapon, "_weaponAmmoPrefab", ammo);
-            SetField(weapon, "_parent", hand);
-            SetField(weapon, "_spine", arm);
-            weapon.SetUp();
-            return weapon;
+            var touch = new TouchData(0, Vector2.zero);
+            bow.OnTouchHold(touch);
+            bow.AimAt(bow.transform.position + Vector3.up * 100f);
+            bow.Shoot();
+            bow.OnTouchReleased(touch);
+            return Object.FindObjectsOfType<ArrowAmmo>().Single();
         }
-
-        private static void Throw(CharacterWeapon weapon)
-        {
-            var touch = new TouchData(0, new Vector2(540, 960));
-            weapon.OnTouchHold(touch);
-            weapon.Shoot();
-            weapon.OnTouchReleased(touch);
-        }
-
-        private static KnifeAmmo Flying(Transform hand) =>
-            Object.FindObjectsOfType<KnifeAmmo>().MaxBy(k => Vector3.Distance(k.transform.position, hand.position));
 
         [Fact]
         public void TheReloadDelayBlocksASecondShotUntilItEnds()
         {
-            var weapon = KnifeRig(out var hand);
-            Throw(weapon);
+            StartLevel();
+            var bow = GameManager.Instance.MainCharacter.CharacterWeapon;
+            var touch = new TouchData(0, Vector2.zero);
+            ShootAtTheSky(bow);
             Run(0.4f);
-            var knife = Flying(hand);
-            var flown = Vector3.Distance(knife.transform.position, hand.position);
 
-            weapon.OnTouchHold(new TouchData(0, Vector2.zero));
-            Assert.False(weapon.IsReloaded);
-            Throw(weapon);
-            Run(0.1f);
-            Assert.True(Vector3.Distance(knife.transform.position, hand.position) > flown);
+            bow.OnTouchHold(touch);
+            Assert.False(bow.IsReloaded);
+            bow.OnTouchReleased(touch);
 
             Run(0.5f);
-            weapon.OnTouchHold(new TouchData(0, Vector2.zero));
-            Assert.True(weapon.IsReloaded);
+            bow.OnTouchHold(touch);
+            Assert.True(bow.IsReloaded);
         }
-    
 
         [Fact]
-        public void AKnifeThatHitsNothingComesBackToItsPoolAndFliesAgain()
+        public void AnArrowThatHitsNothingComesBackToItsPoolAndFliesAgain()
         {
-            var weapon = KnifeRig(out var hand);
-            Throw(weapon);
+            StartLevel();
+            var bow = GameManager.Instance.MainCharacter.CharacterWeapon;
+            var arrow = ShootAtTheSky(bow);
             Run(1f);
-            var knife = Flying(hand);
-            Assert.True(Vector3.Distance(knife.transform.position, hand.position) > 15f);
+            Assert.True(arrow.transform.position.y > 30f);
 
-            Throw(weapon);
+            Assert.Same(arrow, ShootAtTheSky(bow));
             Run(0.1f);
-            Assert.InRange(Vector3.Distance(knife.transform.position, hand.position), 1f, 3f);
+            Assert.InRange(arrow.transform.position.y - bow.transform.position.y, 3f, 10f);
         }
 
         [Fact]

@@ -117,32 +117,22 @@ namespace Security.Tests
         }
 
         [Fact]
-        public void AScenePoolGivesAnActiveElementTakesItBackAndGivesItAgain()
+        public void AScenePoolFillsOnStartGrowsWhenEmptyAndReusesReturnedItems()
         {
             var prefab = new GameObject("Coin");
             prefab.SetActive(false);
             var pool = new GameObject("Pool").AddComponent<Pool>();
             SetField(pool, "_prefab", prefab);
-            SetField(pool, "_initElementsCount", 2);
+            SetField(pool, "_initElementsCount", 1);
             Host.Program.Frames(1);
-            Assert.Equal(2, pool.transform.childCount);
+            Assert.Equal(1, pool.transform.childCount);
 
             GameObject coin = pool.Get(null);
             Assert.True(coin.activeSelf);
+            Assert.NotSame(coin, pool.Get(null));
             coin.GetComponent<PoolableElement>().Return();
             Assert.False(coin.activeSelf);
             Assert.Same(coin, pool.Get(null));
-        }
-
-        [Fact]
-        public void APoolGrowsWhenEmptyAndReusesReturnedItems()
-        {
-            var pool = Pool.Create(new GameObject("Ammo"), 1);
-            GameObject first = pool.Get(null);
-            GameObject second = pool.Get(null);
-            Assert.NotSame(first, second);
-            pool.Return(first);
-            Assert.Same(first, pool.Get(null));
         }
 
         [Fact]

@@ -96,33 +96,21 @@ namespace Security.Tests
         }
 
         [Fact]
-        public void AnAlarmShowsTheLosePageOnce()
-        {
-            StartAndReachPreset();
-            int loses = 0;
-            Game.OnGameStateChanged += state => { if (state == GameState.Lose) loses++; };
-
-            Game.DelayAimTowardTarget();
-            Game.DelayAimTowardTarget();
-            Program.Frames(30);
-
-            Assert.Equal(1, loses);
-            Assert.NotNull(Object.FindObjectOfType<LosePage>());
-            Assert.False(Game.GameplayPage.gameObject.activeInHierarchy);
-        }
-
-        [Fact]
-        public void WaitingInAPatrollingGuardsConeEndsInTheLosePage()
+        public void WaitingInAPatrollingGuardsConeShowsTheLosePageOnce()
         {
             StartAndReachPreset();
             ClearPreset();
+            int loses = 0;
+            Game.OnGameStateChanged += state => { if (state == GameState.Lose) loses++; };
             for (int i = 0; i < 1200 && Game.GameState != GameState.Gameplay; i++)
                 Program.Frames(1);
             for (int i = 0; i < 1200 && Game.GameState == GameState.Gameplay; i++)
                 Program.Frames(1);
+            Program.Frames(120);
 
-            Assert.Equal(GameState.Lose, Game.GameState);
+            Assert.Equal(1, loses);
             Assert.NotNull(Object.FindObjectOfType<LosePage>());
+            Assert.False(Game.GameplayPage.gameObject.activeInHierarchy);
         }
 
         [Fact]
@@ -137,6 +125,9 @@ namespace Security.Tests
 
             Assert.True(Game.IsPlaying);
             Assert.Null(Object.FindObjectOfType<LosePage>());
+            for (int i = 0; i < 1200 && Game.MainCharacter.IsMovement; i++)
+                Program.Frames(1);
+            Assert.False(Game.MainCharacter.IsMovement);
 
             Game.DelayAimTowardTarget();
             Assert.True(Game.IsPlaying);

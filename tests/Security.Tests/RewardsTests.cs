@@ -3,7 +3,6 @@ using Core;
 using Core.UI;
 using StealthShooter;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 namespace Security.Tests
@@ -57,13 +56,6 @@ namespace Security.Tests
                 PlayerLoop.Step(1 / 60f);
             }
             return AdvertisingManager.Instance;
-        }
-
-        private static T With<T>(string name, Transform parent = null) where T : Component
-        {
-            var go = new GameObject(name);
-            go.transform.SetParent(parent, false);
-            return go.AddComponent<T>();
         }
 
         [Fact]
@@ -134,49 +126,17 @@ namespace Security.Tests
         [Fact]
         public void AWheelStoppingPastAFullTurnGrantsAValidSegment()
         {
-            Game();
-            Ads();
-            var page = new GameObject("Wheel").AddComponent<LuckyWheelPage>();
-            var wheel = With<LuckyWheel>("Spinner", page.transform);
-            var body = wheel.gameObject.AddComponent<Rigidbody2D>();
-            SetField(wheel, "_wheelRigidbody", body);
-            SetField(wheel, "_pointerJoint", With<HingeJoint>("Pointer", page.transform));
-            SetField(wheel, "_segments", 8);
-            SetField(wheel, "_rotateDuration", 0.01f);
+            var page = Scene().LuckyWheelPage;
+            var wheel = (LuckyWheel)GetField(page, "_luckyWheel");
             SetField(wheel, "_rotateAnimationCurve", new AnimationCurve());
-            var segments = With<Transform>("Segments", page.transform);
-            for (int i = 0; i < 8; i++)
-            {
-                var segment = With<LuckyWheelSegment>("Segment" + i, segments);
-                SetField(segment, "_icon", segment.gameObject.AddComponent<Image>());
-                SetField(segment, "_descriptionText", segment.gameObject.AddComponent<Text>());
-            }
-            var tap = With<Button>("TapToSpin", page.transform);
-            SetField(page, "_luckyWheel", wheel);
-            SetField(page, "_segmentsParent", segments);
-            SetField(page, "_tapToSpinParent", tap.gameObject);
-            SetField(page, "_tapToSpinButton", tap);
-            var rewarded = With<RewardButton>("Rewarded", page.transform);
-            rewarded.OnRewarded = new UnityEngine.Events.UnityEvent();
-            var noThanks = With<Button>("NoThanks", page.transform);
-            rewarded.gameObject.AddComponent<UiFader>();
-            noThanks.gameObject.AddComponent<UiFader>();
-            SetField(page, "_rewardedButton", rewarded);
-            SetField(page, "_noThanksButton", noThanks);
-            foreach (var field in new[] { "_spiningParticle", "_stopingParticle", "_rewardedParticle" })
-                SetField(page, field, With<ParticleSystem>(field, page.transform));
-            SetField(page, "_rewards", new[] { new RewardedGiftData { ChestRewardType = RewardedGiftType.Key, Xp = 1 } });
-            page.Init();
-            page.gameObject.SetActive(false);
             page.gameObject.SetActive(true);
-            var rewards = segments.GetComponentsInChildren<LuckyWheelSegment>();
-            for (int i = 0; i < 8; i++)
-                rewards[i].SetRewardData(new RewardedGiftData { ChestRewardType = RewardedGiftType.Xp, Xp = 100 + i });
+            var segments = page.GetComponentsInChildren<LuckyWheelSegment>();
+            for (int i = 0; i < segments.Length; i++)
+                segments[i].SetRewardData(new RewardedGiftData { ChestRewardType = RewardedGiftType.Xp, Xp = 100 + i });
 
-            body.rotation = -(360f + 45f);
-            tap.Press();
-            for (int i = 0; i < 5; i++)
-                PlayerLoop.Step(1 / 60f);
+            ((Rigidbody2D)GetField(wheel, "_wheelRigidbody")).rotation = -(360f + 45f);
+            Assert.True(Host.Program.Click("tapToSpinButton"));
+            Host.Program.Frames(200);
 
             Assert.Equal(101, PrefsContainer.XP);
         }
@@ -187,7 +147,7 @@ namespace Security.Tests
             var ads = Ads();
             int rewarded = 0, interstitials = 0;
             Action<string, MaxSdkBase.AdInfo> shown = (id, info) => interstitials++;
-            MaxSdkCallbacks.Interstitial.OnAdDisplayedEvent += shown;
+            MaxSdkCallbacks.Interstitial.OnAdHiddenEvent += shown;
 
             ads.ShowRewarded(AdRewardType.chest_key, () => rewarded++);
             ads.ShowRewarded(AdRewardType.lucky_wheel, () => rewarded += 10);
@@ -198,7 +158,7 @@ namespace Security.Tests
             Assert.Equal(1, interstitials);
             PlayerLoop.Step(31f);
             ads.TryShowInterstitial();
-            MaxSdkCallbacks.Interstitial.OnAdDisplayedEvent -= shown;
+            MaxSdkCallbacks.Interstitial.OnAdHiddenEvent -= shown;
             Assert.Equal(2, interstitials);
         }
 
@@ -283,9 +243,12 @@ namespace Security.Tests
             var gm = Scene();
             var cage = ((Level)gm.LevelManager.CurrentLevel.LevelBase).LevelPresets[0].GetComponentInChildren<KeyCage>(true);
             cage.gameObject.SetActive(true);
+            Host.Program.Tap(new Vector3(540, 900, 0));
+            Assert.True(Eventually(() => gm.GameState == GameState.Gameplay, 10f));
+            Run(0.6f);
 
-            cage.Interact(cage.transform.position + Vector3.back);
-            Host.Program.Frames(90);
+            Host.Program.Tap(Camera.main.WorldToScreenPoint(cage.transform.position));
+            Run(2f);
             Assert.Equal(1, PrefsContainer.LootKey);
             var slots = gm.LootKeys.GetComponentsInChildren<UiFader>(true);
             Assert.Equal(new[] { true, false, false }, Array.ConvertAll(slots[1..], k => k.gameObject.activeSelf));
