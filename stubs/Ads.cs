@@ -12,28 +12,12 @@ public class MaxSdkBase
 {
     public enum BannerPosition
     {
-        TopLeft,
-        TopCenter,
-        TopRight,
-        Centered,
-        CenterLeft,
-        CenterRight,
-        BottomLeft,
-        BottomCenter,
-        BottomRight
+        TopLeft
     }
 
     public enum AdViewPosition
     {
-        TopLeft,
-        TopCenter,
-        TopRight,
-        Centered,
-        CenterLeft,
-        CenterRight,
-        BottomLeft,
-        BottomCenter,
-        BottomRight
+        TopLeft
     }
 
     public class AdInfo

@@ -37,11 +37,6 @@ namespace Sirenix.OdinInspector
         public string Condition;
         public object Value;
 
-        public ShowIfAttribute(string condition, bool animate = true)
-        {
-            Condition = condition;
-        }
-
         public ShowIfAttribute(string condition, object optionalValue, bool animate = true)
         {
             Condition = condition;
@@ -63,15 +58,8 @@ namespace Sirenix.OdinInspector
     [AttributeUsage(AttributeTargets.Method)]
     public class ButtonAttribute : Attribute
     {
-        public string Name;
-
         public ButtonAttribute()
         {
-        }
-
-        public ButtonAttribute(string name)
-        {
-            Name = name;
         }
     }
 

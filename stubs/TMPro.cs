@@ -1,4 +1,4 @@
-// Stand-in for TextMeshPro (TMPro): text components holding their string, colour and size.
+// Stand-in for TextMeshPro (TMPro): text components holding their string and colour.
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -7,18 +7,11 @@ namespace TMPro
     public abstract class TMP_Text : MaskableGraphic
     {
         [SerializeField] protected string m_text = "";
-        [SerializeField] protected float m_fontSize = 36f;
 
         public virtual string text
         {
             get => m_text;
             set => m_text = value ?? "";
-        }
-
-        public float fontSize
-        {
-            get => m_fontSize;
-            set => m_fontSize = value;
         }
     }
 

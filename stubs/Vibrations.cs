@@ -5,15 +5,8 @@ namespace MoreMountains.NiceVibrations
 {
     public enum HapticTypes
     {
-        Selection,
         Success,
-        Warning,
-        Failure,
-        LightImpact,
-        MediumImpact,
-        HeavyImpact,
         RigidImpact,
-        SoftImpact,
         None
     }
 

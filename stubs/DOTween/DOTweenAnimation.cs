@@ -8,7 +8,7 @@ namespace DG.Tweening
 {
     public class DOTweenAnimation : MonoBehaviour
     {
-        public enum AnimationType { None, Move, LocalMove, Rotate, LocalRotate, Scale, Fade }
+        public enum AnimationType { None, Move, LocalMove, Rotate, LocalRotate, Scale }
 
         public AnimationType animationType;
         public float duration = 1f, delay, endValueFloat;

@@ -13,17 +13,15 @@ namespace DG.Tweening
     public delegate void TweenCallback();
     public delegate void TweenCallback<in T>(T value);
 
-    public enum AutoPlay { None, AutoPlaySequences, AutoPlayTweeners, All }
+    public enum AutoPlay { AutoPlaySequences, AutoPlayTweeners, All }
     public enum LoopType { Restart, Yoyo, Incremental }
     public enum PathType { Linear, CatmullRom }
-    public enum RotateMode { Fast, FastBeyond360, WorldAxisAdd, LocalAxisAdd }
+    public enum RotateMode { Fast, FastBeyond360, LocalAxisAdd }
 
     public enum Ease
     {
-        Unset, Linear, InSine, OutSine, InOutSine, InQuad, OutQuad, InOutQuad, InCubic, OutCubic, InOutCubic,
-        InQuart, OutQuart, InOutQuart, InQuint, OutQuint, InOutQuint, InExpo, OutExpo, InOutExpo, InCirc, OutCirc,
-        InOutCirc, InElastic, OutElastic, InOutElastic, InBack, OutBack, InOutBack, InBounce, OutBounce, InOutBounce,
-        Flash, InFlash, OutFlash, InOutFlash, INTERNAL_Zero, INTERNAL_Custom
+        Linear, InOutSine, InQuad, OutQuad, InOutQuad, InCubic, OutCubic, InOutCubic,
+        InBack, OutBack, OutBounce, INTERNAL_Zero
     }
 
     public abstract class Tween

@@ -14,15 +14,12 @@ namespace UnityEngine.AI
         bool _isStopped;
 
         public float speed { get; set; } = 3.5f;
-        public float angularSpeed { get; set; } = 120f;
-        public float acceleration { get; set; } = 8f;
         public float stoppingDistance { get; set; }
         public float radius { get; set; } = 0.5f;
         public int avoidancePriority { get; set; } = 50;
         public bool updateRotation { get; set; } = true;
         public Vector3 velocity { get; set; }
         public bool hasPath { get; private set; }
-        public bool pathPending { get { return false; } }
 
         public Vector3 destination
         {
@@ -41,8 +38,6 @@ namespace UnityEngine.AI
             }
         }
 
-        public float remainingDistance { get { return hasPath ? (_destination - transform.position).magnitude : 0f; } }
-
         public bool SetDestination(Vector3 target)
         {
             _destination = target;
@@ -54,13 +49,6 @@ namespace UnityEngine.AI
         {
             hasPath = false;
             velocity = Vector3.zero;
-        }
-
-        public bool Warp(Vector3 newPosition)
-        {
-            transform.position = newPosition;
-            ResetPath();
-            return true;
         }
 
         void OnDisable()

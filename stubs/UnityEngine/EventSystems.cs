@@ -59,8 +59,6 @@ namespace UnityEngine.EventSystems
     {
         public Vector2 position;
         public Vector2 pressPosition;
-        public Vector2 delta;
-        public int pointerId;
         public GameObject pointerPress;
 
         public PointerEventData(EventSystem eventSystem) : base(eventSystem)

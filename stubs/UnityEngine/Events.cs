@@ -6,9 +6,6 @@ namespace UnityEngine.Events
 {
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
-    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
-    public delegate void UnityAction<T0, T1, T2, T3>(T0 arg0, T1 arg1, T2 arg2, T3 arg3);
 
     [Serializable]
     public abstract class UnityEventBase
@@ -26,13 +23,6 @@ namespace UnityEngine.Events
                 listeners.Add(d);
         }
 
-        protected void Remove(Delegate d)
-        {
-            int i = listeners.LastIndexOf(d);
-            if (i >= 0)
-                listeners.RemoveAt(i);
-        }
-
         protected Delegate[] Snapshot()
         {
             return listeners.ToArray();
@@ -43,7 +33,6 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) => Add(call);
-        public void RemoveListener(UnityAction call) => Remove(call);
 
         public void Invoke()
         {
@@ -56,38 +45,11 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) => Add(call);
-        public void RemoveListener(UnityAction<T0> call) => Remove(call);
 
         public void Invoke(T0 arg0)
         {
             foreach (var d in Snapshot())
                 ((UnityAction<T0>)d)(arg0);
-        }
-    }
-
-    [Serializable]
-    public class UnityEvent<T0, T1> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1> call) => Add(call);
-        public void RemoveListener(UnityAction<T0, T1> call) => Remove(call);
-
-        public void Invoke(T0 arg0, T1 arg1)
-        {
-            foreach (var d in Snapshot())
-                ((UnityAction<T0, T1>)d)(arg0, arg1);
-        }
-    }
-
-    [Serializable]
-    public class UnityEvent<T0, T1, T2> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1, T2> call) => Add(call);
-        public void RemoveListener(UnityAction<T0, T1, T2> call) => Remove(call);
-
-        public void Invoke(T0 arg0, T1 arg1, T2 arg2)
-        {
-            foreach (var d in Snapshot())
-                ((UnityAction<T0, T1, T2>)d)(arg0, arg1, arg2);
         }
     }
 }

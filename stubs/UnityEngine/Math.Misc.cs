@@ -28,13 +28,9 @@ namespace UnityEngine
         public static Color green => new Color(0f, 1f, 0f, 1f);
         public static Color blue => new Color(0f, 0f, 1f, 1f);
         public static Color white => new Color(1f, 1f, 1f, 1f);
-        public static Color black => new Color(0f, 0f, 0f, 1f);
         public static Color yellow => new Color(1f, 0.92156863f, 0.015686275f, 1f);
-        public static Color cyan => new Color(0f, 1f, 1f, 1f);
         public static Color magenta => new Color(1f, 0f, 1f, 1f);
         public static Color gray => new Color(0.5f, 0.5f, 0.5f, 1f);
-        public static Color grey => new Color(0.5f, 0.5f, 0.5f, 1f);
-        public static Color clear => new Color(0f, 0f, 0f, 0f);
 
         public static Color Lerp(Color a, Color b, float t) => LerpUnclamped(a, b, Mathf.Clamp01(t));
 
@@ -43,18 +39,7 @@ namespace UnityEngine
             return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
         }
 
-        public static Color operator +(Color a, Color b) => new Color(a.r + b.r, a.g + b.g, a.b + b.b, a.a + b.a);
-        public static Color operator -(Color a, Color b) => new Color(a.r - b.r, a.g - b.g, a.b - b.b, a.a - b.a);
-        public static Color operator *(Color a, Color b) => new Color(a.r * b.r, a.g * b.g, a.b * b.b, a.a * b.a);
         public static Color operator *(Color a, float d) => new Color(a.r * d, a.g * d, a.b * d, a.a * d);
-        public static Color operator *(float d, Color a) => new Color(a.r * d, a.g * d, a.b * d, a.a * d);
-        public static Color operator /(Color a, float d) => new Color(a.r / d, a.g / d, a.b / d, a.a / d);
-        public static bool operator ==(Color a, Color b)
-        {
-            float dr = a.r - b.r, dg = a.g - b.g, db = a.b - b.b, da = a.a - b.a;
-            return dr * dr + dg * dg + db * db + da * da < 9.99999944E-11f;
-        }
-        public static bool operator !=(Color a, Color b) => !(a == b);
 
         public bool Equals(Color other) => r.Equals(other.r) && g.Equals(other.g) && b.Equals(other.b) && a.Equals(other.a);
         public override bool Equals(object obj) => obj is Color other && Equals(other);
@@ -78,9 +63,6 @@ namespace UnityEngine
             this.a = a;
         }
 
-        private static byte ToByte(float f) => (byte)Math.Round(Mathf.Clamp01(f) * 255f);
-
-        public static implicit operator Color32(Color c) => new Color32(ToByte(c.r), ToByte(c.g), ToByte(c.b), ToByte(c.a));
         public static implicit operator Color(Color32 c) => new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
 
         public bool Equals(Color32 other) => r == other.r && g == other.g && b == other.b && a == other.a;
@@ -138,24 +120,6 @@ namespace UnityEngine
 
         public int length => m_Keys.Length;
         public Keyframe this[int index] => m_Keys[index];
-
-        public int AddKey(Keyframe key)
-        {
-            for (int i = 0; i < m_Keys.Length; i++)
-            {
-                if (m_Keys[i].time == key.time) return -1;
-            }
-            var list = new Keyframe[m_Keys.Length + 1];
-            int at = 0;
-            while (at < m_Keys.Length && m_Keys[at].time < key.time) at++;
-            Array.Copy(m_Keys, 0, list, 0, at);
-            list[at] = key;
-            Array.Copy(m_Keys, at, list, at + 1, m_Keys.Length - at);
-            m_Keys = list;
-            return at;
-        }
-
-        public int AddKey(float time, float value) => AddKey(new Keyframe(time, value));
 
         // Clamped outside the keys; cubic Hermite between two keys from the first's out-tangent and the second's in-tangent.
         public float Evaluate(float time)
@@ -217,8 +181,6 @@ namespace UnityEngine
             s_Names[layer] = name ?? "";
         }
 
-        public static string LayerToName(int layer) => layer < 0 || layer > 31 ? "" : s_Names[layer];
-
         public static int NameToLayer(string layerName)
         {
             if (string.IsNullOrEmpty(layerName)) return -1;
@@ -227,17 +189,6 @@ namespace UnityEngine
                 if (s_Names[i] == layerName) return i;
             }
             return -1;
-        }
-
-        public static int GetMask(params string[] layerNames)
-        {
-            int mask = 0;
-            foreach (var name in layerNames)
-            {
-                int layer = NameToLayer(name);
-                if (layer != -1) mask |= 1 << layer;
-            }
-            return mask;
         }
 
         public override string ToString() => m_Mask.ToString(CultureInfo.InvariantCulture);
@@ -274,26 +225,12 @@ namespace UnityEngine
                 return new Vector2((float)Math.Cos(angle) * radius, (float)Math.Sin(angle) * radius);
             }
         }
-
-        public static Vector3 onUnitSphere
-        {
-            get
-            {
-                float z = Range(-1f, 1f);
-                float angle = (float)(s_Rng.NextDouble() * 2.0 * Math.PI);
-                float ring = (float)Math.Sqrt(Math.Max(0f, 1f - z * z));
-                return new Vector3((float)Math.Cos(angle) * ring, (float)Math.Sin(angle) * ring, z);
-            }
-        }
-
-        public static Vector3 insideUnitSphere => onUnitSphere * (float)Math.Pow(value, 1.0 / 3.0);
     }
 
     // The editor's scene-view drawing: nothing is drawn here, the settings are only kept.
     public static class Gizmos
     {
         public static Color color { get; set; } = Color.white;
-        public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
 
         public static void DrawLine(Vector3 from, Vector3 to)
         {
@@ -303,15 +240,7 @@ namespace UnityEngine
         {
         }
 
-        public static void DrawRay(Ray r)
-        {
-        }
-
         public static void DrawSphere(Vector3 center, float radius)
-        {
-        }
-
-        public static void DrawWireSphere(Vector3 center, float radius)
         {
         }
 
@@ -320,10 +249,6 @@ namespace UnityEngine
         }
 
         public static void DrawWireCube(Vector3 center, Vector3 size)
-        {
-        }
-
-        public static void DrawFrustum(Vector3 center, float fov, float maxRange, float minRange, float aspect)
         {
         }
     }

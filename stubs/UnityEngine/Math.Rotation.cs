@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's rotation and geometry maths: Quaternion, Matrix4x4, Ray, Plane, Bounds, Rect.
+// Stand-in for UnityEngine's rotation and geometry maths: Quaternion, Ray, Plane, Bounds, Rect.
 // Left-handed, Y up; Euler angles are applied Z, then X, then Y.
 using System;
 using System.Globalization;
@@ -165,41 +165,6 @@ namespace UnityEngine
             return dot > 0.999999f ? 0f : (float)Math.Acos(dot) * 2f * Mathf.Rad2Deg;
         }
 
-        public static Quaternion Slerp(Quaternion a, Quaternion b, float t) => SlerpUnclamped(a, b, Mathf.Clamp01(t));
-
-        public static Quaternion SlerpUnclamped(Quaternion a, Quaternion b, float t)
-        {
-            a = a.normalized;
-            b = b.normalized;
-            float dot = Dot(a, b);
-            if (dot < 0f)
-            {
-                b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
-                dot = -dot;
-            }
-            if (dot > 0.9995f) return LerpUnclamped(a, b, t);
-            float theta = (float)Math.Acos(Math.Min(dot, 1f));
-            float sin = (float)Math.Sin(theta);
-            float wa = (float)Math.Sin((1f - t) * theta) / sin;
-            float wb = (float)Math.Sin(t * theta) / sin;
-            return new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb).normalized;
-        }
-
-        public static Quaternion Lerp(Quaternion a, Quaternion b, float t) => LerpUnclamped(a, b, Mathf.Clamp01(t));
-
-        public static Quaternion LerpUnclamped(Quaternion a, Quaternion b, float t)
-        {
-            if (Dot(a, b) < 0f) b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
-            return new Quaternion(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t, a.w + (b.w - a.w) * t).normalized;
-        }
-
-        public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegreesDelta)
-        {
-            float angle = Angle(from, to);
-            if (angle == 0f) return to;
-            return SlerpUnclamped(from, to, Math.Min(1f, maxDegreesDelta / angle));
-        }
-
         public static Quaternion operator *(Quaternion a, Quaternion b)
         {
             return new Quaternion(
@@ -217,173 +182,10 @@ namespace UnityEngine
             return v + t * q.w + Vector3.Cross(u, t);
         }
 
-        public static bool operator ==(Quaternion a, Quaternion b) => Dot(a, b) > 0.999999f;
-        public static bool operator !=(Quaternion a, Quaternion b) => !(a == b);
-
         public bool Equals(Quaternion other) => x.Equals(other.x) && y.Equals(other.y) && z.Equals(other.z) && w.Equals(other.w);
         public override bool Equals(object obj) => obj is Quaternion other && Equals(other);
         public override int GetHashCode() => HashCode.Combine(x, y, z, w);
         public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F5}, {1:F5}, {2:F5}, {3:F5})", x, y, z, w);
-    }
-
-    [Serializable]
-    public struct Matrix4x4 : IEquatable<Matrix4x4>
-    {
-        public float m00, m10, m20, m30;
-        public float m01, m11, m21, m31;
-        public float m02, m12, m22, m32;
-        public float m03, m13, m23, m33;
-
-        public float this[int row, int column]
-        {
-            get => this[row + column * 4];
-            set => this[row + column * 4] = value;
-        }
-
-        // Column-major index, as Unity stores it.
-        public float this[int index]
-        {
-            get
-            {
-                switch (index)
-                {
-                    case 0: return m00; case 1: return m10; case 2: return m20; case 3: return m30;
-                    case 4: return m01; case 5: return m11; case 6: return m21; case 7: return m31;
-                    case 8: return m02; case 9: return m12; case 10: return m22; case 11: return m32;
-                    case 12: return m03; case 13: return m13; case 14: return m23; case 15: return m33;
-                    default: throw new IndexOutOfRangeException("Invalid matrix index!");
-                }
-            }
-            set
-            {
-                switch (index)
-                {
-                    case 0: m00 = value; break; case 1: m10 = value; break; case 2: m20 = value; break; case 3: m30 = value; break;
-                    case 4: m01 = value; break; case 5: m11 = value; break; case 6: m21 = value; break; case 7: m31 = value; break;
-                    case 8: m02 = value; break; case 9: m12 = value; break; case 10: m22 = value; break; case 11: m32 = value; break;
-                    case 12: m03 = value; break; case 13: m13 = value; break; case 14: m23 = value; break; case 15: m33 = value; break;
-                    default: throw new IndexOutOfRangeException("Invalid matrix index!");
-                }
-            }
-        }
-
-        public static Matrix4x4 zero => new Matrix4x4();
-        public static Matrix4x4 identity => new Matrix4x4 { m00 = 1f, m11 = 1f, m22 = 1f, m33 = 1f };
-
-        public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
-        {
-            var r = q.normalized;
-            var c0 = r * new Vector3(s.x, 0f, 0f);
-            var c1 = r * new Vector3(0f, s.y, 0f);
-            var c2 = r * new Vector3(0f, 0f, s.z);
-            return new Matrix4x4
-            {
-                m00 = c0.x, m10 = c0.y, m20 = c0.z,
-                m01 = c1.x, m11 = c1.y, m21 = c1.z,
-                m02 = c2.x, m12 = c2.y, m22 = c2.z,
-                m03 = pos.x, m13 = pos.y, m23 = pos.z,
-                m33 = 1f
-            };
-        }
-
-        public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b)
-        {
-            var m = new Matrix4x4();
-            for (int r = 0; r < 4; r++)
-            {
-                for (int c = 0; c < 4; c++)
-                {
-                    float sum = 0f;
-                    for (int k = 0; k < 4; k++) sum += a[r, k] * b[k, c];
-                    m[r, c] = sum;
-                }
-            }
-            return m;
-        }
-
-        public Vector3 MultiplyPoint(Vector3 p)
-        {
-            var v = MultiplyPoint3x4(p);
-            float w = m30 * p.x + m31 * p.y + m32 * p.z + m33;
-            return w != 0f && w != 1f ? v / w : v;
-        }
-
-        public Vector3 MultiplyPoint3x4(Vector3 p)
-        {
-            return new Vector3(
-                m00 * p.x + m01 * p.y + m02 * p.z + m03,
-                m10 * p.x + m11 * p.y + m12 * p.z + m13,
-                m20 * p.x + m21 * p.y + m22 * p.z + m23);
-        }
-
-        public Vector3 MultiplyVector(Vector3 v)
-        {
-            return new Vector3(
-                m00 * v.x + m01 * v.y + m02 * v.z,
-                m10 * v.x + m11 * v.y + m12 * v.z,
-                m20 * v.x + m21 * v.y + m22 * v.z);
-        }
-
-        public Matrix4x4 inverse
-        {
-            get
-            {
-                // Gauss-Jordan elimination with partial pivoting; a singular matrix gives zero.
-                var a = new float[4, 8];
-                for (int r = 0; r < 4; r++)
-                {
-                    for (int c = 0; c < 4; c++) a[r, c] = this[r, c];
-                    a[r, 4 + r] = 1f;
-                }
-                for (int col = 0; col < 4; col++)
-                {
-                    int pivot = col;
-                    for (int r = col + 1; r < 4; r++) if (Math.Abs(a[r, col]) > Math.Abs(a[pivot, col])) pivot = r;
-                    if (Math.Abs(a[pivot, col]) < 1e-12f) return zero;
-                    if (pivot != col)
-                    {
-                        for (int c = 0; c < 8; c++) (a[col, c], a[pivot, c]) = (a[pivot, c], a[col, c]);
-                    }
-                    float d = a[col, col];
-                    for (int c = 0; c < 8; c++) a[col, c] /= d;
-                    for (int r = 0; r < 4; r++)
-                    {
-                        if (r == col) continue;
-                        float f = a[r, col];
-                        if (f == 0f) continue;
-                        for (int c = 0; c < 8; c++) a[r, c] -= f * a[col, c];
-                    }
-                }
-                var m = new Matrix4x4();
-                for (int r = 0; r < 4; r++) for (int c = 0; c < 4; c++) m[r, c] = a[r, 4 + c];
-                return m;
-            }
-        }
-
-        public static bool operator ==(Matrix4x4 a, Matrix4x4 b) => a.Equals(b);
-        public static bool operator !=(Matrix4x4 a, Matrix4x4 b) => !a.Equals(b);
-
-        public bool Equals(Matrix4x4 other)
-        {
-            for (int i = 0; i < 16; i++) if (!this[i].Equals(other[i])) return false;
-            return true;
-        }
-
-        public override bool Equals(object obj) => obj is Matrix4x4 other && Equals(other);
-
-        public override int GetHashCode()
-        {
-            var h = new HashCode();
-            for (int i = 0; i < 16; i++) h.Add(this[i]);
-            return h.ToHashCode();
-        }
-
-        public override string ToString()
-        {
-            return string.Format(CultureInfo.InvariantCulture,
-                "{0:F5}\t{1:F5}\t{2:F5}\t{3:F5}\n{4:F5}\t{5:F5}\t{6:F5}\t{7:F5}\n{8:F5}\t{9:F5}\t{10:F5}\t{11:F5}\n{12:F5}\t{13:F5}\t{14:F5}\t{15:F5}\n",
-                m00, m01, m02, m03, m10, m11, m12, m13, m20, m21, m22, m23, m30, m31, m32, m33);
-        }
     }
 
     [Serializable]
@@ -427,27 +229,6 @@ namespace UnityEngine
             m_Distance = -Vector3.Dot(m_Normal, inPoint);
         }
 
-        public Plane(Vector3 inNormal, float d)
-        {
-            m_Normal = inNormal.normalized;
-            m_Distance = d;
-        }
-
-        public Vector3 normal
-        {
-            get => m_Normal;
-            set => m_Normal = value;
-        }
-
-        public float distance
-        {
-            get => m_Distance;
-            set => m_Distance = value;
-        }
-
-        public float GetDistanceToPoint(Vector3 point) => Vector3.Dot(m_Normal, point) + m_Distance;
-        public bool GetSide(Vector3 point) => GetDistanceToPoint(point) > 0f;
-
         // enter is the distance along the ray to the plane; false when parallel or when the plane is behind the ray.
         public bool Raycast(Ray ray, out float enter)
         {
@@ -475,22 +256,10 @@ namespace UnityEngine
             m_Extents = size * 0.5f;
         }
 
-        public Vector3 center
-        {
-            get => m_Center;
-            set => m_Center = value;
-        }
-
         public Vector3 size
         {
             get => m_Extents * 2f;
             set => m_Extents = value * 0.5f;
-        }
-
-        public Vector3 extents
-        {
-            get => m_Extents;
-            set => m_Extents = value;
         }
 
         public Vector3 min
@@ -511,23 +280,6 @@ namespace UnityEngine
             m_Center = min + m_Extents;
         }
 
-        public void Encapsulate(Vector3 point) => SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point));
-
-        public void Encapsulate(Bounds bounds)
-        {
-            Encapsulate(bounds.min);
-            Encapsulate(bounds.max);
-        }
-
-        public void Expand(float amount) => m_Extents += new Vector3(amount, amount, amount) * 0.5f;
-
-        public bool Contains(Vector3 p)
-        {
-            var lo = min;
-            var hi = max;
-            return p.x >= lo.x && p.x <= hi.x && p.y >= lo.y && p.y <= hi.y && p.z >= lo.z && p.z <= hi.z;
-        }
-
         public bool Intersects(Bounds b)
         {
             var lo = min;
@@ -536,9 +288,6 @@ namespace UnityEngine
             var bhi = b.max;
             return lo.x <= bhi.x && hi.x >= blo.x && lo.y <= bhi.y && hi.y >= blo.y && lo.z <= bhi.z && hi.z >= blo.z;
         }
-
-        public static bool operator ==(Bounds a, Bounds b) => a.center == b.center && a.extents == b.extents;
-        public static bool operator !=(Bounds a, Bounds b) => !(a == b);
 
         public bool Equals(Bounds other) => m_Center.Equals(other.m_Center) && m_Extents.Equals(other.m_Extents);
         public override bool Equals(object obj) => obj is Bounds other && Equals(other);
@@ -561,12 +310,6 @@ namespace UnityEngine
             m_Width = width;
             m_Height = height;
         }
-
-        public Rect(Vector2 position, Vector2 size) : this(position.x, position.y, size.x, size.y)
-        {
-        }
-
-        public static Rect zero => new Rect(0f, 0f, 0f, 0f);
 
         public float x
         {
@@ -591,42 +334,6 @@ namespace UnityEngine
             get => m_Height;
             set => m_Height = value;
         }
-
-        public Vector2 position
-        {
-            get => new Vector2(m_XMin, m_YMin);
-            set
-            {
-                m_XMin = value.x;
-                m_YMin = value.y;
-            }
-        }
-
-        public Vector2 size
-        {
-            get => new Vector2(m_Width, m_Height);
-            set
-            {
-                m_Width = value.x;
-                m_Height = value.y;
-            }
-        }
-
-        public Vector2 center => new Vector2(m_XMin + m_Width * 0.5f, m_YMin + m_Height * 0.5f);
-        public Vector2 min => new Vector2(xMin, yMin);
-        public Vector2 max => new Vector2(xMax, yMax);
-        public float xMin => m_XMin;
-        public float yMin => m_YMin;
-        public float xMax => m_XMin + m_Width;
-        public float yMax => m_YMin + m_Height;
-
-        public bool Contains(Vector2 point)
-        {
-            return point.x >= Math.Min(xMin, xMax) && point.x < Math.Max(xMin, xMax) && point.y >= Math.Min(yMin, yMax) && point.y < Math.Max(yMin, yMax);
-        }
-
-        public static bool operator ==(Rect a, Rect b) => a.Equals(b);
-        public static bool operator !=(Rect a, Rect b) => !a.Equals(b);
 
         public bool Equals(Rect other) => m_XMin.Equals(other.m_XMin) && m_YMin.Equals(other.m_YMin) && m_Width.Equals(other.m_Width) && m_Height.Equals(other.m_Height);
         public override bool Equals(object obj) => obj is Rect other && Equals(other);

@@ -21,11 +21,6 @@ namespace UnityEngine
             set { if (this is Component c && !ReferenceEquals(c.gameObject, null)) c.gameObject.name = value; else objectName = value; }
         }
 
-        public int GetInstanceID()
-        {
-            return instanceId;
-        }
-
         internal void NewInstanceId()
         {
             instanceId = ++nextInstanceId;
@@ -79,19 +74,9 @@ namespace UnityEngine
             return ObjectCloner.Clone(original, parent, false, null, null);
         }
 
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-        {
-            return ObjectCloner.Clone(original, parent, worldPositionStays, null, null);
-        }
-
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
             return ObjectCloner.Clone(original, null, true, position, rotation);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return ObjectCloner.Clone(original, parent, true, position, rotation);
         }
 
         public static void Destroy(Object obj)
@@ -206,11 +191,6 @@ namespace UnityEngine
             if (was != activeInHierarchy) ObjectLifecycle.RefreshTree(this);
         }
 
-        public bool CompareTag(string tag)
-        {
-            return this.tag == tag;
-        }
-
         public T AddComponent<T>() where T : Component
         {
             return (T)AddComponent(typeof(T));
@@ -306,21 +286,6 @@ namespace UnityEngine
             return found.ToArray();
         }
 
-        public static GameObject Find(string name)
-        {
-            if (name.Contains("/"))
-            {
-                string[] parts = name.TrimStart('/').Split(new[] { '/' }, 2);
-                foreach (GameObject root in all.Where(g => !g.destroyed && g.transform.parent == null && g.name == parts[0]))
-                {
-                    Transform t = root.transform.Find(parts[1]);
-                    if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
-                }
-                return null;
-            }
-            return all.FirstOrDefault(g => !g.destroyed && g.activeInHierarchy && g.name == name);
-        }
-
         public static GameObject[] FindGameObjectsWithTag(string tag)
         {
             return all.Where(g => !g.destroyed && g.activeInHierarchy && g.tag == tag).ToArray();
@@ -338,11 +303,6 @@ namespace UnityEngine
         {
             get { return gameObject.tag; }
             set { gameObject.tag = value; }
-        }
-
-        public bool CompareTag(string tag)
-        {
-            return gameObject.tag == tag;
         }
 
         public T GetComponent<T>()
@@ -378,11 +338,6 @@ namespace UnityEngine
         public T GetComponentInParent<T>(bool includeInactive = false)
         {
             return gameObject.GetComponentInParent<T>(includeInactive);
-        }
-
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            return gameObject.GetComponentsInParent<T>(includeInactive);
         }
     }
 
@@ -424,16 +379,6 @@ namespace UnityEngine
         public void StopCoroutine(Coroutine routine)
         {
             routine?.Stop();
-        }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            CoroutineScheduler.Stop(this, routine);
-        }
-
-        public void StopAllCoroutines()
-        {
-            CoroutineScheduler.StopAll(this);
         }
 
         public static void print(object message)

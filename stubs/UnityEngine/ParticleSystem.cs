@@ -1,7 +1,7 @@
-// Stand-in for UnityEngine's ParticleSystem: play state (Play/Stop/Pause/Clear, with children), the emission and main
-// modules, a particle count kept by Emit; a played non-looping system stops by itself after main.duration (scaled
-// time) and, like any stop of a live system, sends OnParticleSystemStopped to the behaviours on its GameObject.
-// main.playOnAwake (default true) plays the system when it is enabled.
+// Stand-in for UnityEngine's ParticleSystem: play state (Play/Stop/Clear, with children), the emission module, a
+// particle count; a played system stops by itself after one second (scaled time) and, like any stop of
+// a live system, sends OnParticleSystemStopped to the behaviours on its GameObject.
+// playOnAwake (default true) plays the system when it is enabled.
 namespace UnityEngine
 {
     public enum ParticleSystemStopBehavior
@@ -12,12 +12,10 @@ namespace UnityEngine
 
     public class ParticleSystem : Component
     {
-        bool _playing, _paused;
+        const float Duration = 1f;
+        bool _playing;
         float _elapsed;
         bool _emissionEnabled = true;
-        float _duration = 1f;
-        bool _loop;
-        bool _playOnAwake = true;
 
         public struct EmissionModule
         {
@@ -28,22 +26,8 @@ namespace UnityEngine
             public bool enabled { get { return _system._emissionEnabled; } set { _system._emissionEnabled = value; } }
         }
 
-        public struct MainModule
-        {
-            readonly ParticleSystem _system;
-
-            internal MainModule(ParticleSystem system) { _system = system; }
-
-            public float duration { get { return _system._duration; } set { _system._duration = value; } }
-            public bool loop { get { return _system._loop; } set { _system._loop = value; } }
-            public bool playOnAwake { get { return _system._playOnAwake; } set { _system._playOnAwake = value; } }
-        }
-
         public EmissionModule emission { get { return new EmissionModule(this); } }
-        public MainModule main { get { return new MainModule(this); } }
-        public bool isPlaying { get { return _playing && !_paused; } }
-        public bool isPaused { get { return _playing && _paused; } }
-        public bool isStopped { get { return !_playing; } }
+        public bool isPlaying { get { return _playing; } }
         public int particleCount { get; private set; }
 
         public void Play(bool withChildren = true)
@@ -58,24 +42,10 @@ namespace UnityEngine
                 ps.StopSelf(true);
         }
 
-        public void Pause(bool withChildren = true)
-        {
-            foreach (var ps in Family(withChildren))
-            {
-                if (ps._playing)
-                    ps._paused = true;
-            }
-        }
-
         public void Clear(bool withChildren = true)
         {
             foreach (var ps in Family(withChildren))
                 ps.particleCount = 0;
-        }
-
-        public void Emit(int count)
-        {
-            particleCount += count;
         }
 
         ParticleSystem[] Family(bool withChildren)
@@ -85,15 +55,9 @@ namespace UnityEngine
 
         void PlaySelf()
         {
-            if (_playing && _paused)
-            {
-                _paused = false;
-                return;
-            }
             if (_playing)
                 return;
             _playing = true;
-            _paused = false;
             _elapsed = 0f;
             if (_emissionEnabled)
                 particleCount = Mathf.Max(particleCount, 1);
@@ -104,7 +68,6 @@ namespace UnityEngine
             if (!_playing)
                 return;
             _playing = false;
-            _paused = false;
             particleCount = 0;
             if (notify)
                 ComponentMessages.Send(gameObject, "OnParticleSystemStopped");
@@ -112,8 +75,7 @@ namespace UnityEngine
 
         void OnEnable()
         {
-            if (_playOnAwake)
-                PlaySelf();
+            PlaySelf();
         }
 
         void OnDisable()
@@ -123,10 +85,10 @@ namespace UnityEngine
 
         void Update()
         {
-            if (!_playing || _paused || _loop)
+            if (!_playing)
                 return;
             _elapsed += Time.deltaTime;
-            if (_elapsed >= _duration)
+            if (_elapsed >= Duration)
                 StopSelf(true);
         }
     }

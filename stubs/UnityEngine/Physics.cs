@@ -11,23 +11,18 @@ namespace UnityEngine
     {
         Force = 0,
         Impulse = 1,
-        VelocityChange = 2,
         Acceleration = 5
     }
 
     public enum ForceMode2D
     {
-        Force = 0,
-        Impulse = 1
+        Force = 0
     }
 
     [Flags]
     public enum RigidbodyConstraints2D
     {
         None = 0,
-        FreezePositionX = 1,
-        FreezePositionY = 2,
-        FreezePosition = 3,
         FreezeRotation = 4,
         FreezeAll = 7
     }
@@ -41,7 +36,6 @@ namespace UnityEngine
         public Vector3 normal { get; set; }
         public float distance { get; set; }
         public Transform transform { get { return hitCollider == null ? null : hitCollider.transform; } }
-        public Rigidbody rigidbody { get { return hitCollider == null ? null : hitCollider.attachedRigidbody; } }
     }
 
     public static class Physics
@@ -73,12 +67,6 @@ namespace UnityEngine
                 }
             }
             return found;
-        }
-
-        public static bool Raycast(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-        {
-            RaycastHit hit;
-            return Raycast(ray.origin, ray.direction, out hit, maxDistance, layerMask);
         }
 
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
@@ -468,17 +456,6 @@ namespace UnityEngine
         public bool useGravity { get; set; } = true;
         public bool isKinematic { get; set; }
         public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-        public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
-
-        public void MovePosition(Vector3 position)
-        {
-            transform.position = position;
-        }
-
-        public void MoveRotation(Quaternion rotation)
-        {
-            transform.rotation = rotation;
-        }
 
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
@@ -551,7 +528,6 @@ namespace UnityEngine
 
         public float angularVelocity { get; set; }
         public float angularDrag { get; set; } = 0.05f;
-        public float angularDamping { get { return angularDrag; } set { angularDrag = value; } }
         public float inertia { get; set; } = 1f;
         public RigidbodyConstraints2D constraints { get; set; }
 

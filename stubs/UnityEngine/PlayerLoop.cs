@@ -169,14 +169,6 @@ namespace UnityEngine
             return co;
         }
 
-        internal static void Stop(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (Coroutine co in all)
-            {
-                if (co.owner == owner && co.routine == routine) co.Stop();
-            }
-        }
-
         internal static void StopAll(MonoBehaviour owner)
         {
             foreach (Coroutine co in all)

@@ -10,7 +10,6 @@ namespace UnityEngine
     {
         public float fieldOfView { get; set; } = 60f;
         public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000f;
         public float aspect { get { return (float)Screen.width / Screen.height; } }
 
         public static Camera main
@@ -45,11 +44,6 @@ namespace UnityEngine
             Vector3 local = ScreenToCameraDirection(pos);
             Quaternion rot = transform.rotation;
             return new Ray(transform.position + rot * (local * nearClipPlane), (rot * local).normalized);
-        }
-
-        public Vector3 ScreenToWorldPoint(Vector3 position)
-        {
-            return transform.position + transform.rotation * (ScreenToCameraDirection(position) * position.z);
         }
 
         public Vector3 WorldToScreenPoint(Vector3 position)
@@ -90,12 +84,6 @@ namespace UnityEngine
         public void SetColor(string name, Color value)
         {
             _colors[name] = value;
-        }
-
-        public float GetFloat(string name)
-        {
-            float f;
-            return _floats.TryGetValue(name, out f) ? f : 0f;
         }
 
         public void SetFloat(string name, float value)
@@ -182,7 +170,6 @@ namespace UnityEngine
     public class SpriteRenderer : Renderer
     {
         public Sprite sprite { get; set; }
-        public Color color { get; set; } = Color.white;
     }
 
     public class Mesh : Object
@@ -212,12 +199,6 @@ namespace UnityEngine
         {
             get { return (Vector3[])_vertices.Clone(); }
             set { _vertices = value == null ? new Vector3[0] : (Vector3[])value.Clone(); RecalculateBounds(); }
-        }
-
-        public Vector3[] normals
-        {
-            get { return (Vector3[])_normals.Clone(); }
-            set { _normals = value == null ? new Vector3[0] : (Vector3[])value.Clone(); }
         }
 
         public int[] triangles
@@ -294,17 +275,10 @@ namespace UnityEngine
 
     public class Texture : Object
     {
-        public int width { get; set; }
-        public int height { get; set; }
     }
 
     public class RenderTexture : Texture
     {
-        public RenderTexture(int width, int height, int depth)
-        {
-            this.width = width;
-            this.height = height;
-        }
     }
 
     public class Sprite : Object
@@ -318,7 +292,6 @@ namespace UnityEngine
     public class Light : Behaviour
     {
         public Color color { get; set; } = Color.white;
-        public float intensity { get; set; } = 1f;
     }
 
     public static class RenderSettings
@@ -344,6 +317,5 @@ namespace UnityEngine
         public float alpha { get; set; } = 1f;
         public bool interactable { get; set; } = true;
         public bool blocksRaycasts { get; set; } = true;
-        public bool ignoreParentGroups { get; set; }
     }
 }

@@ -1,7 +1,6 @@
 // Stand-in for UnityEngine's runtime services: Time, Input (fed by the host), PlayerPrefs (kept in a text file), Resources (registered by the host), Debug (console), Application, QualitySettings, Screen, and the inspector/component attributes.
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Text;
@@ -10,8 +9,6 @@ namespace UnityEngine
 {
     public static class Time
     {
-        private static readonly Stopwatch clock = Stopwatch.StartNew();
-
         public static float time { get; private set; }
         public static float deltaTime { get; internal set; }
         public static float unscaledTime { get; private set; }
@@ -19,7 +16,6 @@ namespace UnityEngine
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; private set; }
-        public static float realtimeSinceStartup { get { return (float)clock.Elapsed.TotalSeconds; } }
 
         internal static void Advance(float unscaledDelta)
         {
@@ -33,16 +29,12 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None = 0,
-        Backspace = 8,
-        Tab = 9,
         Return = 13,
         Escape = 27,
         Space = 32,
         Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
         BackQuote = 96,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12
+        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z
     }
 
     public static class Input
@@ -84,16 +76,6 @@ namespace UnityEngine
         public static bool GetKeyDown(KeyCode key)
         {
             return pressed.Contains(key);
-        }
-
-        public static bool GetKey(KeyCode key)
-        {
-            return pressed.Contains(key);
-        }
-
-        public static bool GetKeyUp(KeyCode key)
-        {
-            return false;
         }
 
         internal static void EndFrame()
@@ -170,17 +152,6 @@ namespace UnityEngine
         public static bool HasKey(string key)
         {
             return Values.ContainsKey(key);
-        }
-
-        public static void DeleteKey(string key)
-        {
-            if (Values.Remove(key)) Save();
-        }
-
-        public static void DeleteAll()
-        {
-            Values.Clear();
-            Save();
         }
 
         public static void Save()
@@ -276,19 +247,9 @@ namespace UnityEngine
             Console.Out.WriteLine(message);
         }
 
-        public static void Log(object message, Object context)
-        {
-            Log(message);
-        }
-
         public static void LogWarning(object message)
         {
             Console.Out.WriteLine("Warning: " + message);
-        }
-
-        public static void LogWarning(object message, Object context)
-        {
-            LogWarning(message);
         }
 
         public static void LogError(object message)
@@ -296,18 +257,9 @@ namespace UnityEngine
             Console.Out.WriteLine("Error: " + message);
         }
 
-        public static void LogError(object message, Object context)
-        {
-            LogError(message);
-        }
-
         public static void LogException(Exception exception)
         {
             Console.Out.WriteLine("Exception: " + exception);
-        }
-
-        public static void DrawLine(Vector3 start, Vector3 end)
-        {
         }
 
         public static void DrawLine(Vector3 start, Vector3 end, Color color)
@@ -315,14 +267,6 @@ namespace UnityEngine
         }
 
         public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration)
-        {
-        }
-
-        public static void DrawRay(Vector3 start, Vector3 dir)
-        {
-        }
-
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color)
         {
         }
 
@@ -334,17 +278,9 @@ namespace UnityEngine
     public static class Application
     {
         public static int targetFrameRate { get; set; } = -1;
-        public static bool isEditor { get { return false; } }
         public static NetworkReachability internetReachability
         {
             get { return System.Net.NetworkInformation.NetworkInterface.GetIsNetworkAvailable() ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable; }
-        }
-
-        public static event Action quitting;
-
-        public static void Quit()
-        {
-            quitting?.Invoke();
         }
     }
 
@@ -437,16 +373,6 @@ namespace UnityEngine
         public RequireComponent(Type requiredComponent)
         {
             m_Type0 = requiredComponent;
-        }
-
-        public RequireComponent(Type requiredComponent, Type requiredComponent2) : this(requiredComponent)
-        {
-            m_Type1 = requiredComponent2;
-        }
-
-        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) : this(requiredComponent, requiredComponent2)
-        {
-            m_Type2 = requiredComponent3;
         }
     }
 

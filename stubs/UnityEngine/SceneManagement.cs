@@ -32,7 +32,6 @@ namespace UnityEngine.SceneManagement
 
         public int buildIndex { get; }
         public string name { get; }
-        public bool isLoaded { get { return name != null; } }
     }
 
     public static class SceneManager
@@ -47,11 +46,6 @@ namespace UnityEngine.SceneManagement
             scenes[buildIndex] = (name, build);
         }
 
-        public static Scene GetActiveScene()
-        {
-            return active;
-        }
-
         public static void LoadScene(int sceneBuildIndex)
         {
             if (!scenes.ContainsKey(sceneBuildIndex))
@@ -61,11 +55,6 @@ namespace UnityEngine.SceneManagement
             }
             if (PlayerLoop.InStep) pendingLoad = sceneBuildIndex;
             else Load(sceneBuildIndex);
-        }
-
-        public static void LoadScene(string sceneName)
-        {
-            LoadScene(IndexOf(sceneName));
         }
 
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex)
@@ -78,20 +67,6 @@ namespace UnityEngine.SceneManagement
             var operation = new AsyncOperation(sceneBuildIndex);
             loading.Add(operation);
             return operation;
-        }
-
-        public static AsyncOperation LoadSceneAsync(string sceneName)
-        {
-            return LoadSceneAsync(IndexOf(sceneName));
-        }
-
-        private static int IndexOf(string sceneName)
-        {
-            foreach (var pair in scenes)
-            {
-                if (pair.Value.name == sceneName) return pair.Key;
-            }
-            return -1;
         }
 
         internal static void EndOfFrame()

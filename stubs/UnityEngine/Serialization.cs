@@ -1,23 +1,10 @@
-// Stand-in for UnityEngine.Serialization (FormerlySerializedAs) and UnityEngine.Scripting (Preserve): marker attributes with no runtime effect.
+// Stand-in for UnityEngine.Serialization (FormerlySerializedAs): a marker attribute with no runtime effect; src's `using UnityEngine.Serialization;` needs the namespace.
 using System;
 
 namespace UnityEngine.Serialization
 {
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
     public class FormerlySerializedAsAttribute : Attribute
-    {
-        public FormerlySerializedAsAttribute(string oldName)
-        {
-            this.oldName = oldName;
-        }
-
-        public string oldName { get; }
-    }
-}
-
-namespace UnityEngine.Scripting
-{
-    public class PreserveAttribute : Attribute
     {
     }
 }

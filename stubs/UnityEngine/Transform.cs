@@ -171,11 +171,6 @@ namespace UnityEngine
             return current;
         }
 
-        public void LookAt(Transform target)
-        {
-            LookAt(target.position, new Vector3(0f, 1f, 0f));
-        }
-
         public void LookAt(Vector3 worldPosition)
         {
             LookAt(worldPosition, new Vector3(0f, 1f, 0f));
@@ -203,11 +198,6 @@ namespace UnityEngine
         {
             Vector3 p = parentTransform == null ? point : parentTransform.InverseTransformPoint(point);
             return Div(Inverse(localRot) * (p - localPos), localScl);
-        }
-
-        public Vector3 TransformDirection(Vector3 direction)
-        {
-            return rotation * direction;
         }
 
         public Vector3 InverseTransformDirection(Vector3 direction)

@@ -278,11 +278,6 @@ namespace UnityEngine.UI
             return m_Toggles.Exists(t => t != toggle && t != null && t.isOn);
         }
 
-        public bool AnyTogglesOn()
-        {
-            return m_Toggles.Exists(t => t != null && t.isOn);
-        }
-
         public void NotifyToggleOn(Toggle toggle, bool sendCallback = true)
         {
             foreach (var other in m_Toggles.ToArray())
