@@ -288,6 +288,7 @@ namespace Host
             GameObject days = Obj("Days", daily.gameObject, true);
             Set(daily, "_rewardsParent", days.transform);
             for (int i = 0; i < 7; i++) Add(Obj("Day" + (i + 1), days, true), "StealthShooter.DailyRewardElement");
+            Set(Ensure(daily, "_rewardButton"), "_adRewardType", Enum.Parse(T("AdRewardType"), "daily_x2"));
 
             Component rate = Page(gm, "_rateUs", "StealthShooter.RateUs", "RateUs", true);
             foreach (string field in new[] { "_backgroundCanvasGroup", "_windowCanvasGroup" })
@@ -296,6 +297,12 @@ namespace Host
                 var group = panel.AddComponent<CanvasGroup>();
                 group.alpha = 0f;
                 group.interactable = group.blocksRaycasts = false;
+                // The shown background covers the screen, so taps behind the window do not start a match.
+                if (field == "_backgroundCanvasGroup")
+                {
+                    ((RectTransform)panel.transform).sizeDelta = new Vector2(Width, Height);
+                    panel.AddComponent<Image>().raycastTarget = true;
+                }
                 Set(rate, field, group);
             }
             GameObject window = ((Component)Get(rate, "_windowCanvasGroup")).gameObject;

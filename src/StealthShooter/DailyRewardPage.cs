@@ -62,6 +62,7 @@ namespace StealthShooter
         private void ClaimReward(float multiplier = 1)
         {
             GameManager.Instance.DailyRewardManager.DailyRewardClaimed(multiplier);
+            GameManager.Instance.TapToStart.RefreshPage();
             AudioManager.Instance.PlaySound(SoundGameplay.GiftOpen);
             gameObject.SetActive(false);
         }

@@ -34,6 +34,7 @@ namespace StealthShooter
             if (_gift != null)
             {
                 GameManager.Instance.ClaimGiftPage.Activate(_gift);
+                GameManager.Instance.ClaimGiftPage.OnClaim += GameManager.Instance.TapToStart.BowSelectorWindow.RefreshSelectedPage;
             }
         }
     }

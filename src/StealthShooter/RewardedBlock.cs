@@ -25,6 +25,7 @@ namespace StealthShooter
 			{
 				AdvertisingManager.Instance.ShowRewarded(adRewardType, () =>
 				{
+					_noThanksButton.interactable = false;
 					rewarded?.Invoke();
 					onWatch.Invoke();
 				}, () => DisableAll());
@@ -36,6 +37,7 @@ namespace StealthShooter
 			_noThanksButton.onClick.AddListener(() =>
 			{
 				_noThanksButton.interactable = false;
+				_rewardedButton.interactable = false;
 				noThanks?.Invoke();
 			});
 

@@ -96,6 +96,22 @@ namespace Security.Tests
         }
 
         [Fact]
+        public void NoThanksAfterTheDoubleXpAdDoesNotCountTheWinAgain()
+        {
+            StartAndReachPreset();
+            Game.MainCharacter.CollectXp(5);
+            ClearPresetsFrom(0);
+
+            Assert.True(Program.Click("WinPage/rewardedButton"));
+            Program.Frames(10);
+            Program.Click("WinPage/noThanksButton");
+            Program.Frames(180);
+
+            Assert.Equal(1, PrefsContainer.Level);
+            Assert.Equal(2 * (int)GetField(Game.WinPage, "_tmpXpForLevel"), PrefsContainer.XP);
+        }
+
+        [Fact]
         public void WaitingInAPatrollingGuardsConeShowsTheLosePageOnce()
         {
             StartAndReachPreset();
