@@ -174,7 +174,7 @@ namespace Host
             return true;
         }
 
-        // Game state, level, XP, rank, keys, equipped bow and hand, and the live guards with their screen points.
+        // Game state, level, XP, rank, keys, equipped bow and hand, and the live guards in front of the camera with their screen points.
         public static string State()
         {
             object gm = GameManager();
@@ -196,6 +196,7 @@ namespace Host
             {
                 if (!(bool)Member(enemy, "IsLive")) continue;
                 Vector3 screen = camera != null ? camera.WorldToScreenPoint(enemy.transform.position + Vector3.up) : Vector3.zero;
+                if (camera != null && screen.z <= 0f) continue; // behind the camera: no screen point
                 text.Append("  guard ").Append(enemy.name).Append(" at screen ").Append(Mathf.RoundToInt(screen.x)).Append(' ').Append(Mathf.RoundToInt(screen.y)).Append('\n');
             }
             return text.ToString();

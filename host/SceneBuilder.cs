@@ -545,7 +545,7 @@ namespace Host
             Set(manager, "_debugLevel", level);
         }
 
-        // The player rides the main car along +z; three enemy cars at a time drive beside it.
+        // The player rides the main car along +z, looking back; three enemy cars at a time drive beside it, then chase it.
         private static Component BuildLevelWithCar(GameObject go)
         {
             Component level = Add(go, "StealthShooter.LevelWithCar");
@@ -556,13 +556,20 @@ namespace Host
             Set(level, "_torqueMultiplayer", 30000f);
             Set(level, "_maxTorque", 240000f);
             Set(level, "_maxVelocity", 30f);
-            Set(level, "_cars", new[] { CarPrefab("CarA"), CarPrefab("CarB") });
+            // A car trails a moving point by the main car's speed (its velocity is its distance to the point), so
+            // it reaches its follow point only if the reach distance is more than that speed; then it chases.
+            Component[] cars = { CarPrefab("CarA"), CarPrefab("CarB") };
+            foreach (Component c in cars) Set(c, "_distanceToReachPoint", 4f);
+            Set(level, "_cars", cars);
 
             GameObject car = Obj("MainCar", go);
             Rigidbody body = car.AddComponent<Rigidbody>();
             body.useGravity = false;
             Component mover = Add(car, "StealthShooter.MainCarMover");
-            Set(mover, "_characterPivot", Obj("CharacterPivot", car).transform);
+            // The player rides facing backward: the chasing cars trail the player by the main car's speed.
+            Transform pivot = Obj("CharacterPivot", car).transform;
+            pivot.localRotation = Quaternion.Euler(0f, 180f, 0f);
+            Set(mover, "_characterPivot", pivot);
             Set(mover, "_rigidbody", body);
             Set(mover, "_velocityMovement", Vector3.forward);
             Set(mover, "_speedMovement", 3f);

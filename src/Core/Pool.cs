@@ -96,6 +96,8 @@ namespace Core
 			if (_allItems == null) InitItems();
 			GameObject go;
 			// With no idle instance the pool grows by one; there is no upper limit.
+			// An idle item destroyed with an object it was left under (an arrow in a destroyed car) is dropped.
+			_disabledItems.RemoveWhere(g => g == null);
 			if (_disabledItems.Count == 0) go = GetInstance(true);
 			else go = _disabledItems.First();
 

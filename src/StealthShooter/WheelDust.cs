@@ -318,7 +318,8 @@ namespace StealthShooter
             if (doorIndex >= 0 && doorIndex < _doorsByDamage.Length)
                 _doorsByDamage[doorIndex].SetActive(false);
             Core.AudioManager.Instance.PlayRandomSound<Core.SoundHitWithMainCar>();
-            if (_life <= 0)
+            // == 0: a ram after the last life doesn't spin the car (and the camera) again.
+            if (_life == 0)
                 StarLoseAnimation();
         }
     }

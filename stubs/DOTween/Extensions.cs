@@ -146,6 +146,9 @@ namespace DG.Tweening
             }, endValue, duration);
             if (mode == RotateMode.Fast)
                 tween.fixEnd = (s, e) => new Vector3(s.x + DeltaAngle(s.x, e.x), s.y + DeltaAngle(s.y, e.y), s.z + DeltaAngle(s.z, e.z));
+            // LocalAxisAdd turns by the given angles from where it starts (added as Euler angles: exact about one axis).
+            if (mode == RotateMode.LocalAxisAdd)
+                tween.fixEnd = (s, e) => s + e;
             return Aim(tween, t);
         }
 

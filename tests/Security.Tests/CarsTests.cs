@@ -22,7 +22,22 @@ namespace Security.Tests
         private static void Shoot(Enemy enemy) =>
             enemy.Hit(KillEffect.Default, enemy.gameObject, enemy.transform.position, Vector3.forward, null);
 
-        // Each car drives ahead of the player toward a point further ahead: when its ram check next comes, it hits.
+        private static Vector3 ScreenPoint(CarBot car) => Camera.main.WorldToScreenPoint(car.enemy.transform.position + Vector3.up);
+
+        private static bool InView(Vector3 p) => p.z > 0f && p.x >= 0f && p.x <= 1080f && p.y >= 0f && p.y <= 1920f;
+
+        // As a player would: waits until a car's driver is in view, then taps its screen point (as CombatTests taps
+        // guards); the arrow kills it.
+        private static CarBot TapADriver(LevelWithCar level)
+        {
+            CarBot car = null;
+            Assert.True(Eventually(() => (car = level.CarsOnLevel.FirstOrDefault(c => c && c.IsLive && InView(ScreenPoint(c)))) != null, 10f));
+            Host.Program.Tap(ScreenPoint(car));
+            Run(1f);
+            return car;
+        }
+
+        // Each car drives ahead of the player toward a point further ahead, its ram cooldown over: its next ram check hits.
         private static void RamWithEveryCar(LevelWithCar level)
         {
             Transform main = level.MainCarMover.transform;
@@ -30,6 +45,7 @@ namespace Security.Tests
             {
                 car.SetNewTarget(main, new Vector3(4f, 0f, 8f), CarCompleteDestinationType.Nan);
                 car.transform.position = main.position + new Vector3(4f, 0f, 4f);
+                SetField(car, "_isRamming", false);
             }
             Run(5f);
         }
@@ -49,16 +65,10 @@ namespace Security.Tests
             Assert.Equal(GameState.Gameplay, GameManager.Instance.GameState);
             Assert.All(level.CarsOnLevel.Where(c => c), c => Assert.InRange(Mathf.Abs(c.transform.position.z - level.MainCarMover.transform.position.z), 0f, 20f));
 
-            CarBot first = level.CarsOnLevel.First(c => c && c.IsLive);
-            Shoot(first.enemy);
-            Run(1f);
+            CarBot first = TapADriver(level);
             first.Kill();
             Assert.Equal(1, level.KilledCars);
-            for (int i = 0; i < 2; i++)
-            {
-                Shoot(level.CarsOnLevel.First(c => c && c.IsLive).enemy);
-                Run(1f);
-            }
+            for (int i = 0; i < 2; i++) TapADriver(level);
             Assert.Equal(3, level.KilledCars);
             Assert.Equal(GameState.Win, GameManager.Instance.GameState);
         }
