@@ -61,7 +61,6 @@ namespace Host
             Component gm = Add(gmGo, "StealthShooter.GameManager");
             roots.Add(gmGo);
             Root("EventSystem", roots).AddComponent<EventSystem>();
-            Add(Root("InputController", roots), "Core.Systems.InputController");
             BuildManagers(gm, roots);
             BuildUi(gm, roots);
             BuildSettings(gm);
@@ -205,16 +204,24 @@ namespace Host
                 foreach (string n in Enum.GetNames(e)) clips[n] = new AudioClip(n, 1f);
             }
             Set(audio, "_enumToAudioClip", clips);
-            Add(Root("TapticManager", roots), "Core.TapticManager");
             Component ads = Add(Root("AdvertisingManager", roots), "StealthShooter.AdvertisingManager");
             Set(ads, "_timeBetweenInterstitial", 30f);
             Set(ads, "_noThanksDelay", 1f);
-            Set(Add(Root("AnalyticsManager", roots), "StealthShooter.AnalyticsManager"), "_isDebugLog", true);
-            Component net = Add(Root("NetworkConnection", roots), "NetworkConnection");
-            Set(net, "_pingAddress", "127.0.0.1");
 
-            GameObject cheatGo = Root("CheatManager", roots);
+            // The Initializer and its settings asset make the managers the flags name and start the listed
+            // services (analytics makes its AnalyticsManager from the prefab).
+            ScriptableObject settings = ScriptableObject.CreateInstance(T("Core.Settings.InitializeSettingsManager"));
+            foreach (string flag in new[] { "InputController", "TapticManager", "NetworkConnection", "CheatManager", "IsIncludeCheatManagerInBuild" })
+                Set(settings, flag, true);
+            Component analytics = Prefab("AnalyticsInitializer", "StealthShooter.AnalyticsInitializer");
+            Set(analytics, "_controllerPrefab", Prefab("AnalyticsManager", "StealthShooter.AnalyticsManager"));
+            Set(Get(analytics, "_controllerPrefab"), "_isDebugLog", true);
+            Set(settings, "ServiceInitializers", new[] { analytics });
+            Set(Add(Root("Initializer", roots), "Core.Initializer"), "_settings", settings);
+
+            GameObject cheatGo = Obj("CheatManager", prefabs);
             Component cheat = Add(cheatGo, "Core.CheatManager");
+            Set(settings, "CheatManagerPrefab", cheat);
             GameObject cheatCanvas = Obj("CheatCanvas", cheatGo, true);
             cheatCanvas.AddComponent<Canvas>();
             cheatCanvas.SetActive(false);

@@ -278,6 +278,8 @@ namespace UnityEngine
     public static class Application
     {
         public static int targetFrameRate { get; set; } = -1;
+        // The host runs the game as a built player, never as the editor.
+        public static bool isEditor => false;
         public static NetworkReachability internetReachability
         {
             get { return System.Net.NetworkInformation.NetworkInterface.GetIsNetworkAvailable() ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable; }

@@ -165,6 +165,18 @@ namespace Security.Tests
         }
 
         [Fact]
+        public void TheScenesInitializerStartsAnalyticsAndMakesEachFlaggedManagerOnceAcrossARestart()
+        {
+            Assert.Contains("[GameAnalytics] Initialize", Log(Scene));
+            GameManager before = GameManager.Instance;
+            before.RestartLevel();
+            Assert.True(Eventually(() => GameManager.Instance != before, 2f));
+
+            Assert.Equal(new[] { 1, 1, 1, 1, 1 }, new[] { Object.FindObjectsOfType<Core.Systems.InputController>().Length, Object.FindObjectsOfType<TapticManager>().Length,
+                Object.FindObjectsOfType<NetworkConnection>().Length, Object.FindObjectsOfType<CheatManager>().Length, Object.FindObjectsOfType<AnalyticsManager>().Length });
+        }
+
+        [Fact]
         public void TheGamesLoseSoundPlaysThroughTheSceneAudioManagerUntilItsGroupStops()
         {
             Scene();
