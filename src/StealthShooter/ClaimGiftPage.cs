@@ -99,7 +99,7 @@ namespace StealthShooter
             
             _approved.Give(null);
 
-            InvokeClaim();
+            Close();
             _rewardedBlock.OpenReward();
         }
 

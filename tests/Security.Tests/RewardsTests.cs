@@ -181,6 +181,7 @@ namespace Security.Tests
             var equipped = PrefsContainer.SelectedBowIndex > 0 ? (GiftData)gm.GiftController.SelectedBowEffectData : gm.GiftController.SelectedHandGiftData;
             Assert.True(equipped.UnlockType != UnlockGiftType.Force && equipped.IsOpened());
             Assert.Equal(1, done);
+            Assert.False(gm.ClaimGiftPage.gameObject.activeSelf);
         }
 
         [Fact]
