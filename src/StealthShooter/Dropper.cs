@@ -56,6 +56,7 @@ namespace StealthShooter
                 _pool.Get<Money>(m =>
                 {
                     m.Init();
+                    m.transform.SetParent(parent);
                     // The ring offset already includes the centre, so the centre ends up counted
                     // twice before the direction is converted into the parent's local space.
                     var localPosition = centerPosion + parent.InverseTransformDirection(RandomPointOnCircleEdge(3, centerPosion));

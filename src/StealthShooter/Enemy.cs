@@ -357,7 +357,10 @@ namespace StealthShooter
             StartKillEffect(killEffect, hitPosition, ammoDiraction);
             AddForce(ammoDiraction);
             Kill(isKilledByPlayer: true);
-            GameManager.Instance.XpDropper.DropXpFromEnemy(hitPosition, EnemyRankData.DropXpCount);
+            if (GameManager.Instance.LevelManager.CurrentLevel.GetLevel<LevelWithCar>() is LevelWithCar levelWithCar)
+                GameManager.Instance.XpDropper.DynamicDrop(levelWithCar.MainCarMover.transform.InverseTransformPoint(hitPosition), levelWithCar.MainCarMover.transform, EnemyRankData.DropXpCount);
+            else
+                GameManager.Instance.XpDropper.DropXpFromEnemy(hitPosition, EnemyRankData.DropXpCount);
         }
 
         public virtual void Kill(bool isKilledByPlayer)

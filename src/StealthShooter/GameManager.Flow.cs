@@ -193,6 +193,8 @@ namespace StealthShooter
 			SetGameState(GameState.Win);
 			AudioManager.Instance?.PlaySound(SoundGameplay.Win);
 			AnalyticsManager.Instance?.AnalyticsSendLevelComplete(CurrentLevelIndex + 1, PrefsContainer.SelectedBowIndex.ToString(), PrefsContainer.SelectedHandIndex.ToString(), _levelManager.CurrentLevel.LevelType);
+			_mainCharacter.CollectXp(FindObjectsOfType<Money>().Length);
+			_xpDropper.ReturnAll();
 			_gameplayPage.gameObject.SetActive(false);
 			_winPage.gameObject.SetActive(true);
 		}

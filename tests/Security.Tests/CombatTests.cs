@@ -161,14 +161,31 @@ namespace Security.Tests
         }
 
         [Fact]
-        public void KillingEveryGuardOfAPresetWalksTheCharacterToTheNextOne()
+        public void CoinsStillFlyingAtTheWinCountIntoTheLevelXpOnTheWinPage()
         {
+            PlayerPrefs.SetInt("TargetKill", 1);
             var level = StartLevel();
             foreach (var guard in level.CurrentPresset.Enemies) TapGuard(guard);
             WaitForGameplay();
+            foreach (var guard in level.CurrentPresset.Enemies) TapGuard(guard);
+            Assert.True(Eventually(() => GameManager.Instance.GameState == GameState.Win, 10f));
 
-            Assert.Equal(1, level.CurrentPressetIndex);
-            Assert.Equal(level.CurrentPresset.PathToPresset.Last(), GameManager.Instance.MainCharacter.transform.position);
+            Assert.Empty(Object.FindObjectsOfType<Money>());
+            Assert.Equal(level.EnemiesOnLevel.Sum(guard => guard.EnemyRankData.DropXpCount), GameManager.Instance.MainCharacter.XpForLevel);
+            Assert.Contains("xpForLevel: \"+ " + GameManager.Instance.MainCharacter.XpForLevel + "\"", Host.Program.Screen());
+        }
+
+        [Fact]
+        public void InALevelWithCarADriversCoinsRideWithThePlayersCarAndReachThePlayer()
+        {
+            Host.SceneBuilder.DebugLevel = "car";
+            Host.SceneBuilder.Load();
+            Host.Program.Frames(5);
+            Host.Program.Tap(new Vector3(540, 900, 0));
+            var driver = GameManager.Instance.LevelManager.CurrentLevel.GetLevel<LevelWithCar>().CarsOnLevel.First(car => car).enemy;
+            driver.Hit(KillEffect.Default, driver.gameObject, driver.transform.position, Vector3.forward, null);
+
+            Assert.True(Eventually(() => GameManager.Instance.MainCharacter.XpForLevel > 0, 30f));
         }
 
         [Fact]
