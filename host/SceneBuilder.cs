@@ -243,7 +243,7 @@ namespace Host
             Progression(tap);
 
             Component play = Page(gm, "_gameplayPage", "StealthShooter.GameplayPage", "GameplayPage", false);
-            Component super = Add(Obj("SuperShoot", Canvas, true), "StealthShooter.SuperShoot");
+            Component super = Add(Obj("SuperShoot", play.gameObject, true), "StealthShooter.SuperShoot");
             Set(super, "_timeToCharge", 10f);
             Set(gm, "_superShootButton", super);
 

@@ -47,9 +47,6 @@ namespace StealthShooter
 
                 UpdateCharging(_timerToCharge.Time);
             });
-
-            // Created after the listener is added; a press before Start runs would find no timer.
-            _timerToCharge = new Timer(UpdateCharging, UpdateVisual);
         }
 
         private void OnEnable()
@@ -72,6 +69,7 @@ namespace StealthShooter
         /// </summary>
         public void StartCharge(float percent = 0f)
         {
+            _timerToCharge ??= new Timer(UpdateCharging, UpdateVisual);
             _timerToCharge.Time = _timeToCharge * (1f - percent / 100f);
 
             UpdateCharging(_timerToCharge.Time);

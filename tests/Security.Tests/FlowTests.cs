@@ -63,6 +63,7 @@ namespace Security.Tests
             Assert.Equal(GameState.TapToPlay, Game.GameState);
             Assert.True(Game.TapToStart.gameObject.activeInHierarchy);
             Assert.Contains("level: \"1\"", Program.Screen());
+            Assert.DoesNotContain("[shoot]", Program.Screen());
         }
 
         [Fact]
@@ -73,6 +74,7 @@ namespace Security.Tests
             Assert.Equal(GameState.Gameplay, Game.GameState);
             Assert.Equal(0, Level.CurrentPressetIndex);
             Assert.True(Game.GameplayPage.gameObject.activeInHierarchy);
+            Assert.Contains("[shoot]", Program.Screen());
             Assert.All(Level.CurrentPresset.Enemies, enemy => Assert.True(enemy.gameObject.activeInHierarchy && enemy.IsLive));
             Assert.All(Level.CurrentPresset.Enemies, enemy => Assert.Contains(enemy, EnemiesController.Instance.AllEnemeis));
         }
