@@ -159,6 +159,11 @@ namespace Host
                 if (items.Count == 0) continue;
                 text.Append(page.name).Append(": ").Append(string.Join("  ", items)).Append('\n');
             }
+            // Text shown in the world (the tutorial's), while not faded out.
+            foreach (TMPro.TextMeshPro world in UnityEngine.Object.FindObjectsOfType<TMPro.TextMeshPro>())
+            {
+                if (world.color.a > 0.01f && world.text.Length > 0) text.Append("World: ").Append(world.name).Append(": \"").Append(world.text).Append("\"\n");
+            }
             return text.ToString();
         }
 

@@ -707,6 +707,14 @@ namespace Host
                 presets.Add(preset);
             }
             Set(level, "_levelPresets", presets);
+            if (tutorial)
+            {
+                // The tutorial level's world text over the first guards.
+                Component text = Add(go, "TutorialText", "StealthShooter.TutorialText");
+                var label = text.gameObject.AddComponent<TMPro.TextMeshPro>();
+                label.text = "Tap a guard to shoot";
+                Set(text, "_texts", new[] { label });
+            }
             return level;
         }
 

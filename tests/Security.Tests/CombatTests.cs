@@ -210,9 +210,11 @@ namespace Security.Tests
         {
             var guards = StartLevel().CurrentPresset.Enemies;
             Assert.All(guards, guard => Assert.Contains(guard.transform, MarkedTargets()));
+            Assert.Contains("World: TutorialText", Host.Program.Screen());
 
             TapGuard(guards[0]);
             Assert.All(guards, guard => Assert.DoesNotContain(guard.transform, MarkedTargets()));
+            Assert.DoesNotContain("World: TutorialText", Host.Program.Screen());
             Assert.False(GameManager.Instance.TutorialController.IsNeedEnemyTargets);
         }
 
