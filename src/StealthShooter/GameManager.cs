@@ -129,6 +129,7 @@ namespace StealthShooter
 		{
 			Time.timeScale = 1.0f;
 			SetGameState(GameState.Restarting);
+			_isLevelLost = false;
 			_losePage.gameObject.SetActive(false);
 			if (LevelManager.CurrentLevel.GetLevel<LevelWithCar>() is LevelWithCar levelWithCar)
 			{

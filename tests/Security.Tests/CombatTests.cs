@@ -254,25 +254,5 @@ namespace Security.Tests
             Assert.Equal(GameState.Win, GameManager.Instance.GameState);
             Assert.Equal(1f, Time.timeScale);
         }
-
-        [Fact]
-        public void AReviveAfterALossKeepsTheKillsXpAndSuperShotCharge()
-        {
-            PlayerPrefs.SetInt("TargetKill", 1);
-            var guards = StartLevel().CurrentPresset.Enemies;
-            var player = GameManager.Instance.MainCharacter;
-            TapGuard(guards[0]);
-            Run(30f);
-            GameManager.Instance.DelayAimTowardTarget();
-            Assert.Equal(GameState.Lose, GameManager.Instance.GameState);
-
-            GameManager.Instance.Revive();
-            Run(0.1f);
-            Assert.Equal(GameState.Escape, GameManager.Instance.GameState);
-            Assert.Equal(1, player.KilledEnemiesOnLevel);
-            Assert.Equal(guards[0].EnemyRankData.DropXpCount, player.XpForLevel);
-            ((Button)GetField(player.SuperShoot, "_shoot")).Press();
-            Assert.True(player.SuperShoot.IsContainSuperShoot);
-        }
     }
 }

@@ -132,9 +132,10 @@ namespace Security.Tests
         }
 
         [Fact]
-        public void TheLosePagesRewardedReviveResumesPlayAndTheLevelIsNotLostTwice()
+        public void TheLosePagesRewardedReviveResumesPlayKeepingTheXpAndASecondAlarmLosesAgain()
         {
             StartAndReachPreset();
+            Game.MainCharacter.CollectXp(5);
             Game.DelayAimTowardTarget();
             Program.Frames(30);
 
@@ -146,9 +147,11 @@ namespace Security.Tests
             for (int i = 0; i < 1200 && Game.MainCharacter.IsMovement; i++)
                 Program.Frames(1);
             Assert.False(Game.MainCharacter.IsMovement);
+            Assert.Equal(5, Game.MainCharacter.XpForLevel);
 
             Game.DelayAimTowardTarget();
-            Assert.True(Game.IsPlaying);
+            Assert.Equal(GameState.Lose, Game.GameState);
+            Assert.NotNull(Object.FindObjectOfType<LosePage>());
         }
 
         [Fact]
