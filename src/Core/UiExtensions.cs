@@ -31,7 +31,7 @@ namespace Core
 
         public static void Highlightable(this CanvasGroup canvasGroup, bool isActive)
         {
-            canvasGroup.alpha = isActive ? 1f : 0f;
+            canvasGroup.alpha = isActive ? 1f : 0.5f;
         }
     }
 }

@@ -224,6 +224,7 @@ namespace Security.Tests
 
             rate.SetActive(true);
             Assert.False(submit.interactable);
+            Assert.Equal(0.5f, stars[0].GetComponent<CanvasGroup>().alpha);
             stars[4].Press();
             Assert.Equal(1f, stars[2].GetComponent<CanvasGroup>().alpha);
             Assert.Contains("design rate_us = 5", Log(() => submit.Press()));
