@@ -60,7 +60,7 @@ namespace Core
 
             rootWindow.SetTitle(_rootWindowName);
             (_windows ??= new List<Window>()).Add(rootWindow);
-            AddButton(buttonText: "Next level", action: () => GameManager.Instance.NextLevel());
+            AddButton(buttonText: "Next level", action: () => { Disable(); GameManager.Instance.NextLevel(); });
 
         }
 

@@ -190,8 +190,6 @@ namespace Security.Tests
             canvas.GetComponentInChildren<Core.Cheat.Button>().GetComponentInChildren<UiButton>().Press();
             Host.Program.Frames(30);
             Assert.Equal(1, PrefsContainer.Level);
-
-            Host.Program.Run("key Space");
             Assert.False(canvas.activeSelf);
             Assert.False(GameManager.Instance.IsCheatMenuOpen);
         }
