@@ -72,7 +72,6 @@ namespace StealthShooter
 			Debug.Log($"Level generated {level.name}");
 
 
-			CurrentLevel = new DynamicLevelType(level);
 			
 			// The loading screen hides before level.Init, so nav mesh building and enemy setup
 			// happen with the level visible.
@@ -80,6 +79,7 @@ namespace StealthShooter
 
 			// Init must come before LevelStart: Init clears IsLevelStarted and LevelStart sets it.
 			level.Init();
+			CurrentLevel = new DynamicLevelType(level);
 			level.LevelThemeData.Setup(_directionLight);
 		}
 

@@ -78,6 +78,7 @@ namespace Security.Tests
         {
             PlayerPrefs.SetInt("TargetKill", 1);
             var level = Start<BonusLevel>("bonus");
+            Assert.Equal(LevelType.Bonus, GameManager.Instance.LevelManager.CurrentLevel.LevelType);
             int wins = 0;
             level.OnLevelWin += () => wins++;
             Assert.True(level.transform.Find("ThemeObjectBonus").gameObject.activeSelf);
