@@ -250,7 +250,7 @@ namespace Host
             Progression(tap);
 
             Component play = Page(gm, "_gameplayPage", "StealthShooter.GameplayPage", "GameplayPage", false);
-            Component super = Add(Obj("SuperShoot", Canvas, true), "StealthShooter.SuperShoot");
+            Component super = Add(Obj("SuperShoot", play.gameObject, true), "StealthShooter.SuperShoot");
             Set(super, "_timeToCharge", 10f);
             Set(gm, "_superShootButton", super);
 
@@ -714,6 +714,14 @@ namespace Host
                 presets.Add(preset);
             }
             Set(level, "_levelPresets", presets);
+            if (tutorial)
+            {
+                // The tutorial level's world text over the first guards.
+                Component text = Add(go, "TutorialText", "StealthShooter.TutorialText");
+                var label = text.gameObject.AddComponent<TMPro.TextMeshPro>();
+                label.text = "Tap a guard to shoot";
+                Set(text, "_texts", new[] { label });
+            }
             return level;
         }
 

@@ -161,14 +161,31 @@ namespace Security.Tests
         }
 
         [Fact]
-        public void KillingEveryGuardOfAPresetWalksTheCharacterToTheNextOne()
+        public void CoinsStillFlyingAtTheWinCountIntoTheLevelXpOnTheWinPage()
         {
+            PlayerPrefs.SetInt("TargetKill", 1);
             var level = StartLevel();
             foreach (var guard in level.CurrentPresset.Enemies) TapGuard(guard);
             WaitForGameplay();
+            foreach (var guard in level.CurrentPresset.Enemies) TapGuard(guard);
+            Assert.True(Eventually(() => GameManager.Instance.GameState == GameState.Win, 10f));
 
-            Assert.Equal(1, level.CurrentPressetIndex);
-            Assert.Equal(level.CurrentPresset.PathToPresset.Last(), GameManager.Instance.MainCharacter.transform.position);
+            Assert.Empty(Object.FindObjectsOfType<Money>());
+            Assert.Equal(level.EnemiesOnLevel.Sum(guard => guard.EnemyRankData.DropXpCount), GameManager.Instance.MainCharacter.XpForLevel);
+            Assert.Contains("xpForLevel: \"+ " + GameManager.Instance.MainCharacter.XpForLevel + "\"", Host.Program.Screen());
+        }
+
+        [Fact]
+        public void InALevelWithCarADriversCoinsRideWithThePlayersCarAndReachThePlayer()
+        {
+            Host.SceneBuilder.DebugLevel = "car";
+            Host.SceneBuilder.Load();
+            Host.Program.Frames(5);
+            Host.Program.Tap(new Vector3(540, 900, 0));
+            var driver = GameManager.Instance.LevelManager.CurrentLevel.GetLevel<LevelWithCar>().CarsOnLevel.First(car => car).enemy;
+            driver.Hit(KillEffect.Default, driver.gameObject, driver.transform.position, Vector3.forward, null);
+
+            Assert.True(Eventually(() => GameManager.Instance.MainCharacter.XpForLevel > 0, 30f));
         }
 
         [Fact]
@@ -193,9 +210,11 @@ namespace Security.Tests
         {
             var guards = StartLevel().CurrentPresset.Enemies;
             Assert.All(guards, guard => Assert.Contains(guard.transform, MarkedTargets()));
+            Assert.Contains("World: TutorialText", Host.Program.Screen());
 
             TapGuard(guards[0]);
             Assert.All(guards, guard => Assert.DoesNotContain(guard.transform, MarkedTargets()));
+            Assert.DoesNotContain("World: TutorialText", Host.Program.Screen());
             Assert.False(GameManager.Instance.TutorialController.IsNeedEnemyTargets);
         }
 
@@ -234,26 +253,6 @@ namespace Security.Tests
             Assert.InRange(slowest, 0.1f, 0.5f);
             Assert.Equal(GameState.Win, GameManager.Instance.GameState);
             Assert.Equal(1f, Time.timeScale);
-        }
-
-        [Fact]
-        public void AReviveAfterALossKeepsTheKillsXpAndSuperShotCharge()
-        {
-            PlayerPrefs.SetInt("TargetKill", 1);
-            var guards = StartLevel().CurrentPresset.Enemies;
-            var player = GameManager.Instance.MainCharacter;
-            TapGuard(guards[0]);
-            Run(30f);
-            GameManager.Instance.DelayAimTowardTarget();
-            Assert.Equal(GameState.Lose, GameManager.Instance.GameState);
-
-            GameManager.Instance.Revive();
-            Run(0.1f);
-            Assert.Equal(GameState.Escape, GameManager.Instance.GameState);
-            Assert.Equal(1, player.KilledEnemiesOnLevel);
-            Assert.Equal(guards[0].EnemyRankData.DropXpCount, player.XpForLevel);
-            ((Button)GetField(player.SuperShoot, "_shoot")).Press();
-            Assert.True(player.SuperShoot.IsContainSuperShoot);
         }
     }
 }

@@ -202,8 +202,6 @@ namespace Security.Tests
             canvas.GetComponentInChildren<Core.Cheat.Button>().GetComponentInChildren<UiButton>().Press();
             Host.Program.Frames(30);
             Assert.Equal(1, PrefsContainer.Level);
-
-            Host.Program.Run("key Space");
             Assert.False(canvas.activeSelf);
             Assert.False(GameManager.Instance.IsCheatMenuOpen);
         }
@@ -236,6 +234,7 @@ namespace Security.Tests
 
             rate.SetActive(true);
             Assert.False(submit.interactable);
+            Assert.Equal(0.5f, stars[0].GetComponent<CanvasGroup>().alpha);
             stars[4].Press();
             Assert.Equal(1f, stars[2].GetComponent<CanvasGroup>().alpha);
             Assert.Contains("design rate_us = 5", Log(() => submit.Press()));

@@ -63,6 +63,7 @@ namespace Security.Tests
             Assert.Equal(GameState.TapToPlay, Game.GameState);
             Assert.True(Game.TapToStart.gameObject.activeInHierarchy);
             Assert.Contains("level: \"1\"", Program.Screen());
+            Assert.DoesNotContain("[shoot]", Program.Screen());
         }
 
         [Fact]
@@ -73,6 +74,7 @@ namespace Security.Tests
             Assert.Equal(GameState.Gameplay, Game.GameState);
             Assert.Equal(0, Level.CurrentPressetIndex);
             Assert.True(Game.GameplayPage.gameObject.activeInHierarchy);
+            Assert.Contains("[shoot]", Program.Screen());
             Assert.All(Level.CurrentPresset.Enemies, enemy => Assert.True(enemy.gameObject.activeInHierarchy && enemy.IsLive));
             Assert.All(Level.CurrentPresset.Enemies, enemy => Assert.Contains(enemy, EnemiesController.Instance.AllEnemeis));
         }
@@ -130,9 +132,10 @@ namespace Security.Tests
         }
 
         [Fact]
-        public void TheLosePagesRewardedReviveResumesPlayAndTheLevelIsNotLostTwice()
+        public void TheLosePagesRewardedReviveResumesPlayKeepingTheXpAndASecondAlarmLosesAgain()
         {
             StartAndReachPreset();
+            Game.MainCharacter.CollectXp(5);
             Game.DelayAimTowardTarget();
             Program.Frames(30);
 
@@ -144,9 +147,11 @@ namespace Security.Tests
             for (int i = 0; i < 1200 && Game.MainCharacter.IsMovement; i++)
                 Program.Frames(1);
             Assert.False(Game.MainCharacter.IsMovement);
+            Assert.Equal(5, Game.MainCharacter.XpForLevel);
 
             Game.DelayAimTowardTarget();
-            Assert.True(Game.IsPlaying);
+            Assert.Equal(GameState.Lose, Game.GameState);
+            Assert.NotNull(Object.FindObjectOfType<LosePage>());
         }
 
         [Fact]
