@@ -16,6 +16,7 @@ namespace StealthShooter
         public void Init(Action onComplete)
         {
             _onComplete = onComplete;
+            _fill.fillAmount = 0f;
         }
 
         public void StartFill(bool isInst)
