@@ -86,6 +86,7 @@ namespace StealthShooter
 
             foreach (var camera in _surveillanceCameras)
             {
+                camera.SetEnableAI(false);
                 // A lone camera losing its target completes the preset; with several cameras each
                 // loss only raises a wave of radius 15 at that camera.
                 if (_surveillanceCameras.Length == 1)
@@ -102,6 +103,11 @@ namespace StealthShooter
                 // Movement is started before the object is activated.
                 enemy.SetEnableAI(true);
                 enemy.gameObject.SetActive(true);
+            }
+
+            foreach (var camera in _surveillanceCameras)
+            {
+                camera.SetEnableAI(true);
             }
         }
 

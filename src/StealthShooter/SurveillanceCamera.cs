@@ -40,10 +40,15 @@ namespace StealthShooter
 
         private Sequence _rotationSequence;
 
+        // The sweep exists from Awake, so a preset can switch the camera off before its Start.
+        private void Awake()
+        {
+            _rotationSequence = DOTween.Sequence();
+        }
+
         private void Start()
         {
             _fillTimer.Init(() => Hit());
-            _rotationSequence = DOTween.Sequence();
             // Records this object's own rotation, but the sweep rotates _rotator around it. The
             // two should share a start pose.
             _startLocalRotation = transform.localRotation.eulerAngles;

@@ -185,6 +185,7 @@ namespace Security.Tests
             SetField(walker, "_isUseModifires", true);
             walker.EnemyModifierController.EnemyModifiers.Add(new EnemyModiffiresData { EnemyModiffire = EnemyModiffire.Movement, EnemyMovement = walk });
             preset._enemies = new Enemy[] { walker, turners[0], turners[1] };
+            preset._surveillanceCameras = new SurveillanceCamera[0];
 
             preset.EnableAiOnPreset();
             Run(1.5f);
