@@ -15,7 +15,7 @@ namespace Host
 {
     public static class SceneBuilder
     {
-        public const int PlayerLayer = 8, EnemyLayer = 9, ObstacleLayer = 10, GroundLayer = 11;
+        public const int PlayerLayer = 8, EnemyLayer = 9, ObstacleLayer = 10, GroundLayer = 11, BodyLayer = 12;
         public const float Width = 1080f, Height = 1920f;
 
         // "car", "bonus" or "bonuscar" plays that level through LevelManager's debug level (built by later issues).
@@ -50,6 +50,7 @@ namespace Host
             LayerMask.SetLayerName(EnemyLayer, "Enemy");
             LayerMask.SetLayerName(ObstacleLayer, "Obstacle");
             LayerMask.SetLayerName(GroundLayer, "Ground");
+            LayerMask.SetLayerName(BodyLayer, "Body");
             Resources.Register("AlvolixSettings", ScriptableObject.CreateInstance(T("AlvolixSettings")));
             Resources.Register("Assets/StealthShooter/Textures/LuckyWheels/KeyReward", new Sprite("KeyReward"));
             Resources.Register("Assets/StealthShooter/Textures/LuckyWheels/CoinsReward", new Sprite("CoinsReward"));
@@ -474,7 +475,7 @@ namespace Host
             Set(ammo, "_hitRadiusCollider", 0.1f);
             Set(ammo, "_hitRadiusKilling", 0.5f);
             Set(ammo, "_obstacleMask", (1 << ObstacleLayer) | (1 << GroundLayer));
-            Set(ammo, "_killMask", 1 << EnemyLayer);
+            Set(ammo, "_killMask", (1 << EnemyLayer) | (1 << BodyLayer));
             if (kind == "Bow")
             {
                 Type effect = T("Core.KillEffect");
@@ -735,7 +736,7 @@ namespace Host
             fov.transform.localPosition = new Vector3(0f, 1.6f, 0f);
             Set(fov, "_viewRadius", 10f);
             Set(fov, "_viewAngle", 90f);
-            Set(fov, "_targetMask", 1 << PlayerLayer);
+            Set(fov, "_targetMask", (1 << PlayerLayer) | (1 << BodyLayer));
             Set(fov, "_obstacleMask", 1 << ObstacleLayer);
             Set(fov, "_meshResolution", 0.1f);
             Set(fov, "_edgeResolveIteractions", 2f);
@@ -779,13 +780,15 @@ namespace Host
                 new[] { Plain("StealthShooter.EnemyModiffiresData", "EnemyModiffire", "Movement", "EnemyMovement", walk) }));
         }
 
+        // A body part on a layer of its own: the cones see it (a live guard's they skip) and arrows kill through it.
+        // Its drag stands in for the ground: a shot body slides about two units, not into the next guard's cone.
         private static void Bone<C>(GameObject go, Component enemyBase, Action<C> shape) where C : Collider
         {
-            go.layer = EnemyLayer;
+            go.layer = BodyLayer;
             Rigidbody body = go.AddComponent<Rigidbody>();
             body.isKinematic = true;
             body.useGravity = false;
-            body.drag = 2f;
+            body.drag = 10f;
             shape(go.AddComponent<C>());
             Set(Add(go, "StealthShooter.EnemyRagdollComponent"), "_enemyBase", enemyBase);
         }
