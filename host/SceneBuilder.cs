@@ -127,6 +127,7 @@ namespace Host
             foreach (Component preset in prefabs.GetComponentsInChildren<MonoBehaviour>(true).Where(T("StealthShooter.LevelPreset").IsInstanceOfType))
             {
                 var enemies = (Array)Get(preset, "_enemies");
+                if (enemies.Length == 0) continue;
                 Vector3 at = ((Component)enemies.GetValue(0)).transform.position + new Vector3(-1f, 1f, -2f);
                 GameObject cage = Obj("KeyCage", preset.gameObject);
                 cage.transform.position = at;
@@ -494,7 +495,7 @@ namespace Host
             Set(gm, "_levelManager", manager);
             Set(manager, "_directionLight", Obj("DirectionalLight", go).AddComponent<Light>());
             string[] themes = { "Classic", "Day", "Night" };
-            Component[] levels = Enumerable.Range(1, 3).Select(i => BuildLevel("Level" + i, themes[i - 1], i == 1)).ToArray();
+            Component[] levels = Enumerable.Range(1, 3).Select(i => BuildLevel("Level" + i, themes[i - 1], i == 1, i == 3)).ToArray();
             Set(manager, "_startLevels", levels.Take(2));
             Set(manager, "_loopLevels", levels.Skip(2));
             Set(manager, "_levelGroupsDatas", new[]
@@ -679,9 +680,11 @@ namespace Host
             return level;
         }
 
-        // A Level prefab: ground, nav mesh surface, two presets of two guards each. The player walks along +z.
-        private static Component BuildLevel(string name, string theme, bool tutorial)
+        // A Level prefab: ground, nav mesh surface, two presets of two guards each (the loop level: four presets, one
+        // guard kind each). The player walks along +z.
+        private static Component BuildLevel(string name, string theme, bool tutorial, bool loop)
         {
+            int count = loop ? 4 : 2;
             GameObject go = Obj(name, prefabs);
             Component level = Add(go, "StealthShooter.Level");
             Set(level, "_guid", Guid.NewGuid().ToString());
@@ -692,20 +695,25 @@ namespace Host
             GameObject ground = Obj("Ground", Obj("Environment", go));
             ground.layer = GroundLayer;
             BoxCollider box = ground.AddComponent<BoxCollider>();
-            box.center = new Vector3(0f, -0.2f, 40f);
-            box.size = new Vector3(40f, 0.2f, 100f);
+            box.center = new Vector3(0f, -0.2f, 20f + 10f * count);
+            box.size = new Vector3(40f, 0.2f, 60f + 20f * count);
             Set(level, "_navMeshSurface", Obj("NavMeshSurface", go).AddComponent<UnityEngine.AI.NavMeshSurface>());
             var presets = new List<Component>();
-            for (int p = 0; p < 2; p++)
+            for (int p = 0; p < count; p++)
             {
                 Component preset = Add(go, "Preset" + (p + 1), "StealthShooter.LevelPreset");
                 float from = p * 20f;
                 Set(preset, "_pathToPresset", new[] { new Vector3(0f, 0f, from), new Vector3(0f, 0f, from + 10f), new Vector3(0f, 0f, from + 20f) });
                 Set(preset, "_lookPoint", Obj("LookPoint", preset.gameObject).transform);
-                Component watcher = BuildGuard(preset.gameObject, "Guard" + (p * 2 + 2), new Vector3(2f, 0f, from + 37f));
-                if (p == 1) Patrol(watcher, preset.gameObject, from);
-                Set(preset, "_enemies", new[] { BuildGuard(preset.gameObject, "Guard" + (p * 2 + 1), new Vector3(-2f, 0f, from + 35f)), watcher });
                 presets.Add(preset);
+                if (loop)
+                {
+                    LoopPreset(preset, p, from);
+                    continue;
+                }
+                Component watcher = BuildGuard(preset.gameObject, "Guard" + (p * 2 + 2), new Vector3(2f, 0f, from + 37f));
+                if (p == 1) Patrol(watcher, preset.gameObject, from + 37f, from + 27f);
+                Set(preset, "_enemies", new[] { BuildGuard(preset.gameObject, "Guard" + (p * 2 + 1), new Vector3(-2f, 0f, from + 35f)), watcher });
             }
             Set(level, "_levelPresets", presets);
             return level;
@@ -732,19 +740,8 @@ namespace Host
             Set(animatorController, "_ragdollController", ragdoll);
             GameObject baseGo = Obj("Base", go);
             Component enemyBase = Add(baseGo, "StealthShooter.EnemyBase");
-            Component fov = Add(baseGo, "FieldOfView", "StealthShooter.FieldOfView");
+            Component fov = Cone(baseGo, 90f);
             fov.transform.localPosition = new Vector3(0f, 1.6f, 0f);
-            Set(fov, "_viewRadius", 10f);
-            Set(fov, "_viewAngle", 90f);
-            Set(fov, "_targetMask", (1 << PlayerLayer) | (1 << BodyLayer));
-            Set(fov, "_obstacleMask", 1 << ObstacleLayer);
-            Set(fov, "_meshResolution", 0.1f);
-            Set(fov, "_edgeResolveIteractions", 2f);
-            Set(fov, "_edgeDstThreshold", 0.5f);
-            Set(fov, "_alertColor", Color.red);
-            fov.gameObject.AddComponent<MeshFilter>();
-            Set(fov, "_meshRenderer", fov.gameObject.AddComponent<MeshRenderer>());
-            Set(fov, "_viewMeshFilter", fov.gameObject.GetComponent<MeshFilter>());
             Set(enemyBase, "_fieldOfView", fov);
             Set(enemyBase, "_animator", animator);
             Set(enemyBase, "_ragdollController", ragdoll);
@@ -767,12 +764,115 @@ namespace Host
             return enemy;
         }
 
+        // A view cone: it sees the player and bodies (the bones' layer), not through obstacles.
+        private static Component Cone(GameObject parent, float angle)
+        {
+            Component fov = Add(parent, "FieldOfView", "StealthShooter.FieldOfView");
+            Set(fov, "_viewRadius", 10f);
+            Set(fov, "_viewAngle", angle);
+            Set(fov, "_targetMask", (1 << PlayerLayer) | (1 << BodyLayer));
+            Set(fov, "_obstacleMask", 1 << ObstacleLayer);
+            Set(fov, "_meshResolution", 0.1f);
+            Set(fov, "_edgeResolveIteractions", 2f);
+            Set(fov, "_edgeDstThreshold", 0.5f);
+            Set(fov, "_alertColor", Color.red);
+            fov.gameObject.AddComponent<MeshFilter>();
+            Set(fov, "_meshRenderer", fov.gameObject.AddComponent<MeshRenderer>());
+            Set(fov, "_viewMeshFilter", fov.gameObject.GetComponent<MeshFilter>());
+            return fov;
+        }
+
+        // A world-space fill over a guard or camera; full, it raises the alarm.
+        private static Component FillTimer(GameObject owner)
+        {
+            Component timer = Add(owner, "FillTimer", "StealthShooter.FillTimer");
+            Set(timer, "_fillDuration", 3f);
+            return timer;
+        }
+
+        // The loop level's presets, one guard kind each; each second guard is a sentry that faces away, then toward
+        // the player: 1 button guards (seen: a fill, then the alarm), 2 guards that run to the preset's alert button,
+        // 3 radio guards on two frequencies (the first stands sideways where the sentry looks away: its body starts the
+        // radio call), 4 a lone camera sweeping over the player's stand (shot, it clears the preset).
+        private static void LoopPreset(Component preset, int p, float from)
+        {
+            GameObject go = preset.gameObject;
+            if (p == 3)
+            {
+                Set(preset, "_enemies", new Component[0]);
+                Set(preset, "_surveillanceCameras", new[] { BuildCamera(go, new Vector3(1.5f, 3.5f, from + 28f), 150f) });
+                return;
+            }
+            string kind = new[] { "Button", "Runner", "Radio" }[p];
+            string type = new[] { "StealthShooter.EnemyWithButton", "StealthShooter.Enemy", "StealthShooter.EnemyWithRadio" }[p];
+            var guards = new List<Component>
+            {
+                BuildGuard(go, kind + "Guard1", p == 2 ? new Vector3(0f, 0f, from + 33f) : new Vector3(-2f, 0f, from + 35f), type),
+                BuildGuard(go, kind + "Guard2", new Vector3(2f, 0f, from + 28f), type),
+            };
+            Patrol(guards[1], go, from + 28f, from + 28.5f);
+            if (p == 0)
+            {
+                foreach (Component guard in guards)
+                {
+                    Set(guard, "_enemyType", "WithButton");
+                    Set(guard, "_fillTimer", FillTimer(guard.gameObject));
+                }
+            }
+            if (p == 1)
+            {
+                Component button = Add(go, "AlertButton", "StealthShooter.AlertButton");
+                button.transform.localPosition = new Vector3(3f, 0f, from + 34f);
+                Set(button, "_movementTarget", button.transform);
+                GameObject light = Obj("AlertLight", button.gameObject);
+                light.SetActive(false);
+                Set(button, "_alertLight", light.transform);
+                Set(preset, "_alertButton", button);
+            }
+            if (p == 2)
+            {
+                guards[0].transform.localRotation = Quaternion.Euler(0f, 270f, 0f);
+                guards.Add(BuildGuard(go, kind + "Guard3", new Vector3(-3f, 0f, from + 36f), type));
+                for (int i = 0; i < guards.Count; i++)
+                {
+                    Set(guards[i], "_enemyType", "WithRadio");
+                    Set(guards[i], "_radiofrequency", i < 2 ? 1 : 2);
+                }
+            }
+            Set(preset, "_enemies", guards);
+        }
+
+        // A camera sweeping round its start yaw: Camera [SurveillanceCamera] > Visual (the collider an arrow breaks
+        // it through), FieldOfView, FillTimer.
+        private static Component BuildCamera(GameObject preset, Vector3 position, float yaw)
+        {
+            GameObject go = Obj("Camera", preset);
+            go.layer = EnemyLayer;
+            go.transform.localPosition = position;
+            go.transform.localRotation = Quaternion.Euler(0f, yaw, 0f);
+            GameObject visual = Obj("Visual", go);
+            visual.layer = EnemyLayer;
+            visual.AddComponent<BoxCollider>().size = new Vector3(0.8f, 0.8f, 1f);
+            Component camera = Add(go, "StealthShooter.SurveillanceCamera");
+            Set(camera, "_rotator", go.transform);
+            Set(camera, "_rotatorVisual", visual.transform);
+            Set(camera, "_fieldOfView", Cone(go, 60f));
+            Set(camera, "_rotationAngle", 50f);
+            Set(camera, "_rotationTime", 2f);
+            Set(camera, "_delayBeforeNextRotation", 1f);
+            Set(camera, "_delayForRepair", 4f);
+            Set(camera, "_brokenColor", Color.gray);
+            Set(camera, "_startColorFieldOfView", Color.white);
+            Set(camera, "_fillTimer", FillTimer(go));
+            return camera;
+        }
+
         // The last preset's second guard turns round and walks toward the player and back, so waiting there
-        // ends in an alarm.
-        private static void Patrol(Component guard, GameObject preset, float from)
+        // ends in an alarm; a step of half a unit makes a sentry that faces away, then toward the player.
+        private static void Patrol(Component guard, GameObject preset, float from, float to)
         {
             GameObject path = Obj("PatrolPath", preset);
-            foreach (float z in new[] { from + 37f, from + 27f })
+            foreach (float z in new[] { from, to })
                 Add(Obj("Point", path), "StealthShooter.EnemyMovementPoint").transform.localPosition = new Vector3(2f, 0f, z);
             object walk = Plain("StealthShooter.EnemyMovement", "_parentPath", path.transform, "_delayStay", 2f);
             Set(guard, "_isUseModifires", true);

@@ -148,6 +148,7 @@ namespace StealthShooter
          
             _isNearAlertButton = Vector3.Distance(transform.position, _followPoint.Value) <= EnemyRankData.DistanceForPressingButton;
             if (!_isNearAlertButton) return;
+            if (_delayForPushinhAlertButton != null && _delayForPushinhAlertButton.IsPlaying()) return;
          
             // The alert progress is scaled to a tenth. For example, 60% elapsed gives a fill of
             // 0.06.
@@ -387,6 +388,8 @@ namespace StealthShooter
         public virtual void Kill(Vector3 hitPosition) {
             _agent.avoidancePriority = 1;
             _isEnabledAi = false;
+            _alertSequence?.Pause();
+            _delayForPushinhAlertButton?.Pause();
             
             _agent.transform.SetParent(transform.parent);
             
@@ -441,6 +444,7 @@ namespace StealthShooter
             _fieldOfView.DisableChecker(this);
             GameManager.Instance.GameplayPage.EnemyAlertAnimation.gameObject.SetActive(false);
             _alertSequence?.Pause();
+            _delayForPushinhAlertButton?.Pause();
             _isEnabledAi = false;
             _isMovement = false;
             

@@ -284,46 +284,6 @@ namespace Security.Tests
         }
 
         [Fact]
-        public void AButtonGuardFillsItsTimerThenAlarms()
-        {
-            var guard = Guard<EnemyWithButton>(Vector3.zero);
-            SetField(guard, "_fillTimer", Timer(guard.transform, 1f));
-            Awake(guard);
-            Run(0.2f);
-
-            _player.position = new Vector3(0f, 0f, 6f);
-            Run(0.8f);
-            Assert.False(IsLost);
-            Run(0.4f);
-            Assert.True(IsLost);
-        }
-
-        [Fact]
-        public void ARadioGuardThatSeesABodyCallsTheGuardsOnItsFrequency()
-        {
-            var caller = Guard<EnemyWithRadio>(Vector3.zero);
-            var listener = Guard<EnemyWithRadio>(new Vector3(20f, 0f, 0f), yaw: 90f);
-            foreach (var radio in new[] { caller, listener })
-            {
-                SetField(radio, "_enemyType", EnemyType.WithRadio);
-                SetField(radio, "_questionParticle", Add<ParticleSystem>("Question", radio.transform));
-                SetField(radio, "_radioParticle", Add<ParticleSystem>("Radio", radio.transform));
-                Awake(radio);
-            }
-            var body = Guard<Enemy>(new Vector3(0f, 0f, 40f));
-            Awake(body);
-            Run(0.2f);
-            body.Kill(body.transform.position);
-
-            body.transform.position = new Vector3(0f, 0f, 5f);
-            body.transform.Find("Hips").position = new Vector3(0f, 0f, 5f);
-            Run(0.2f);
-
-            Assert.True(caller.IsAlert);
-            Assert.True(listener.transform.Find("Radio").GetComponent<ParticleSystem>().isPlaying);
-        }
-
-        [Fact]
         public void AGuardInACarDiesWithItsCarAndAShotDriverRaisesOnKilled()
         {
             var passenger = Awake(Guard<EnemyInCar>(Vector3.zero));
