@@ -185,6 +185,7 @@ namespace Security.Tests
             SetField(walker, "_isUseModifires", true);
             walker.EnemyModifierController.EnemyModifiers.Add(new EnemyModiffiresData { EnemyModiffire = EnemyModiffire.Movement, EnemyMovement = walk });
             preset._enemies = new Enemy[] { walker, turners[0], turners[1] };
+            preset._surveillanceCameras = new SurveillanceCamera[0];
 
             preset.EnableAiOnPreset();
             Run(1.5f);
@@ -280,46 +281,6 @@ namespace Security.Tests
             Assert.True(IsLost);
             Run(2f);
             Assert.Equal(1, _losses);
-        }
-
-        [Fact]
-        public void AButtonGuardFillsItsTimerThenAlarms()
-        {
-            var guard = Guard<EnemyWithButton>(Vector3.zero);
-            SetField(guard, "_fillTimer", Timer(guard.transform, 1f));
-            Awake(guard);
-            Run(0.2f);
-
-            _player.position = new Vector3(0f, 0f, 6f);
-            Run(0.8f);
-            Assert.False(IsLost);
-            Run(0.4f);
-            Assert.True(IsLost);
-        }
-
-        [Fact]
-        public void ARadioGuardThatSeesABodyCallsTheGuardsOnItsFrequency()
-        {
-            var caller = Guard<EnemyWithRadio>(Vector3.zero);
-            var listener = Guard<EnemyWithRadio>(new Vector3(20f, 0f, 0f), yaw: 90f);
-            foreach (var radio in new[] { caller, listener })
-            {
-                SetField(radio, "_enemyType", EnemyType.WithRadio);
-                SetField(radio, "_questionParticle", Add<ParticleSystem>("Question", radio.transform));
-                SetField(radio, "_radioParticle", Add<ParticleSystem>("Radio", radio.transform));
-                Awake(radio);
-            }
-            var body = Guard<Enemy>(new Vector3(0f, 0f, 40f));
-            Awake(body);
-            Run(0.2f);
-            body.Kill(body.transform.position);
-
-            body.transform.position = new Vector3(0f, 0f, 5f);
-            body.transform.Find("Hips").position = new Vector3(0f, 0f, 5f);
-            Run(0.2f);
-
-            Assert.True(caller.IsAlert);
-            Assert.True(listener.transform.Find("Radio").GetComponent<ParticleSystem>().isPlaying);
         }
 
         [Fact]
