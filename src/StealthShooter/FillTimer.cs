@@ -30,6 +30,8 @@ namespace StealthShooter
             }
 
             if (_fillTween != null && _fillTween.IsActive()) return;
+            // A fill that completed before (an alarm since revived) starts over.
+            if (_fill.fillAmount >= 1f) _fill.fillAmount = 0f;
 
             _fillTween = _fill.DOFillAmount(1f, _fillDuration * (1f - _fill.fillAmount))
                 .OnComplete(() => _onComplete?.Invoke());
