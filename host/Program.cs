@@ -195,7 +195,9 @@ namespace Host
             foreach (MonoBehaviour enemy in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().Where(c => c.GetType().Assembly == SceneBuilder.T("Core.PrefsContainer").Assembly && IsEnemy(c.GetType())))
             {
                 if (!(bool)Member(enemy, "IsLive")) continue;
-                Vector3 screen = camera != null ? camera.WorldToScreenPoint(enemy.transform.position + Vector3.up) : Vector3.zero;
+                // The body moves with the Agent child while the root stays where the guard was placed.
+                Vector3 body = ((Component)Member(enemy, "_agent")).transform.position;
+                Vector3 screen = camera != null ? camera.WorldToScreenPoint(body + Vector3.up) : Vector3.zero;
                 if (camera != null && screen.z <= 0f) continue; // behind the camera: no screen point
                 text.Append("  guard ").Append(enemy.name).Append(" at screen ").Append(Mathf.RoundToInt(screen.x)).Append(' ').Append(Mathf.RoundToInt(screen.y)).Append('\n');
             }

@@ -18,7 +18,7 @@ namespace Host
         public const int PlayerLayer = 8, EnemyLayer = 9, ObstacleLayer = 10, GroundLayer = 11;
         public const float Width = 1080f, Height = 1920f;
 
-        // "car", "bonus" or "bonuscar" plays that level through LevelManager's debug level (built by later issues).
+        // "car", "bonus" or "bonuscar" plays that level through LevelManager's debug level.
         public static string DebugLevel;
 
         private const BindingFlags AllInstance = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
@@ -26,6 +26,13 @@ namespace Host
         // Fields a scene leaves empty on purpose: the code checks them for null.
         private static readonly HashSet<string> LeftEmpty = new HashSet<string> { "_alertButton", "_debugLevel", "_testEnemyChanger", "_lodGroup" };
         private static GameObject prefabs;
+        private static readonly Dictionary<string, float[]> Looks = new Dictionary<string, float[]>
+        {
+            ["Classic"] = new[] { 1f, 1f, 1f, 0.8f, 0.8f, 0.8f, 20f, 100f },
+            ["Day"] = new[] { 1f, 0.95f, 0.8f, 0.7f, 0.85f, 1f, 40f, 160f },
+            ["Night"] = new[] { 0.35f, 0.4f, 0.7f, 0.05f, 0.05f, 0.15f, 10f, 60f },
+            ["All"] = new[] { 0.9f, 0.85f, 0.9f, 0.5f, 0.5f, 0.6f, 30f, 120f },
+        };
         private static int buttonSlot;
 
         public static GameObject Canvas { get; private set; }
@@ -106,6 +113,8 @@ namespace Host
             Component skins = (Component)Get(Get(gm, "_tapToStartPage"), "_bowSelectorWindow");
             foreach (string field in new[] { "_bowSelectorElementPrefab", "_handSelectorElementPrefab" })
                 Nest(Get(skins, field), "_rewardedBlock", "_rewardedButton");
+            foreach (string page in new[] { "_losePage", "_winPage" })
+                Nest(Get(Get(gm, page), "_rewardedBlock"), "_alternativeParent", "_alternativeButton");
 
             // GetRandomSkinButton reaches its video label through child 0/0/1/1.
             GameObject random = Obj("GetRandomSkinButton", skins.gameObject, true);
@@ -187,7 +196,12 @@ namespace Host
                     data.name = lt + "_" + theme;
                     AutoFill(data, prefabs, 1);
                     Set(data, "Theme", theme);
-                    Set(data, "DirectionLightColor", Color.white);
+                    // Plain per-theme lighting: light, ambient and fog colours, fog from-to distances.
+                    float[] v = Looks[theme.ToString()];
+                    Set(data, "DirectionLightColor", new Color(v[0], v[1], v[2]));
+                    Set(data, "AmbientColor", new Color(v[0] * 0.5f, v[1] * 0.5f, v[2] * 0.5f));
+                    Set(data, "FogColor", new Color(v[3], v[4], v[5]));
+                    Set(data, "FogSize", Plain("Core.MinMax", "Min", v[6], "Max", v[7]));
                     return (object)data;
                 }).ToList(), themeData.MakeArrayType());
             }
@@ -534,7 +548,7 @@ namespace Host
             Set(level, "_startLevelPoint", Obj("StartPoint", level.gameObject).transform);
             Set(level, "_levelThemeObjects", new[] { "Default", "Bonus", "BonusWithCar" }.Select(type =>
                 Plain("StealthShooter.LevelBase+LevelThemeObject", "LevelType", type, "GameObject", Obj("ThemeObject" + type, level.gameObject))));
-            GameObject ground = Obj("Ground", level.gameObject);
+            GameObject ground = Obj("Ground", Obj("Environment", level.gameObject));
             ground.layer = GroundLayer;
             BoxCollider box = ground.AddComponent<BoxCollider>();
             box.center = new Vector3(0f, -0.1f, 40f);
@@ -545,21 +559,24 @@ namespace Host
             Set(manager, "_debugLevel", level);
         }
 
-        // The player rides the main car along +z, looking back; three enemy cars at a time drive beside it, then chase it.
+        // The player rides the main car along +z, looking back; four enemy cars at a time head for points beside it
+        // and ram it, or chase it.
         private static Component BuildLevelWithCar(GameObject go)
         {
             Component level = Add(go, "StealthShooter.LevelWithCar");
             Set(level, "_theme", "Night");
             Set(level, "_isSpawnNewCar", true);
-            Set(level, "_maxCarsOnLevel", 3);
+            Set(level, "_maxCarsOnLevel", 4);
             Set(level, "_carSpawnX", 6f);
             Set(level, "_torqueMultiplayer", 30000f);
             Set(level, "_maxTorque", 240000f);
             Set(level, "_maxVelocity", 30f);
-            // A car trails a moving point by the main car's speed (its velocity is its distance to the point), so
-            // it reaches its follow point only if the reach distance is more than that speed; then it chases.
             Component[] cars = { CarPrefab("CarA"), CarPrefab("CarB") };
-            foreach (Component c in cars) Set(c, "_distanceToReachPoint", 4f);
+            // A car trails a moving point by the main car's speed (its velocity is its distance to the point), so
+            // it reaches its follow point only if the reach distance is more than that speed; then it chases. Its
+            // ram check runs as it arrives there: heading out from its spawn (x 6) to a point further out (x 12),
+            // the point lies beyond the car as seen from the player, so it rams.
+            foreach (Component c in cars) { Set(c, "_distanceToReachPoint", 4f); Set(c, "_distanceToRam", 4f); }
             Set(level, "_cars", cars);
 
             GameObject car = Obj("MainCar", go);
@@ -575,8 +592,8 @@ namespace Host
             Set(mover, "_speedMovement", 3f);
             Set(mover, "_liveCount", 3);
             Set(mover, "_doorsByDamage", Enumerable.Range(1, 3).Select(i => Obj("Door" + i, car)));
-            Set(mover, "_roadSize", 8f);
-            Set(mover, "_distanceForFollow", 6f);
+            Set(mover, "_roadSize", 24f);
+            Set(mover, "_distanceForFollow", 12f);
             Set(mover, "_isMovement", true);
             Set(level, "_mainCarMover", mover);
 

@@ -126,6 +126,7 @@ namespace StealthShooter
             Transform destination = _destinations[Random.Range(0, _destinations.Length)];
 
             Enemy enemy = Instantiate(data.Pool.Prefab, startPosition, Quaternion.identity).GetComponent<Enemy>();
+            enemy.transform.SetParent(transform, true);
             enemy.Init();
 
             // Spawned with agent and rotation off; initial enemies get the agent back after the

@@ -158,6 +158,7 @@ namespace StealthShooter
                 _killedCars -= killedCars;
                 _carsOnLevelLeft += carsLeft;
                 _mainCarMover.Revive();
+                _isSpawnNewCar = true;
                 foreach (var item in _carsOnLevel.Where(p => p))
                 {
                     if (item.gameObject.activeInHierarchy == false)
@@ -186,6 +187,12 @@ namespace StealthShooter
         public override void LevelWin()
         {
             base.LevelWin();
+            _isSpawnNewCar = false;
+        }
+
+        public override void LevelLose()
+        {
+            base.LevelLose();
             _isSpawnNewCar = false;
         }
 

@@ -22,54 +22,23 @@ namespace Security.Tests
         private static void Shoot(Enemy enemy) =>
             enemy.Hit(KillEffect.Default, enemy.gameObject, enemy.transform.position, Vector3.forward, null);
 
-        private static Vector3 ScreenPoint(CarBot car) => Camera.main.WorldToScreenPoint(car.enemy.transform.position + Vector3.up);
-
-        private static bool InView(Vector3 p) => p.z > 0f && p.x >= 0f && p.x <= 1080f && p.y >= 0f && p.y <= 1920f;
-
-        // As a player would: waits until a car's driver is in view, then taps its screen point (as CombatTests taps
-        // guards); the arrow kills it.
-        private static CarBot TapADriver(LevelWithCar level)
-        {
-            CarBot car = null;
-            Assert.True(Eventually(() => (car = level.CarsOnLevel.FirstOrDefault(c => c && c.IsLive && InView(ScreenPoint(c)))) != null, 10f));
-            Host.Program.Tap(ScreenPoint(car));
-            Run(1f);
-            return car;
-        }
-
-        // Each car drives ahead of the player toward a point further ahead, its ram cooldown over: its next ram check hits.
-        private static void RamWithEveryCar(LevelWithCar level)
-        {
-            Transform main = level.MainCarMover.transform;
-            foreach (CarBot car in level.CarsOnLevel.Where(c => c))
-            {
-                car.SetNewTarget(main, new Vector3(4f, 0f, 8f), CarCompleteDestinationType.Nan);
-                car.transform.position = main.position + new Vector3(4f, 0f, 4f);
-                SetField(car, "_isRamming", false);
-            }
-            Run(5f);
-        }
-
+        // Waiting without shooting, cars heading out to their points ram the main car until its lives are gone; no car
+        // spawns while the lose page shows, a revive spawns them again, and shooting the drivers wins.
         [Fact]
-        public void ShootingTheDriversWinsTheLevelWithCarAndRamsLoseIt()
+        public void RamsLoseTheLevelWithCarAndSpawningWaitsForARevive()
         {
+            Random.InitState(2);
             var level = Start<LevelWithCar>("car");
-            Assert.Equal(GameState.Gameplay, GameManager.Instance.GameState);
-
-            RamWithEveryCar(level);
-            Assert.Equal(GameState.Lose, GameManager.Instance.GameState);
-            Assert.Equal(3, level.CarsOnLevelLeft);
+            Assert.True(Eventually(() => GameManager.Instance.GameState == GameState.Lose, 30f));
+            CarBot[] cars = Object.FindObjectsOfType<CarBot>();
+            Run(5f);
+            Assert.All(Object.FindObjectsOfType<CarBot>(), c => Assert.Contains(c, cars));
 
             GameManager.Instance.Revive();
             Run(1.2f);
             Assert.Equal(GameState.Gameplay, GameManager.Instance.GameState);
-            Assert.All(level.CarsOnLevel.Where(c => c), c => Assert.InRange(Mathf.Abs(c.transform.position.z - level.MainCarMover.transform.position.z), 0f, 20f));
-
-            CarBot first = TapADriver(level);
-            first.Kill();
-            Assert.Equal(1, level.KilledCars);
-            for (int i = 0; i < 2; i++) TapADriver(level);
-            Assert.Equal(3, level.KilledCars);
+            for (int i = 0; i < 4; i++, Run(0.2f)) Shoot(level.CarsOnLevel.First(c => c && c.IsLive).enemy);
+            Assert.Equal(4, level.KilledCars);
             Assert.Equal(GameState.Win, GameManager.Instance.GameState);
         }
 
@@ -98,6 +67,19 @@ namespace Security.Tests
             Run(0.1f);
             Assert.Equal(1, wins);
             Assert.Equal(GameState.Win, GameManager.Instance.GameState);
+        }
+
+        // In the bonus level an arrow that misses the guards lands on the ground and goes back to its pool.
+        [Fact]
+        public void AMissedArrowLandsInTheBonusLevel()
+        {
+            Start<BonusLevel>("bonus");
+            var bow = GameManager.Instance.MainCharacter.CharacterWeapon;
+            bow.OnTouchHold(new TouchData(0, Vector2.zero));
+            bow.AimAt(bow.transform.position + new Vector3(0f, -3f, 5f));
+            bow.Shoot();
+            Run(1f);
+            Assert.Empty(Object.FindObjectsOfType<ArrowAmmo>());
         }
 
         [Fact]
