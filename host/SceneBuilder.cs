@@ -568,41 +568,45 @@ namespace Host
             Set(manager, "_debugLevel", level);
         }
 
-        // The player rides the main car along +z, looking back; four enemy cars at a time head for points beside it
-        // and ram it, or chase it.
+        // The main car drives along -z with the player riding at its back, looking the way it drives; four enemy cars
+        // at a time come in from the side (x 14, left of the view), head for points beside the main car ahead of the
+        // player and ram it.
         private static Component BuildLevelWithCar(GameObject go)
         {
             Component level = Add(go, "StealthShooter.LevelWithCar");
             Set(level, "_theme", "Night");
             Set(level, "_isSpawnNewCar", true);
             Set(level, "_maxCarsOnLevel", 4);
-            Set(level, "_carSpawnX", 6f);
-            Set(level, "_torqueMultiplayer", 30000f);
+            Set(level, "_carSpawnX", 14f);
+            Set(level, "_torqueMultiplayer", 3000f);
             Set(level, "_maxTorque", 240000f);
-            Set(level, "_maxVelocity", 30f);
+            Set(level, "_maxVelocity", 2.3f);
             Component[] cars = { CarPrefab("CarA"), CarPrefab("CarB") };
-            // A car trails a moving point by the main car's speed (its velocity is its distance to the point), so
-            // it reaches its follow point only if the reach distance is more than that speed; then it chases. Its
-            // ram check runs as it arrives there: heading out from its spawn (x 6) to a point further out (x 12),
-            // the point lies beyond the car as seen from the player, so it rams.
-            foreach (Component c in cars) { Set(c, "_distanceToReachPoint", 4f); Set(c, "_distanceToRam", 4f); }
+            // A car's velocity is its distance to its point, capped just above the main car's speed (the force stays
+            // small), so it closes in over seconds and then trails the moving point by about that speed: in ram
+            // distance, never reaching it (a car that reaches its point chases the player, and a chasing car never
+            // rams, even after the main car stops on a loss). Seen from the player behind, the point lies beyond the
+            // car: its ram check passes as it arrives from the player's side, or when the check's wait ends.
+            foreach (Component c in cars) { Set(c, "_distanceToReachPoint", 0f); Set(c, "_distanceToRam", 2.5f); }
             Set(level, "_cars", cars);
 
             GameObject car = Obj("MainCar", go);
             Rigidbody body = car.AddComponent<Rigidbody>();
             body.useGravity = false;
             Component mover = Add(car, "StealthShooter.MainCarMover");
-            // The player rides facing backward: the chasing cars trail the player by the main car's speed.
+            // The player rides 24 back, facing -z: the points beside the main car lie within the narrow portrait view,
+            // and a killed driver's coins slide back (+z in the car's frame) toward the player.
             Transform pivot = Obj("CharacterPivot", car).transform;
+            pivot.localPosition = new Vector3(0f, 1f, 24f);
             pivot.localRotation = Quaternion.Euler(0f, 180f, 0f);
             Set(mover, "_characterPivot", pivot);
             Set(mover, "_rigidbody", body);
-            Set(mover, "_velocityMovement", Vector3.forward);
-            Set(mover, "_speedMovement", 3f);
+            Set(mover, "_velocityMovement", -Vector3.forward);
+            Set(mover, "_speedMovement", 2f);
             Set(mover, "_liveCount", 3);
             Set(mover, "_doorsByDamage", Enumerable.Range(1, 3).Select(i => Obj("Door" + i, car)));
-            Set(mover, "_roadSize", 24f);
-            Set(mover, "_distanceForFollow", 12f);
+            Set(mover, "_roadSize", 4f);
+            Set(mover, "_distanceForFollow", 3f);
             Set(mover, "_isMovement", true);
             Set(level, "_mainCarMover", mover);
 

@@ -182,7 +182,12 @@ namespace Security.Tests
             Host.SceneBuilder.Load();
             Host.Program.Frames(5);
             Host.Program.Tap(new Vector3(540, 900, 0));
-            var driver = GameManager.Instance.LevelManager.CurrentLevel.GetLevel<LevelWithCar>().CarsOnLevel.First(car => car).enemy;
+            var level = GameManager.Instance.LevelManager.CurrentLevel.GetLevel<LevelWithCar>();
+            // Rams don't end the level while the coins ride to the player; the driver is shot once its car is beside
+            // the main car.
+            SetField(level.MainCarMover, "_life", 100);
+            Assert.True(Eventually(() => Vector3.Distance(level.CarsOnLevel.First(car => car).transform.position, level.MainCarMover.transform.position) < 6f, 20f));
+            var driver = level.CarsOnLevel.First(car => car).enemy;
             driver.Hit(KillEffect.Default, driver.gameObject, driver.transform.position, Vector3.forward, null);
 
             Assert.True(Eventually(() => GameManager.Instance.MainCharacter.XpForLevel > 0, 30f));
