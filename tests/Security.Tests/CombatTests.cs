@@ -178,6 +178,7 @@ namespace Security.Tests
         [Fact]
         public void InALevelWithCarADriversCoinsRideWithThePlayersCarAndReachThePlayer()
         {
+            Random.InitState(2);
             Host.SceneBuilder.DebugLevel = "car";
             Host.SceneBuilder.Load();
             Host.Program.Frames(5);
