@@ -681,7 +681,12 @@ namespace Host
                 return t;
             }));
             Set(level, "_spawnerData", new[] { 70f, 30f }.Select((chance, i) =>
-                Plain("StealthShooter.BonusLevelSpawnerData", "Chance", chance, "Pool", PoolOf(go, "GuardPool" + i, BuildGuard(prefabs, "BonusGuard" + i, Vector3.zero)))));
+            {
+                // A bonus guard's cone sees the player only, not the bodies of guards killed before it.
+                Component guard = BuildGuard(prefabs, "BonusGuard" + i, Vector3.zero);
+                Set(Get(Get(guard, "_enemyBase"), "_fieldOfView"), "_targetMask", 1 << PlayerLayer);
+                return Plain("StealthShooter.BonusLevelSpawnerData", "Chance", chance, "Pool", PoolOf(go, "GuardPool" + i, guard));
+            }));
             Set(level, "_rangeCountSpawn", new Vector2Int(1, 2));
             Set(level, "_rangeSpawnTime", new Vector2(2f, 5f));
             return level;

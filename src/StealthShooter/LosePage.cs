@@ -24,6 +24,7 @@ namespace StealthShooter
     {
       // CurrentLevel is zero-based, so a value of 0 shows "Level 1".
       _levelText.text = "Level " + (GameManager.Instance.CurrentLevelIndex + 1);
+      _rewardedBlock.Show();
     }
   }
 }

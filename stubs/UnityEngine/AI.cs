@@ -1,5 +1,6 @@
-// Stand-in for UnityEngine.AI navigation: NavMeshAgent walks its transform in a straight line toward its destination
-// at its speed each frame (no obstacles, no path finding), facing the way it moves; NavMeshSurface.BuildNavMesh makes
+// Stand-in for UnityEngine.AI navigation: NavMeshAgent keeps its own position (its transform's when enabled) and walks
+// it in a straight line toward its destination at its speed each frame (no obstacles, no path finding), setting its
+// transform from it and facing the way it moves; NavMeshSurface.BuildNavMesh makes
 // a NavMeshData whose bounds cover the renderers and colliders under the surface.
 namespace UnityEngine.AI
 {
@@ -10,7 +11,7 @@ namespace UnityEngine.AI
 
     public class NavMeshAgent : Behaviour
     {
-        Vector3 _destination;
+        Vector3 _destination, _position;
         bool _isStopped;
 
         public float speed { get; set; } = 3.5f;
@@ -51,6 +52,11 @@ namespace UnityEngine.AI
             velocity = Vector3.zero;
         }
 
+        void OnEnable()
+        {
+            _position = transform.position;
+        }
+
         void OnDisable()
         {
             velocity = Vector3.zero;
@@ -64,16 +70,17 @@ namespace UnityEngine.AI
                 velocity = Vector3.zero;
                 return;
             }
-            Vector3 from = transform.position, to = _destination - from;
+            Vector3 from = _position, to = _destination - from;
             float distance = to.magnitude;
             if (distance <= Mathf.Max(stoppingDistance, 1e-4f))
             {
                 velocity = Vector3.zero;
+                transform.position = _position;
                 return;
             }
             float step = Mathf.Min(speed * dt, distance - stoppingDistance);
             Vector3 dir = to * (1f / distance);
-            transform.position = from + dir * step;
+            transform.position = _position = from + dir * step;
             velocity = dir * (step / dt);
             Vector3 flat = new Vector3(dir.x, 0f, dir.z);
             if (updateRotation && flat.sqrMagnitude > 1e-8f)

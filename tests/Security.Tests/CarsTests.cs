@@ -46,6 +46,7 @@ namespace Security.Tests
         public void TheBonusLevelsGuardsGiveXpUntilItsTimerWinsOnce()
         {
             PlayerPrefs.SetInt("TargetKill", 1);
+            Random.InitState(2);
             var level = Start<BonusLevel>("bonus");
             Assert.Equal(LevelType.Bonus, GameManager.Instance.LevelManager.CurrentLevel.LevelType);
             int wins = 0;
@@ -56,12 +57,13 @@ namespace Security.Tests
             Assert.Equal(3, guards.Length);
             Assert.Equal("17", GameManager.Instance.BonusLevelTimer.GetComponentInChildren<UnityEngine.UI.Text>().text);
 
+            // The others walk on at their speed, never past their points at x -12 and 12, and take no alarm from the body.
             Shoot(guards[0]);
-            Run(1f);
+            Assert.False(Eventually(() => GameManager.Instance.GameState != GameState.Gameplay || guards.Any(g => g && Mathf.Abs(g.transform.position.x) > 12.01f), 6f));
             level.KillAllEnemies(Vector3.zero);
             Assert.DoesNotContain(guards, g => g && g.IsLive);
 
-            Run(17f);
+            Run(12f);
             Assert.Equal(GameState.Win, GameManager.Instance.GameState);
             Assert.True(Eventually(() => GameManager.Instance.MainCharacter.XpForLevel == guards[0].EnemyRankData.DropXpCount, 15f));
             ((Timer)GetField(level, "_timerLevelDuratuion")).ResetTimer(0f);

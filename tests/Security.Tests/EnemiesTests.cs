@@ -194,10 +194,10 @@ namespace Security.Tests
             Assert.All(preset._enemies, e => Assert.True(e.IsLive));
             Assert.True(walker.transform.Find("LookSimple").gameObject.activeSelf);
             Assert.False(walker.transform.Find("LookWithButton").gameObject.activeSelf);
-            Assert.True(walker.transform.position.z < -4f);
-            Run(1.5f);
+            Assert.InRange(walker.transform.position.z, -4f, -3f);
+            Run(2.5f);
             Assert.True(Vector3.Distance(walker.transform.position, new Vector3(3f, 0f, -8f)) < 0.5f);
-            Run(2.1f);
+            Run(2f);
             Assert.True(Vector3.Distance(walker.transform.position, new Vector3(3f, 0f, -4f)) < 0.5f);
             Assert.All(turners, t => Assert.NotEqual(0f, Quaternion.Angle(Quaternion.Euler(0f, 180f, 0f), t.transform.rotation), 1));
             Assert.False(_game.GameState == GameState.Lose);

@@ -132,7 +132,7 @@ namespace Security.Tests
         }
 
         [Fact]
-        public void TheLosePagesRewardedReviveResumesPlayKeepingTheXpAndASecondAlarmLosesAgain()
+        public void TheLosePagesRewardedReviveResumesPlayKeepingTheXpAndASecondAlarmLosesAgainWithNoThanksToRestart()
         {
             StartAndReachPreset();
             Game.MainCharacter.CollectXp(5);
@@ -151,7 +151,10 @@ namespace Security.Tests
 
             Game.DelayAimTowardTarget();
             Assert.Equal(GameState.Lose, Game.GameState);
-            Assert.NotNull(Object.FindObjectOfType<LosePage>());
+            Program.Frames(30);
+            Assert.True(Program.Click("LosePage/noThanksButton"));
+            Program.Frames(60);
+            Assert.Equal(GameState.TapToPlay, Game.GameState);
         }
 
         [Fact]
