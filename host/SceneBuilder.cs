@@ -59,8 +59,8 @@ namespace Host
             LayerMask.SetLayerName(GroundLayer, "Ground");
             LayerMask.SetLayerName(BodyLayer, "Body");
             Resources.Register("AlvolixSettings", ScriptableObject.CreateInstance(T("AlvolixSettings")));
-            Resources.Register("Assets/StealthShooter/Textures/LuckyWheels/KeyReward", new Sprite("KeyReward"));
-            Resources.Register("Assets/StealthShooter/Textures/LuckyWheels/CoinsReward", new Sprite("CoinsReward"));
+            Resources.Register("LuckyWheels/KeyReward", new Sprite("KeyReward"));
+            Resources.Register("LuckyWheels/CoinsReward", new Sprite("CoinsReward"));
             buttonSlot = 0;
             prefabs = Obj("Prefabs", null);
 

@@ -54,6 +54,8 @@ namespace StealthShooter
             // once the visual is hidden.
             _parentDownGroup.alpha = _giftVisualParent.gameObject.activeSelf ? 0 : 1;
             _parentClaimButton.gameObject.SetActive(false);
+            _skinWeaponSelector.SetActive(false);
+            _skinHandSelector.SetActive(false);
 
             ApproveBehaviour gift = giftData.Approve();
             _approved = gift;

@@ -91,20 +91,19 @@ namespace StealthShooter
           int maxSegmentIndex = _startSpeenIndex <= centerSegmentIndex ? 
             _startSpeenIndex + _additionalSpeenSegments : _startSpeenIndex + _additionalSpeenSegments - _segments;
 
-          // Outside that window a fixed braking-direction push keeps the wheel moving until it
-          // reaches the window.
+          // Outside that window a fixed push against the (negative) spin brakes the wheel.
           if(!(centerSegmentIndex >= minSegmentIndex && centerSegmentIndex <= maxSegmentIndex) && centerSegmentIndex != _startSpeenIndex)
           {
-            _wheelRigidbody.AddTorque(-1500, ForceMode2D.Force);
+            _wheelRigidbody.AddTorque(1500, ForceMode2D.Force);
           }
           else
           {
             _wheelRigidbody.AddTorque(-_speenValue, ForceMode2D.Force);
           }
 
-          // Below 2 degrees per second the wheel is frozen and the callback receives the final
-          // segment.
-          if(_wheelRigidbody.angularVelocity <= 2)
+          // Once it turns slower than 2 degrees per second in the spin's direction the wheel is
+          // frozen and the callback receives the final segment.
+          if(_wheelRigidbody.angularVelocity >= -2)
           {
             _wheelRigidbody.angularVelocity = 0;
             _wheelRigidbody.constraints = RigidbodyConstraints2D.FreezeAll;

@@ -30,12 +30,12 @@ namespace StealthShooter
         case RewardedGiftType.Key:
           // Resources.Load takes paths relative to a Resources folder without an extension, and
           // returns null if nothing matches.
-          _icon.sprite = Resources.Load<Sprite>("Assets/StealthShooter/Textures/LuckyWheels/KeyReward");
+          _icon.sprite = Resources.Load<Sprite>("LuckyWheels/KeyReward");
           _descriptionText.text = "x" + RewardedGiftData.Xp;
         break;
 
         case RewardedGiftType.Xp:
-          _icon.sprite = Resources.Load<Sprite>("Assets/StealthShooter/Textures/LuckyWheels/CoinsReward");
+          _icon.sprite = Resources.Load<Sprite>("LuckyWheels/CoinsReward");
           _descriptionText.text = "x" + RewardedGiftData.Xp;
         break;
 

@@ -3,6 +3,7 @@ using Core;
 using Core.UI;
 using StealthShooter;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Security.Tests
@@ -142,6 +143,33 @@ namespace Security.Tests
         }
 
         [Fact]
+        public void AWheelStillTurningAfterItsSpinCurveSlowsToAStopBeforeItRewards()
+        {
+            var page = Scene().LuckyWheelPage;
+            var wheel = (LuckyWheel)GetField(page, "_luckyWheel");
+            var body = (Rigidbody2D)GetField(wheel, "_wheelRigidbody");
+            page.gameObject.SetActive(true);
+            Assert.True(Host.Program.Click("tapToSpinButton"));
+            while ((float)GetField(wheel, "_speenEvaluate") < 1)
+                Host.Program.Frames(1);
+
+            Assert.True(body.angularVelocity < -2);
+            Assert.Equal(0, PrefsContainer.XP + PrefsContainer.LootKey);
+            Host.Program.Frames(60);
+            Assert.Equal(0, body.angularVelocity);
+            Assert.True(PrefsContainer.XP > 0 || PrefsContainer.LootKey > 0);
+        }
+
+        [Fact]
+        public void EveryWheelSegmentShowsItsRewardIcon()
+        {
+            var page = Scene().LuckyWheelPage;
+            page.gameObject.SetActive(true);
+
+            Assert.All(page.GetComponentsInChildren<LuckyWheelSegment>(), segment => Assert.NotNull(((Image)GetField(segment, "_icon")).sprite));
+        }
+
+        [Fact]
         public void AWatchedAdRewardsOnceAndTheInterstitialWaitsForItsCooldown()
         {
             var ads = Ads();
@@ -182,6 +210,18 @@ namespace Security.Tests
             Assert.True(equipped.UnlockType != UnlockGiftType.Force && equipped.IsOpened());
             Assert.Equal(1, done);
             Assert.False(gm.ClaimGiftPage.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void AHandGiftAfterABowGiftShowsOnlyTheHandSelector()
+        {
+            var gm = Scene();
+            gm.ClaimGiftPage.Activate(gm.GiftController.BowWithEffectDatas[1]);
+            Assert.True(Host.Program.Click("claimButton"));
+            gm.ClaimGiftPage.Activate(gm.GiftController.HandGiftDatas[1]);
+
+            Assert.False(((GameObject)GetField(gm.ClaimGiftPage, "_skinWeaponSelector")).activeSelf);
+            Assert.True(((GameObject)GetField(gm.ClaimGiftPage, "_skinHandSelector")).activeSelf);
         }
 
         [Fact]
