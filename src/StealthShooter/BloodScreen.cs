@@ -10,10 +10,11 @@ namespace StealthShooter
 
         /// <summary>
         /// The whole flash lasts fadeTime*2 + stayOnScreen, 2.4 s with the defaults; calling Show
-        /// again starts a new sequence without killing the previous one.
+        /// again kills the previous sequence and starts a new one.
         /// </summary>
         public void Show(float fadeTime = 0.2f, float stayOnScreen = 2f)
         {
+            _bloodSequence.Kill();
             _bloodSequence = DOTween.Sequence()
                 .Append(_canvasGroup.DOFade(1, fadeTime))
                 .AppendInterval(stayOnScreen)

@@ -48,7 +48,7 @@ namespace StealthShooter
             // The particle is moved to the chest's centre while it plays and reparented back at
             // the end. OnOpened fires 0.8 s after opening, and the sequence ends 0.8 s later.
             DOTween.Sequence()
-                .AppendCallback(() => _openParticle.transform.SetParent(_centerPlayOpenParticle))
+                .AppendCallback(() => _openParticle.transform.SetParent(_centerPlayOpenParticle, false))
                 .AppendCallback(() => _chestRewardPanel.Set(data))
                 .AppendCallback(() => _animator.Play("OpenBox"))
                 .AppendCallback(() => _openParticle.Play(true))
@@ -58,7 +58,7 @@ namespace StealthShooter
                 .AppendInterval(0.8f)
                 .OnComplete(() =>
                 {
-                    _openParticle.transform.SetParent(transform);
+                    _openParticle.transform.SetParent(transform, false);
                 });
         }
 

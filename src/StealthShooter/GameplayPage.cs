@@ -35,11 +35,11 @@ namespace StealthShooter
             if (isAnimated)
             {
                 const float duration = 0.5f;
-                float startScale = _counter.transform.localScale.x;
 
                 if (_xpScaleSequence != null)
                     _xpScaleSequence.Kill(true);
                 
+                float startScale = _counter.transform.localScale.x;
                 _xpScaleSequence = DOTween.Sequence();
                 _xpScaleSequence.Append(_counter.transform.DOScale(1.2f, duration));
                 _xpScaleSequence.Append(_counter.transform.DOScale(startScale, duration));

@@ -53,6 +53,9 @@ namespace StealthShooter
     private bool _isInited;
     private bool _isFirstSpeen;
 
+    // One generator for every draw: generators made in quick succession can share a time seed.
+    private static readonly System.Random _random = new System.Random();
+
     public void Init()
     {
       _rewardedFader = _rewardedButton.GetComponent<UiFader>();
@@ -169,7 +172,7 @@ namespace StealthShooter
       }
       else if(!isBestReward && availableIndexes.Count == 0)
       {
-        System.Random random = new System.Random();
+        System.Random random = _random;
         // With no non-best entries, a reward is generated from a random enum value, so every
         // RewardedGiftType value needs a case.
         RewardedGiftType[] rewardTypes = (RewardedGiftType[]) Enum.GetValues(typeof(RewardedGiftType));
@@ -193,7 +196,7 @@ namespace StealthShooter
       }
       else
       {
-        System.Random random = new System.Random();
+        System.Random random = _random;
         return _rewards[availableIndexes[random.Next(availableIndexes.Count)]];
       }
     }

@@ -81,18 +81,14 @@ namespace StealthShooter
 
 				// Replaces any other OnRewarded handler; after the reward this block switches to
 				// the alternative option.
-				AdvertisingManager.Instance.OnRewardedLoaded = () =>
-				{
-					_rewaededLoadedParent.SetActive(false);
-					_alternativeParent.SetActive(true);
-				};
+				AdvertisingManager.Instance.OnRewardedLoaded = EnableAlternative;
 			}
 			else if (AdvertisingManager.Instance.IsInterstitialLoaded)
 			{
 				EnableAlternative();
 
 				// Replaces any earlier OnInterReady handler; Show clears it again.
-				AdvertisingManager.Instance.OnInterReady = () => EnableAlternative();
+				AdvertisingManager.Instance.OnInterReady = EnableAlternative;
 			}
 			else
 			{
@@ -103,6 +99,12 @@ namespace StealthShooter
 				_noThanksCanvasGroup.DOFade(1f, 0.5f).From(0f);
 				_parentButtons.alpha = 0;
 			}
+		}
+
+		private void OnDisable()
+		{
+			AdvertisingManager.Instance.OnRewardedLoaded -= EnableAlternative;
+			AdvertisingManager.Instance.OnInterReady -= EnableAlternative;
 		}
 
 		public void SetReward(RewardedType rewardedType)
