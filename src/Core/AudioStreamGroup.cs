@@ -36,11 +36,12 @@ namespace Core
         }
 
         /// <summary>
-        /// Forwards the new group volume to each playing stream's handler; each handler also stores
-        /// it as the group volume.
+        /// Stores the new group volume, so streams started later get it too, and forwards it to each
+        /// playing stream's handler.
         /// </summary>
         public void VolumeChanged(float volume)
         {
+            _groupVolume = volume;
             _onVolumeChanged?.Invoke(volume);
         }
 

@@ -139,11 +139,13 @@ namespace Core
             Dictionary<string, Window> hieractoryToWindow = new Dictionary<string, Window>();
 
             CheatManager cheatManager = CheatManager.Instance;
-            cheatManager._windows = new List<Window>();
+            // Only the root window made in Start is kept, as every entry button goes into it.
+            cheatManager._windows = cheatManager._windows.FindAll(w => w.Title == _rootWindowName);
              
             foreach(var menu in menus)
             {
                 Window w = Instantiate(cheatManager._windowPrefab, cheatManager._rootCancas.transform);
+                w.SetTitle(menu.name);
                 w.gameObject.SetActive(false);
                 // Add throws if two loaded windows have the same name.
                 hieractoryToWindow.Add(menu.name , w);
@@ -181,6 +183,7 @@ namespace Core
             foreach (var menu in menus)
             {
                 Window w = Instantiate(cheatManager._windowPrefab, cheatManager._rootCancas.transform);
+                w.SetTitle(menu.name);
                 w.gameObject.SetActive(false);
                 hieractoryToWindow[menu.name] = w;
 

@@ -95,10 +95,10 @@ namespace Core
 		{
 			if (_allItems == null) InitItems();
 			GameObject go;
-			// With no idle instance the pool grows by one; there is no upper limit.
+			// With no idle instance the pool grows by one, left inactive as an idle one is; there is no upper limit.
 			// An idle item destroyed with an object it was left under (an arrow in a destroyed car) is dropped.
 			_disabledItems.RemoveWhere(g => g == null);
-			if (_disabledItems.Count == 0) go = GetInstance(true);
+			if (_disabledItems.Count == 0) go = GetInstance(false);
 			else go = _disabledItems.First();
 
 			_disabledItems.Remove(go);

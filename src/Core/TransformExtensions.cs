@@ -64,7 +64,6 @@ namespace Core
         public static Transform MoveDirectionY(this Transform transform, float delta)
         {
             var moveY = transform.up;
-            moveY.y = 0;
             moveY = Vector3.Normalize(moveY);
             moveY *= delta;
 

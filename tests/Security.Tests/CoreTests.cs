@@ -74,6 +74,18 @@ namespace Security.Tests
             Assert.Null(Audio(null).PlaySound(SoundGameplay.Chest));
         }
 
+
+        [Fact]
+        public void AGroupVolumeSetWhileNothingPlaysIsTheVolumeTheNextStreamStartsAt()
+        {
+            var template = new GameObject("AudioStream", typeof(AudioSource), typeof(AudioStream));
+            template.SetActive(false);
+            var group = new AudioStreamGroup(Pool.Create(template, 1));
+            group.VolumeChanged(0.5f);
+            AudioStream win = group.PlaySound(new SoundGroupData { generator = () => new[] { new AudioClip("Win", 1f) }, soundSettings = new SoundSettings { Volume = 1f } });
+            Assert.Equal(0.5f, win.AudioSource.volume);
+        }
+
         [Fact]
         public void TheSettingsButtonSlidesThePanelAndTheSoundToggleMutesAndRestoresAtOnceAndIsRemembered()
         {
@@ -133,6 +145,29 @@ namespace Security.Tests
             coin.GetComponent<PoolableElement>().Return();
             Assert.False(coin.activeSelf);
             Assert.Same(coin, pool.Get(null));
+        }
+
+
+        private class Lamp : MonoBehaviour
+        {
+            public bool Lit, LitOnEnable;
+            private void OnEnable() => LitOnEnable = Lit;
+        }
+
+        [Fact]
+        public void AnItemAPoolGrowsByIsSetUpByTheBeforeEnableCallbackBeforeItsOnEnable()
+        {
+            var prefab = new GameObject("Lamp", typeof(Lamp));
+            prefab.SetActive(false);
+            Assert.True(Pool.Create(prefab, 0).Get<Lamp>(lamp => lamp.Lit = true).LitOnEnable);
+        }
+
+        [Fact]
+        public void MoveDirectionYMovesAnUprightTransformUp()
+        {
+            Transform lift = new GameObject("Lift").transform;
+            lift.MoveDirectionY(2f);
+            Assert.Equal(new Vector3(0f, 2f, 0f), lift.position);
         }
 
         [Fact]
@@ -204,6 +239,35 @@ namespace Security.Tests
             Assert.Equal(1, PrefsContainer.Level);
             Assert.False(canvas.activeSelf);
             Assert.False(GameManager.Instance.IsCheatMenuOpen);
+        }
+
+
+        private static Core.Cheat.Button CheatButton(string text) =>
+            CheatManager.Instance.GetComponentsInChildren<Core.Cheat.Button>(true).Single(b => ((Text)GetField(b, "_text")).text == text);
+
+        [Fact]
+        public void BuildCanvasMakesEachLoadedMenuAWindowOfItsNameOpenedByAButtonUnderItsPathInTheRootWindow()
+        {
+            Scene();
+            Resources.Register("Cheats/Guards", new GameObject("Guards").AddComponent<Core.Cheat.Window>());
+            ((Dictionary<string, List<string>>)GetField(CheatManager.Instance, "_hieractory"))["Guards"] = new List<string> { "Enemies" };
+            CheatManager.BuildCanvas();
+
+            Core.Cheat.Window guards = ((List<Core.Cheat.Window>)GetField(CheatManager.Instance, "_windows")).First(w => w.Title == "Guards");
+            Core.Cheat.Button entry = CheatButton("Guards");
+            Assert.Equal("Enemies", entry.GetComponentInParent<Core.Cheat.Group>(true).Path);
+            Host.Program.Run("key Space");
+            ((UiButton)GetField(entry, "_button")).Press();
+            Assert.True(guards.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void ACheatButtonInAGroupKeepsItsOwnScaleUnderAScaledCanvas()
+        {
+            Scene();
+            CheatManager.Instance.GetComponentInChildren<Canvas>(true).transform.localScale = Vector3.one * 0.5f;
+            CheatManager.AddButton(groupPath: "Level", buttonText: "Win");
+            Assert.Equal(Vector3.one, CheatButton("Win").transform.localScale);
         }
 
         [Fact]

@@ -25,8 +25,8 @@ namespace Core.Cheat
         
         public void Add(Transform go)
         {
-            // Keeps world position, unlike Window.Add, which passes false.
-            go.SetParent(_body);
+            // Keeps its local position and scale, as Window.Add does.
+            go.SetParent(_body, false);
         }
     }
 }

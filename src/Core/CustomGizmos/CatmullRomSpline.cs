@@ -55,8 +55,8 @@ namespace Core.CustomGizmos
         }
 
         /// <summary>
-        /// Wraps indices into the array: -1 becomes the last point, Length becomes 0 and Length + 1
-        /// becomes 1.
+        /// Wraps indices into the array: -1 becomes the last point, Length becomes 0, Length + 1
+        /// becomes 1 and Length + 2 becomes 2.
         /// </summary>
         private static Vector3 ClampListPos(Vector3[] points, int pos)
         {
@@ -67,7 +67,7 @@ namespace Core.CustomGizmos
 
             if (pos > points.Length)
             {
-                pos = 1;
+                pos -= points.Length;
             }
 
             if (pos > points.Length - 1)
