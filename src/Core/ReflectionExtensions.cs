@@ -10,7 +10,8 @@ namespace Core
     {
         /// <summary>
         /// Reuses an existing component of the same type, otherwise adds one, then copies public
-        /// instance fields and writable properties.
+        /// instance fields and writable properties, but not those of Component and Object (name, tag),
+        /// which would rename and retag the destination game object.
         /// </summary>
         public static Component CopyComponent(this GameObject destination, Component original)
         {
@@ -30,6 +31,7 @@ namespace Core
                 // to copy.
                 if (!prop.CanRead || prop.GetGetMethod(true).IsStatic || prop.GetGetMethod(true).IsAbstract) continue;
                 if (!prop.CanWrite) continue;
+                if (prop.DeclaringType == typeof(Component) || prop.DeclaringType == typeof(UnityEngine.Object)) continue;
                 try
                 {
                     prop.SetValue(dst, prop.GetValue(original, null), null);

@@ -17,17 +17,18 @@ namespace Core.CustomGizmos
             
             Gizmos.DrawRay(pos, direction);
 
-            // If doubled, the head sits at the tip; otherwise the same head is drawn at the start
-            // point.
+            // The head sits at the tip; if doubled, a second head at the start point faces back.
             if (doubled)
             {
                 Gizmos.DrawRay(pos + direction, right * arrowHeadLength);
                 Gizmos.DrawRay(pos + direction, left * arrowHeadLength);
+                Gizmos.DrawRay(pos, -right * arrowHeadLength);
+                Gizmos.DrawRay(pos, -left * arrowHeadLength);
             }
             else
             {
-                Gizmos.DrawRay(pos, right * arrowHeadLength);
-                Gizmos.DrawRay(pos, left * arrowHeadLength);
+                Gizmos.DrawRay(pos + direction, right * arrowHeadLength);
+                Gizmos.DrawRay(pos + direction, left * arrowHeadLength);
             }
         }
     }
