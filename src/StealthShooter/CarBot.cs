@@ -457,6 +457,7 @@ namespace StealthShooter
                 case Core.KillEffect.Poison:
                 {
                     Rigidbody.isKinematic = true;
+                    IsLive = false;
                     _hitPoisonParticle.Play();
                     foreach (MeshRenderer renderer in _poisonedEnemyMeshes)
                     {
@@ -468,9 +469,8 @@ namespace StealthShooter
                         {
                             DOVirtual.DelayedCall(3f, () =>
                             {
-                                // PauseAll halts every DOTween tween in the game, not only the
-                                // ones on this car.
-                                DOTween.PauseAll();
+                                // Only the tweens on this car stop; the rest of the game plays on.
+                                transform.DOKill();
                                 Instantiate(_poisonPuddle, transform.position, Quaternion.identity);
                                 Destroy(gameObject);
                             });

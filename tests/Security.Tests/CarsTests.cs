@@ -1,6 +1,7 @@
 using System.Linq;
 using System.Reflection;
 using Core;
+using DG.Tweening;
 using StealthShooter;
 using UnityEngine;
 using Xunit;
@@ -40,6 +41,23 @@ namespace Security.Tests
             for (int i = 0; i < 4; i++, Run(0.2f)) Shoot(level.CarsOnLevel.First(c => c && c.IsLive).enemy);
             Assert.Equal(4, level.KilledCars);
             Assert.Equal(GameState.Win, GameManager.Instance.GameState);
+        }
+
+        // A car killed with the poison effect is dead at once, so it no longer drives or rams, and going it stops only
+        // its own tweens.
+        [Fact]
+        public void ACarKilledWithPoisonIsDeadAtOnceAndGoesWithoutPausingOtherTweens()
+        {
+            Random.InitState(2);
+            var level = Start<LevelWithCar>("car");
+            CarBot car = level.CarsOnLevel.First(c => c && c.IsLive);
+            Tween other = DOVirtual.Float(0f, 1f, 10f, _ => { });
+
+            car.KillWithEffect(KillEffect.Poison);
+            Assert.False(car.IsLive);
+            Run(4.5f);
+            Assert.False(car);
+            Assert.True(other.IsPlaying());
         }
 
         [Fact]
