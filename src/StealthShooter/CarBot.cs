@@ -219,7 +219,7 @@ namespace StealthShooter
                                 _alertParticle.transform.DOScale(3f, 0.2f);
                             });
                             
-                            DOVirtual.DelayedCall(0.5f, () => { _alertParticle.Play(true); });
+                            DOVirtual.DelayedCall(0.5f, () => { _alertParticle.Play(true); }).SetLink(gameObject);
                             
                             Instantiate(_explosion, transform.position, Quaternion.identity);
                             Debug.Log("- 1");
@@ -236,8 +236,8 @@ namespace StealthShooter
                         }
                         
                         // After _timeToRam seconds the ram state resets and the visuals return to
-                        // normal. This callback is not linked to the object, so it can fire after
-                        // the car is destroyed.
+                        // normal. The callback is linked to the car, so it dies with a car destroyed
+                        // before then.
                         DOVirtual.DelayedCall(_timeToRam, () =>
                         {
                             _isRamming = false;
@@ -253,7 +253,7 @@ namespace StealthShooter
                                 _alertParticle.transform.DOScale(1.5f, 0.2f);
                             });
                             _fire.gameObject.SetActive(false);
-                        });
+                        }).SetLink(gameObject);
                     }
                     else
                     {
@@ -269,7 +269,7 @@ namespace StealthShooter
                             _alertParticle.transform.DOScale(3f, 0.2f);
                         });
                         
-                        DOVirtual.DelayedCall(0.5f, () => { _alertParticle.Play(true); });
+                        DOVirtual.DelayedCall(0.5f, () => { _alertParticle.Play(true); }).SetLink(gameObject);
                     }
                 }
                 else
