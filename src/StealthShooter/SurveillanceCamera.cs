@@ -125,16 +125,16 @@ namespace StealthShooter
                 });
             });
 
-            // Each leg pauses the sequence and resumes after _delayBeforeNextRotation. An alert or
-            // breakage during that wait leaves it paused, because the delayed call checks both
-            // flags.
+            // Each leg pauses the sequence and resumes after _delayBeforeNextRotation. An alert,
+            // breakage or disabled AI during that wait leaves it paused, because the delayed call
+            // checks all three flags.
             _rotationSequence.Append(_rotator.DOLocalRotate(new Vector3(_startLocalRotation.x, _startLocalRotation.y - _rotationAngle, _startLocalRotation.z), _rotationTime)
                 .OnComplete(() =>
                 {
                     _rotationSequence.Pause();
                     DOVirtual.DelayedCall(_delayBeforeNextRotation, () =>
                     {
-                        if (_isAlert || !_isWorking) return;
+                        if (_isAlert || !_isWorking || !_isEnabledAi) return;
                         _rotationSequence.Play();
                     });
                 })).
@@ -144,7 +144,7 @@ namespace StealthShooter
                     _rotationSequence.Pause();
                     DOVirtual.DelayedCall(_delayBeforeNextRotation, () =>
                     {
-                        if (_isAlert || !_isWorking) return;
+                        if (_isAlert || !_isWorking || !_isEnabledAi) return;
                         _rotationSequence.Play();
                     });
                 }));
