@@ -239,6 +239,22 @@ namespace Security.Tests
             Assert.False(guard.IsAlert);
         }
 
+        // A guard seen walking away is no longer seen once out of range, so its death out there raises no alarm.
+        [Fact]
+        public void AGuardThatWalksOutOfAnothersRangeIsNoLongerSeenThere()
+        {
+            var watcher = Awake(Guard<Enemy>(Vector3.zero));
+            var walker = Awake(Guard<Enemy>(new Vector3(0f, 0f, 6f)));
+            Run(0.2f);
+
+            walker.transform.position = new Vector3(0f, 0f, 15f);
+            Run(0.2f);
+            walker.Hit(KillEffect.Default, walker.gameObject, walker.transform.position, Vector3.forward, null);
+            Run(0.5f);
+
+            Assert.False(watcher.IsAlert);
+        }
+
         [Fact]
         public void AnAlertedGuardScreamsRunsToTheButtonAlertsTheOthersAndTheCountdownLosesTheLevelOnce()
         {
