@@ -54,10 +54,10 @@ public class EnemyMovement : IEnemyModifier
              
         if (isNeedDelay == false) { delay = 0f; }
 
-        // The tween length is travel time at the guard's speed minus the start delay; if the delay
-        // exceeds it the duration is zero or negative and the tween ends at once.
-        _waitForMovement =  _enemy.transform.DOMove(CurrentPosition, (Vector3.Distance(_enemy.transform.position, CurrentPosition) / _enemy.Speed) - delay)
-            .OnComplete(() => WaitMovement(_path[_indexCurrentPoint], currentPoint));
+        // The wait is travel time at the guard's speed minus the start delay, in scaled time as the
+        // agent walks; if the delay exceeds it the wait is zero or negative and ends at once.
+        _waitForMovement =  DOVirtual.DelayedCall((Vector3.Distance(_enemy.transform.position, CurrentPosition) / _enemy.Speed) - delay,
+            () => WaitMovement(_path[_indexCurrentPoint], currentPoint), false);
     }
 
     private void WaitMovement(Transform currentPoint, Transform lastPointt)
@@ -97,8 +97,8 @@ public class EnemyMovement : IEnemyModifier
     }
 
     private Tween WalkTo(Vector3 position, Transform point) =>
-        _enemy.transform.DOMove(position, Vector3.Distance(_enemy.transform.position, position) / _enemy.Speed)
-            .OnComplete(() => WaitMovement(_path[_indexCurrentPoint], point));
+        DOVirtual.DelayedCall(Vector3.Distance(_enemy.transform.position, position) / _enemy.Speed,
+            () => WaitMovement(_path[_indexCurrentPoint], point), false);
 
     public void Stop() { _waitForMovement.Kill(); }
 

@@ -6,7 +6,7 @@ using Core;
 namespace StealthShooter
 {
     /// <summary>
-    /// Turns the guard in place about its local Z axis on a DOTween loop while its own movement is
+    /// Turns the guard in place about the vertical axis on a DOTween loop while its own movement is
     /// switched off; Stop restores movement.
     /// </summary>
     [System.Serializable]
@@ -56,16 +56,16 @@ namespace StealthShooter
                 // facing the other way swings the opposite way.
                 if (Vector3.SignedAngle(_enemy.transform.forward, Vector3.right, Vector3.up) < 0)
                 {
-                 nextPosition = new Vector3(0, 0, -_rotateOn);
+                 nextPosition = new Vector3(0, -_rotateOn, 0);
                 }
                 else
                 {
-                 nextPosition = new Vector3(0, 0,_rotateOn);
+                 nextPosition = new Vector3(0, _rotateOn, 0);
                 }
 
                 // Two identical relative turns with pauses; as a relative rotation each step adds
                 // rotateOn again, so one pass turns twice rotateOn in total.
-                _modifierSequence = DOTween.Sequence()
+                _modifierSequence = DOTween.Sequence().Pause()
                 .Append(_enemy.transform.DORotate(nextPosition, _rotationTime).SetLoops(1).SetRelative().SetEase(Ease.Linear))
                 .AppendInterval(_delayRotation).SetRelative().SetEase(Ease.Linear)
 
@@ -75,9 +75,9 @@ namespace StealthShooter
             else
             {
                 // additionValue is always 1 here, so the first pass turns by plus rotateOn.
-                nextPosition = new Vector3(0, 0, _rotateOn * _additionValue);
+                nextPosition = new Vector3(0, _rotateOn * _additionValue, 0);
 
-                _modifierSequence = DOTween.Sequence()
+                _modifierSequence = DOTween.Sequence().Pause()
                     .Append(_enemy.transform.DORotate(nextPosition, _rotationTime).SetLoops(1).SetRelative().SetEase(Ease.Linear))
                     .AppendInterval(_delayRotation).SetRelative().SetEase(Ease.Linear);
             }
@@ -92,9 +92,9 @@ namespace StealthShooter
 
         private void RepeatModifier()
         {
-            // Infinite loops are set only after the delay, so the sequence plays once on its own
-            // before this call.
-            _modifierSequence.SetLoops(-1);
+            // The sequence waits paused until this call, so its infinite loops are set before it
+            // starts.
+            _modifierSequence.SetLoops(-1).Play();
 
             // In Single mode this runs once more on the first step completion; additionValue
             // becomes -1, so the callback is not re-registered.

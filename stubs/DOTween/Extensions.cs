@@ -13,8 +13,9 @@ namespace DG.Tweening
         public static T SetAutoKill<T>(this T t, bool autoKillOnCompletion = true) where T : Tween { t.autoKill = autoKillOnCompletion; return t; }
         public static T SetId<T>(this T t, object objectId) where T : Tween { t.id = objectId; return t; }
         public static T SetLink<T>(this T t, GameObject gameObject) where T : Tween { t.link = gameObject; return t; }
-        public static T SetLoops<T>(this T t, int loops) where T : Tween { t.loops = loops == 0 ? 1 : loops; return t; }
-        public static T SetLoops<T>(this T t, int loops, LoopType loopType) where T : Tween { t.loopType = loopType; return t.SetLoops(loops); }
+        // As in DOTween, loops no longer change once the tween has started playing or sits in a sequence.
+        public static T SetLoops<T>(this T t, int loops) where T : Tween { if (!t.creationLocked) t.loops = loops == 0 ? 1 : loops; return t; }
+        public static T SetLoops<T>(this T t, int loops, LoopType loopType) where T : Tween { if (!t.creationLocked) t.loopType = loopType; return t.SetLoops(loops); }
         public static T SetEase<T>(this T t, Ease ease) where T : Tween { t.ease = ease; t.easeCurve = null; return t; }
         public static T SetEase<T>(this T t, AnimationCurve animCurve) where T : Tween { t.easeCurve = animCurve; return t; }
         public static T SetDelay<T>(this T t, float delay) where T : Tween { t.delay = delay; return t; }

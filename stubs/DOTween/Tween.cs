@@ -40,7 +40,7 @@ namespace DG.Tweening
         internal LoopType loopType;
         internal Ease ease = Ease.OutQuad;
         internal AnimationCurve easeCurve;
-        internal bool autoKill = true, independentUpdate, isRelative, speedBased, playing, complete, startedUp, playPending;
+        internal bool autoKill = true, independentUpdate, isRelative, speedBased, playing, complete, startedUp, playPending, creationLocked;
         internal GameObject link;
 
         internal abstract float LoopDuration();
@@ -60,6 +60,7 @@ namespace DG.Tweening
         // Top-level advance by one frame's time: delay first, then the timeline.
         internal void Update(float dt)
         {
+            creationLocked = true;
             if (elapsedDelay < delay)
             {
                 elapsedDelay += dt;
@@ -210,6 +211,7 @@ namespace DG.Tweening
                 DOTween.Remove(tween);
                 tween.parent = this;
                 tween.playing = false;
+                tween.creationLocked = true;
             }
             items.Add(new Item { at = at, tween = tween, callback = callback });
             lastAt = at;

@@ -200,7 +200,34 @@ namespace Security.Tests
             Run(2f);
             Assert.True(Vector3.Distance(walker.transform.position, new Vector3(3f, 0f, -4f)) < 0.5f);
             Assert.All(turners, t => Assert.NotEqual(0f, Quaternion.Angle(Quaternion.Euler(0f, 180f, 0f), t.transform.rotation), 1));
+            var turned = turners.ConvertAll(t => t.transform.rotation);
+            Run(0.25f);
+            for (int i = 0; i < turners.Count; i++)
+            {
+                Assert.NotEqual(0f, Quaternion.Angle(turned[i], turners[i].transform.rotation), 1);
+                Assert.Equal(1f, Vector3.Dot(Vector3.up, turners[i].transform.up), 3);
+            }
             Assert.False(_game.GameState == GameState.Lose);
+        }
+
+        [Fact]
+        public void APatrolWhoseStayOutlastsTheWalkLeavesTheGuardToItsAgent()
+        {
+            var path = new GameObject("Path").transform;
+            Add<EnemyMovementPoint>("Point", path).transform.position = new Vector3(0f, 0f, -4f);
+            var walk = new EnemyMovement();
+            SetField(walk, "_parentPath", path);
+            SetField(walk, "_delayStay", 3f);
+            var guard = Guard<Enemy>(Vector3.zero, null, 180f);
+            SetField(guard, "_isUseModifires", true);
+            guard.EnemyModifierController.EnemyModifiers.Add(new EnemyModiffiresData { EnemyModiffire = EnemyModiffire.Movement, EnemyMovement = walk });
+            guard.gameObject.SetActive(true);
+            Run(0.5f);
+            Assert.Equal(0f, guard.transform.position.z, 1);
+
+            guard.SetEnableAI(true);
+            Run(1f);
+            Assert.InRange(guard.transform.position.z, -2.5f, -1.5f);
         }
 
         [Fact]
