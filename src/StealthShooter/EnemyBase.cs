@@ -108,7 +108,7 @@ namespace StealthShooter
                     continue;
 
                 foreach (var materialChanger in visualData.MaterialChangers)
-                    materialChanger.Renderers.ForEach(renderer => materialChanger.Material = renderer.material);
+                    materialChanger.Renderers.ForEach(renderer => renderer.sharedMaterial = materialChanger.Material);
             }
         }
 
@@ -142,8 +142,8 @@ namespace StealthShooter
             const float duration = 0.3f;
             float       speed    = 2.5f;
             
-            // Every tween is Joined, so the flash and the return for every material start at the
-            // same moment and run in parallel.
+            // Every flash starts at the beginning and every return once the flash is done, so the
+            // materials flash together.
             foreach (var visualData in _enemyVisualDatas)
                 foreach (var materialChanger in visualData.MaterialChangers)
                 {
@@ -152,35 +152,34 @@ namespace StealthShooter
                     var baseValue   = materialChanger.Material.GetColor("_EmissionColor");
                     var baseEmValue = materialChanger.emissionValue;
                     
-                    // SetSpeedBased turns the last argument into a speed, not a duration. The
-                    // flash-up tweens use duration / speed = 0.12 units per second, and the return
-                    // tweens use duration * speed = 0.75.
-                    _electroBodySequence.Join(DOTween.To(() => materialChanger.Material.GetColor("_EmissionColor"), x =>
+                    // The flash-up tweens take duration / speed = 0.12 seconds, and the return
+                    // tweens take duration * speed = 0.75.
+                    _electroBodySequence.Insert(0f, DOTween.To(() => materialChanger.Material.GetColor("_EmissionColor"), x =>
                             materialChanger.Material.SetColor("_EmissionColor", x), endColor, duration / speed)
-                       .SetLink(gameObject).SetSpeedBased());
+                       .SetLink(gameObject));
                     
-                    _electroBodySequence.Join(DOTween.To(() => materialChanger.emissionValue, x =>
+                    _electroBodySequence.Insert(0f, DOTween.To(() => materialChanger.emissionValue, x =>
                             materialChanger.emissionValue = x,  0.9f, duration / speed)
-                       .SetLink(gameObject).SetSpeedBased());
+                       .SetLink(gameObject));
                     
-                    _electroBodySequence.Join(DOTween.To(() => materialChanger.Material.GetColor("_EmissionColor"), x =>
+                    _electroBodySequence.Insert(duration / speed, DOTween.To(() => materialChanger.Material.GetColor("_EmissionColor"), x =>
                             materialChanger.Material.SetColor("_EmissionColor", x), baseValue, duration * speed)
-                       .SetLink(gameObject).SetSpeedBased());
+                       .SetLink(gameObject));
                     
-                    _electroBodySequence.Join(DOTween.To(() => materialChanger.emissionValue, x =>
+                    _electroBodySequence.Insert(duration / speed, DOTween.To(() => materialChanger.emissionValue, x =>
                             materialChanger.emissionValue = x, baseEmValue, duration * speed)
-                       .SetLink(gameObject).SetSpeedBased());
+                       .SetLink(gameObject));
                 }
 
             float startCollores = _coloressValue;
             
-            _electroBodySequence.Join(DOTween.To(() => startCollores, x =>
+            _electroBodySequence.Insert(0f, DOTween.To(() => startCollores, x =>
                     SetColoress(x), -1f, duration / speed)
-               .SetLink(gameObject).SetSpeedBased());
+               .SetLink(gameObject));
             
-            _electroBodySequence.Join(DOTween.To(() => startCollores, x =>
+            _electroBodySequence.Insert(duration / speed, DOTween.To(() => startCollores, x =>
                     SetColoress(x), 1f, duration * speed)
-               .SetLink(gameObject).SetSpeedBased());
+               .SetLink(gameObject));
         }
         
         public void ActivateLove(Vector3 hitPosition)
@@ -228,6 +227,9 @@ namespace StealthShooter
         private void SetEmission(Color color, float emissionValue = 1f, bool isInst = false)
         {
             _emissionTween?.Kill();
+            // One sequence holds every material's tweens, so the next call kills them all.
+            Sequence emissionSequence = DOTween.Sequence().SetLink(gameObject);
+            _emissionTween = emissionSequence;
 
             List<Material> skinnedMaterials = GetSkinnedMaterials();
 
@@ -248,23 +250,24 @@ namespace StealthShooter
                     continue;
                 }
                 
-                _emissionTween = DOTween.To(() => em, x =>
-                        mat.SetColor("_EmissionColor", color * emissionValue * x),
+                // The three run one after another, each from the value the last one reached.
+                emissionSequence.Insert(0f, DOTween.To(() => em, x =>
+                        mat.SetColor("_EmissionColor", color * emissionValue * (em = x)),
                     emissionValue,
                     1f * 0.3f)
-                   .SetLink(gameObject);
+                   .SetLink(gameObject));
                 
-                _emissionTween = DOTween.To(() => em, x =>
-                        mat.SetColor("_EmissionColor", color * emissionValue * x),
+                emissionSequence.Insert(1f * 0.3f, DOTween.To(() => em, x =>
+                        mat.SetColor("_EmissionColor", color * emissionValue * (em = x)),
                     emissionValue * 0.5f,
                     2f * 0.3f)
-                   .SetLink(gameObject);
+                   .SetLink(gameObject));
                 
-                _emissionTween = DOTween.To(() => em, x =>
-                        mat.SetColor("_EmissionColor", baseColor * emissionValue * x),
+                emissionSequence.Insert(3f * 0.3f, DOTween.To(() => em, x =>
+                        mat.SetColor("_EmissionColor", baseColor * emissionValue * (em = x)),
                     emissionValue,
                     2f * 0.3f)
-                   .SetLink(gameObject);
+                   .SetLink(gameObject));
             }
         }
 
@@ -274,7 +277,7 @@ namespace StealthShooter
 
             List<Material> skinnedMaterials = GetSkinnedMaterials();
 
-            float startCollores = value;
+            float startCollores = _coloressValue;
             
             if (isInst)
             {
@@ -288,8 +291,7 @@ namespace StealthShooter
                 return;
             }
             
-            // The tween always starts from the target itself, so the fade has no visible change in
-            // value.
+            // The tween starts from the last value set, so the fade runs from it to the new one.
             _coloressTween = DOTween.To(() => startCollores, f =>
             {
                 foreach (var mat in skinnedMaterials)
@@ -363,7 +365,7 @@ namespace StealthShooter
                         
                         // Built from r, g, b only, so the alpha of the base emission is dropped
                         // and comes out as 1.
-                        mat.material.SetColor("_EmissionColor",
+                        mat.sharedMaterial.SetColor("_EmissionColor",
                             new Color(baseValue.r, baseValue.g, baseValue.b));
                     }
                 }

@@ -169,6 +169,9 @@ public class EnemyVisualMaterialChanger
 			renderer.material = newMaterial;
 
 		Material = Renderers[0].material;
+		// The renderers share the one instance, so effects on Material reach them all.
+		foreach (var renderer in Renderers)
+			renderer.sharedMaterial = Material;
 	}
 }
 

@@ -39,6 +39,7 @@ namespace DG.Tweening
 
         public static Sequence Append(this Sequence s, Tween t) { s.Add(s.End, t, null); return s; }
         public static Sequence Join(this Sequence s, Tween t) { s.Add(s.LastAt, t, null); return s; }
+        public static Sequence Insert(this Sequence s, float atPosition, Tween t) { s.Add(atPosition, t, null); return s; }
         public static Sequence AppendInterval(this Sequence s, float interval) { s.AddInterval(interval); return s; }
         public static Sequence AppendCallback(this Sequence s, TweenCallback callback) { s.Add(s.End, null, callback); return s; }
     }

@@ -385,14 +385,46 @@ namespace Security.Tests
             var shown = field?.GetValue(guard.EnemyBase);
             if (shown is ParticleSystem particle) Assert.True(particle.isPlaying);
             if (shown is GameObject go) Assert.True(go.activeSelf);
-            Run(1.5f);
+            Run(0.1f);
             var glow = guard.transform.Find("LookSimple").GetComponent<Renderer>().material.GetColor(shows);
             if (shown == null) Assert.True(glow.r + glow.g + glow.b > 0f);
+            Run(1.5f);
             var hips = guard.RagdollController.CharacterHips.GetComponent<Rigidbody>();
             Assert.False(hips.isKinematic);
             Assert.Equal(50f, hips.velocity.z, 0);
             Assert.Equal(new[] { true }, killed);
             Assert.Empty(EnemiesController.Instance.AllEnemeis);
+        }
+
+        [Fact]
+        public void AnElectrocutedGuardFlashesBrightAtOnceThenFadesBack()
+        {
+            var guard = Awake(Guard<Enemy>(Vector3.zero));
+            var look = guard.transform.Find("LookSimple").GetComponent<Renderer>();
+            Run(0.2f);
+
+            guard.Hit(KillEffect.Electro, guard.gameObject, Vector3.zero, Vector3.forward, null);
+            Run(0.15f);
+            Assert.True(look.sharedMaterial.GetColor("_EmissionColor").r > 1f);
+            Run(1f);
+            Assert.Equal(0f, look.sharedMaterial.GetColor("_EmissionColor").r, 2);
+        }
+
+        [Fact]
+        public void AFrozenGuardGlowsTheIceColourOnEveryRendererOfItsLook()
+        {
+            var guard = Guard<Enemy>(Vector3.zero);
+            SetField(guard.EnemyBase, "_freeseEnemyColor", new Color(0f, 1f, 1f));
+            var changer = ((EnemyVisualData[])GetField(guard.EnemyBase, "_enemyVisualDatas"))[0].MaterialChangers[0];
+            var arm = Add<SkinnedMeshRenderer>("Arm", guard.transform);
+            arm.sharedMaterial = changer.material;
+            changer.Renderers = new Renderer[] { changer.Renderers[0], arm };
+            Awake(guard);
+            Run(0.2f);
+
+            guard.Hit(KillEffect.Freese, guard.gameObject, Vector3.zero, Vector3.forward, null);
+            Run(0.2f);
+            Assert.All(changer.Renderers, r => Assert.True(r.sharedMaterial.GetColor("_EmissionColor").g > 0.5f));
         }
 
         [Fact]
