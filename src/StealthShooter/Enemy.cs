@@ -135,10 +135,10 @@ namespace StealthShooter
         private void FixedUpdate() {
             if(!IsLive) return;
             
-            // isStopped can only be written while the agent is enabled.
+            // isStopped can only be read or written while the agent is enabled.
             if(_agent.enabled) _agent.isStopped = !_isEnabledAi;
             // Movement counts as finished only once the agent is stopped and fully at rest.
-            if (_agent.isStopped && _agent.velocity.sqrMagnitude == 0) _isMovement = false;
+            if (_agent.enabled && _agent.isStopped && _agent.velocity.sqrMagnitude == 0) _isMovement = false;
             // If the flag was set on the previous step, this step clears it and returns, so the
             // range check below runs at most every other step.
             if (_isNearAlertButton || !IsAlert) {
