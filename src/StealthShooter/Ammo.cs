@@ -76,10 +76,10 @@ namespace StealthShooter {
                 // The ray length is one frame of travel, e.g. speed 20 at 0.05 s checks 1 unit
                 // ahead. Hits whose grandparent object is this ammo's own grandparent are ignored,
                 // so the shooter's hierarchy is skipped.
-                if(Physics.Raycast(new Ray(_lastPosition, transform.forward), out hit, _speed * Time.deltaTime) && hit.transform.parent.parent.gameObject != transform.parent.parent.gameObject) {
+                if(Physics.Raycast(new Ray(_lastPosition, transform.forward), out hit, _speed * Time.deltaTime) && Grandparent(hit.transform) != transform.parent.parent.gameObject) {
                     // Obstacle test uses the layer of the hit collider's grandparent, not of the
                     // collider itself.
-                    bool isHitToObstacle = (_obstacleMask.value & (1 << hit.transform.parent.parent.gameObject.layer)) != 0;
+                    bool isHitToObstacle = (_obstacleMask.value & (1 << Grandparent(hit.transform).layer)) != 0;
                     // Backs the second ray up by _hitRadiusCollider so it starts before the
                     // surface, and extends its length by the same amount so it still reaches the
                     // first hit.
@@ -92,23 +92,24 @@ namespace StealthShooter {
                     // The second ray only counts if it lands on an object whose grandparent has
                     // the same layer as the first hit.
                     if(isHitToObstacle == false &&
-                        (Physics.Raycast(ray, out hitFromEnemy, hit.distance + _hitRadiusCollider) && hitFromEnemy.transform.parent.parent.gameObject.layer == hit.transform.parent.parent.gameObject.layer)) {
+                        (Physics.Raycast(ray, out hitFromEnemy, hit.distance + _hitRadiusCollider) && Grandparent(hitFromEnemy.transform).layer == Grandparent(hit.transform).layer)) {
                         int index = hitFromEnemy.transform.GetSiblingIndex();
                         Collider collider = hitFromEnemy.collider;
                         other = collider;
                         // Child index 1 takes the skinned path: every collider under the hit's
-                        // grandparent is raycast on its own to find the body part.
+                        // grandparent is raycast on its own to find the body part the flight meets first.
                         if (index == 1) {
-                            Collider[] skinCollider = hitFromEnemy.transform.parent.parent.GetComponentsInChildren<Collider>();
+                            Collider[] skinCollider = Grandparent(hitFromEnemy.transform).GetComponentsInChildren<Collider>();
                             Vector3 localCorrentPosition = default;
                             Vector3 localCorrectNormal = default;
-                            float dot = 0f;
+                            float dot = float.MaxValue;
                             foreach (var _collider in skinCollider) {
                                 Ray ray2 = new Ray(_lastPosition, transform.forward);
                                 RaycastHit hitFromBody;
                                 if (_collider.Raycast(ray2, out hitFromBody, _speed * Time.deltaTime)) {
-                                    float tempDot = Vector3.Dot(Vector3.forward, transform.localPosition);
+                                    float tempDot = Vector3.Dot(transform.forward, hitFromBody.point - _lastPosition);
                                     if(tempDot < dot) {
+                                        dot = tempDot;
                                         localCorrentPosition = hitFromBody.point;
                                         localCorrectNormal = hitFromBody.normal;
                                         other = _collider;
@@ -145,7 +146,7 @@ namespace StealthShooter {
                         Hit(other, correctHitPosition, normal);
                     }
                     if (isHitToObstacle) {
-                        TryPlayHitParticle(hit.transform.parent.parent.gameObject);
+                        TryPlayHitParticle(Grandparent(hit.transform));
                     }
                 }
                 else {
@@ -227,6 +228,12 @@ namespace StealthShooter {
                 _hitGroundParticle.transform.rotation = Quaternion.Euler(euler);
             }
             _hitGroundParticle.Play();
+        }
+
+        // A collider's grandparent object; one that sits less deep (a root-level wall or floor) counts the
+        // highest object above it, or itself.
+        private static GameObject Grandparent(Transform hitted) {
+            return (hitted.parent == null ? hitted : hitted.parent.parent == null ? hitted.parent : hitted.parent.parent).gameObject;
         }
 
         public void SetNewRadiusKill(float radius) {

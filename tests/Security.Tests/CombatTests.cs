@@ -86,6 +86,44 @@ namespace Security.Tests
             Assert.InRange(arrow.transform.position.y - bow.transform.position.y, 3f, 10f);
         }
 
+        private static BoxCollider Box(string name, Transform parent, Vector3 position)
+        {
+            var box = new GameObject(name).AddComponent<BoxCollider>();
+            box.transform.SetParent(parent, false);
+            box.transform.position = position;
+            box.size = new Vector3(4f, 1f, 4f);
+            return box;
+        }
+
+        [Fact]
+        public void AnArrowStopsAtAWallStandingAtTheSceneRoot()
+        {
+            StartLevel();
+            var bow = GameManager.Instance.MainCharacter.CharacterWeapon;
+            Box("Wall", null, bow.transform.position + Vector3.up * 10f).gameObject.layer = Host.SceneBuilder.ObstacleLayer;
+
+            var arrow = ShootAtTheSky(bow);
+            Run(1f);
+            Assert.InRange(arrow.transform.position.y - bow.transform.position.y, 9f, 10f);
+        }
+
+        [Fact]
+        public void AnArrowInASkinnedTargetStopsAtTheBodyPartItMeetsFirst()
+        {
+            StartLevel();
+            var bow = GameManager.Instance.MainCharacter.CharacterWeapon;
+            var body = new GameObject("Body").transform;
+            body.SetParent(new GameObject("Target").transform, false);
+            new GameObject("Skin").transform.SetParent(body, false);
+            var near = Box("Near", body, bow.transform.position + Vector3.up * 10f);
+            Box("Far", near.transform, near.transform.position + Vector3.up * 0.05f);
+
+            var arrow = ShootAtTheSky(bow);
+            Run(1f);
+            Assert.Same(near.transform, arrow.transform.parent);
+            Assert.InRange(arrow.transform.position.y - bow.transform.position.y, 9f, 10f);
+        }
+
         [Fact]
         public void TheSuperShotChargesOnItsTimerAndIgnoresAPressWhileCharging()
         {
