@@ -101,10 +101,10 @@ namespace StealthShooter
             // drive the transform at once.
             if (_movementSequence.IsActive()) _movementSequence.Kill();
 
-            // Remembers the start point; ReviveEscape later moves the character back to it.
+            // Remembers the start point; ReviveEscape later moves the character back to it. The
+            // camera turns to face the path's first stretch.
             _lastPosition = transform.position;
-            _camera.transform.rotation = new Quaternion(transform.position.x, transform.position.y,
-                                                        path[1].z, 0);
+            _camera.transform.rotation = Quaternion.LookRotation(path[1] - transform.position);
 
             IsMovement = true;
             _hands.PutOnStand(CharacterWeapon.WeaponType);
@@ -163,14 +163,12 @@ namespace StealthShooter
             transform.LookAt(position);
             // Both cameras get the same rotation so the hand view stays aligned with the world
             // view.
-            _camera.transform.rotation = new Quaternion(_camera.transform.rotation.x,
+            _camera.transform.rotation = Quaternion.Euler(_camera.transform.eulerAngles.x,
                                                         transform.eulerAngles.y,
-                                                        transform.rotation.z,
-                                                        transform.rotation.w);
-            _handCamera.transform.rotation = new Quaternion(_handCamera.transform.rotation.x,
+                                                        transform.eulerAngles.z);
+            _handCamera.transform.rotation = Quaternion.Euler(_handCamera.transform.eulerAngles.x,
                                                             transform.eulerAngles.y,
-                                                            transform.rotation.z,
-                                                            transform.rotation.w);
+                                                            transform.eulerAngles.z);
             
             SlowMotion(toTimeScale, () => onComlete?.Invoke());
         }
@@ -222,11 +220,11 @@ namespace StealthShooter
             if (_movementSequence.IsActive()) _movementSequence.Kill();
 
             _movementSequence = DOTween.Sequence();
-            _movementSequence.Append(transform.DORotate(new Vector3(transform.rotation.x,
-                                                                    transform.rotation.y, 0),
+            _movementSequence.Append(transform.DORotate(new Vector3(transform.eulerAngles.x,
+                                                                    transform.eulerAngles.y, 0),
                                                         0.5f));
-            _movementSequence.Join(_camera.transform.DORotate(new Vector3(_camera.transform.rotation.x,
-                                                                     _camera.transform.rotation.y, 0),
+            _movementSequence.Join(_camera.transform.DORotate(new Vector3(_camera.transform.eulerAngles.x,
+                                                                     _camera.transform.eulerAngles.y, 0),
                                                          0.5f));
             _movementSequence.SetAutoKill(true);
         }

@@ -294,6 +294,8 @@ namespace Security.Tests
                 slowest = Mathf.Min(slowest, Time.timeScale);
             }
             Assert.True(GameManager.Instance.MainCharacter.IsLastKillAnimation);
+            Vector3 lastGuard = Camera.main.WorldToScreenPoint(guards[1].transform.position);
+            Assert.True(lastGuard.z > 0f && Mathf.Abs(lastGuard.x - 540f) < 50f);
             Assert.InRange(slowest, 0.1f, 0.5f);
             Assert.Equal(GameState.Win, GameManager.Instance.GameState);
             Assert.Equal(1f, Time.timeScale);

@@ -80,6 +80,21 @@ namespace Security.Tests
         }
 
         [Fact]
+        public void TheCameraFacesAPathWhileWalkingItAndKeepsThatViewOnceTheWalkEnds()
+        {
+            Vector3 from = Game.MainCharacter.transform.position;
+            Game.MainCharacter.MoveToNextPreset(new[] { from, from + Vector3.right * 2f, from + Vector3.right * 4f });
+            Program.Frames(5);
+            Assert.True(Vector3.Angle(Vector3.right, Game.MainCharacter.Camera.transform.forward) < 1f);
+            Assert.True(Game.MainCharacter.Camera.transform.up.y > 0.99f);
+
+            for (int i = 0; i < 600 && Game.MainCharacter.IsMovement; i++)
+                Program.Frames(1);
+            Program.Frames(60);
+            Assert.True(Vector3.Angle(Vector3.right, Game.MainCharacter.Camera.transform.forward) < 1f);
+        }
+
+        [Fact]
         public void ClearingAPresetWalksOnAndClearingTheLastWinsAndSavesTheXp()
         {
             StartAndReachPreset();
