@@ -498,6 +498,8 @@ namespace Host
             Set(ammo, "_hitRadiusKilling", 0.5f);
             Set(ammo, "_obstacleMask", (1 << ObstacleLayer) | (1 << GroundLayer));
             Set(ammo, "_killMask", (1 << EnemyLayer) | (1 << BodyLayer));
+            // A thrown knife or shuriken turns its visual.
+            if (kind != "Bow") Set(ammo, "_visual", Obj("Visual", ammo.gameObject).transform);
             if (kind == "Bow")
             {
                 Type effect = T("Core.KillEffect");

@@ -72,9 +72,9 @@ namespace StealthShooter {
                 if (arrow.KillEffect != KillEffect.Default && GameManager.Instance.MainCharacter.SuperShoot.IsContainSuperShoot == true) {
                     _lastSuperShootEffect = _superShootPool.Get<SuperShootEffect>(null);
                     _lastSuperShootEffect.gameObject.SetActive(false);
-                    // Removes the first OnHitted handler declared in SuperShootEffect before
+                    // Removes the first OnHitted handler declared here (an earlier super-shot hit) before
                     // adding the new lambda, so stale super-shot hits are not fired.
-                    arrow.OnHitted -= arrow.OnHitted?.GetInvocationList().Where(x => x.Method.DeclaringType == typeof(SuperShootEffect)).FirstOrDefault() as Action<KillEffect>;
+                    arrow.OnHitted -= arrow.OnHitted?.GetInvocationList().Where(x => x.Method.DeclaringType == typeof(BowWeapon)).FirstOrDefault() as Action<KillEffect>;
                     arrow.OnHitted += hitEffect => _lastSuperShootEffect.Hit();
                     _lastSuperShootEffect.StartCharge(_shootingPoints[shootIndex], arrow.PivotSuperShoot.localPosition);
                 }
@@ -92,7 +92,7 @@ namespace StealthShooter {
             if(_usingKillEffect == KillEffect.Default) {
                 _lastSuperShootEffect = _superShootPool.Get<SuperShootEffect>(null);
                 if (_visualArrow.TryGetComponent(out Ammo visualArrow)) {
-                    visualArrow.OnHitted -= visualArrow.OnHitted?.GetInvocationList().Where(x => x.Method.DeclaringType == typeof(SuperShootEffect)).FirstOrDefault() as Action<KillEffect>;
+                    visualArrow.OnHitted -= visualArrow.OnHitted?.GetInvocationList().Where(x => x.Method.DeclaringType == typeof(BowWeapon)).FirstOrDefault() as Action<KillEffect>;
                     visualArrow.OnHitted += hitEffect => _lastSuperShootEffect.Hit();
                 }
                 _lastSuperShootEffect.StartCharge(_shootingPoints[shootIndex], _shootingPoints[shootIndex].localPosition);

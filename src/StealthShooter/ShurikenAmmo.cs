@@ -11,11 +11,12 @@ namespace StealthShooter
         [SerializeField] private Vector3 _startVisualLocalRotation;
 
         /// <summary>
-        /// Disabling the object stops the spin from showing. The rotation goes back to the
+        /// Disabling the object stops the spin. The rotation goes back to the
         /// serialized start pose, so the next throw begins from it.
         /// </summary>
         private void OnDisable()
         {
+            _visual.DOKill();
             _visual.localRotation = Quaternion.Euler(_startVisualLocalRotation);
         }
 
@@ -23,8 +24,8 @@ namespace StealthShooter
         {
             IsShooted = true;
 
-            // The spin loops without end, one full turn every _timeVisualRotation seconds. It is
-            // not killed on ResetAmmo.
+            // The spin loops without end, one full turn every _timeVisualRotation seconds, until
+            // the shuriken is disabled (a hit or a return to the pool).
             _visual.DOLocalRotate(new Vector3(0, 0, 360), _timeVisualRotation, RotateMode.FastBeyond360)
                 .SetLoops(-1, LoopType.Incremental)
                 .SetEase(Ease.Linear);

@@ -20,6 +20,7 @@ namespace StealthShooter {
         /// TransformPoint(localOffset) until Shoot clears the target.
         /// </summary>
         public void StartCharge(Transform parent, Vector3 localOffset) {
+            IsActiveSuperShot = true;
             transform.parent = null;
             _target = parent;
             _localOffset = localOffset;

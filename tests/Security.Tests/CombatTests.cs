@@ -241,10 +241,43 @@ namespace Security.Tests
             ((Button)GetField(player.SuperShoot, "_shoot")).Press();
             Assert.True(((Component)GetField(player.CharacterWeapon, "_lastSuperShootEffect")).gameObject.activeInHierarchy);
 
+            Assert.True(SuperShootEffect.IsActiveSuperShot);
+
             TapGuard(guards[0]);
             Assert.All(guards, guard => Assert.False(guard.IsLive));
             Assert.False(player.SuperShoot.IsContainSuperShoot);
             Assert.InRange(player.SuperShoot.PercentCharging, 0.05f, 0.15f);
+        }
+
+        [Fact]
+        public void EachSuperShotChargeLeavesOneHitHandlerOnTheBowsVisualArrow()
+        {
+            StartLevel();
+            var player = GameManager.Instance.MainCharacter;
+            var visualArrow = ((GameObject)GetField(player.CharacterWeapon, "_visualArrow")).AddComponent<Ammo>();
+
+            player.SuperShoot.OnStartSuperShoot();
+            player.SuperShoot.OnStartSuperShoot();
+            Assert.Single(visualArrow.OnHitted.GetInvocationList());
+        }
+
+        [Fact]
+        public void AThrownShurikenStopsSpinningOnceItGoesBackToItsPool()
+        {
+            StartLevel();
+            var weapon = Object.FindObjectsOfType<ShurikenWeapon>().Single();
+            var touch = new TouchData(0, Vector2.zero);
+            weapon.OnTouchHold(touch);
+            weapon.AimAt(weapon.transform.position + Vector3.up * 100f);
+            weapon.Shoot();
+            weapon.OnTouchReleased(touch);
+            var visual = (Transform)GetField(GetField(weapon, "_shurikenAmmo"), "_visual");
+            Run(1f);
+
+            weapon.Reload();
+            Quaternion rest = visual.localRotation;
+            Run(0.5f);
+            Assert.True(Quaternion.Angle(rest, visual.localRotation) < 0.1f);
         }
 
         private static object[] MarkedTargets() => Object.FindObjectsOfType<TargetShoot>().Select(marker => GetField(marker, "_target")).ToArray();
