@@ -124,9 +124,8 @@ namespace StealthShooter
 
                     _spine.rotation = prepareRotation;
 
-                    // This is the offset from the hit point to the spine, not a position, yet
-                    // GetShootPoint uses it as a point on its plane.
-                    _localFollowPoint = _spine.position - hit.point;
+                    // The aimed point, which GetShootPoint uses as a point on its plane.
+                    _localFollowPoint = hit.point;
                 }
             }
         }

@@ -13,7 +13,7 @@ namespace StealthShooter
         private void OnDisable()
         {
             // Restores the blade to its idle rotation before the pool reuses the knife.
-            _visual.localRotation = Quaternion.identity;
+            _visual.localRotation = Quaternion.Euler(_startVisualLocalRotation);
         }
 
         public override void Shoot()
