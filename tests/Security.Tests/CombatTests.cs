@@ -86,6 +86,44 @@ namespace Security.Tests
             Assert.InRange(arrow.transform.position.y - bow.transform.position.y, 3f, 10f);
         }
 
+        private static BoxCollider Box(string name, Transform parent, Vector3 position)
+        {
+            var box = new GameObject(name).AddComponent<BoxCollider>();
+            box.transform.SetParent(parent, false);
+            box.transform.position = position;
+            box.size = new Vector3(4f, 1f, 4f);
+            return box;
+        }
+
+        [Fact]
+        public void AnArrowStopsAtAWallStandingAtTheSceneRoot()
+        {
+            StartLevel();
+            var bow = GameManager.Instance.MainCharacter.CharacterWeapon;
+            Box("Wall", null, bow.transform.position + Vector3.up * 10f).gameObject.layer = Host.SceneBuilder.ObstacleLayer;
+
+            var arrow = ShootAtTheSky(bow);
+            Run(1f);
+            Assert.InRange(arrow.transform.position.y - bow.transform.position.y, 9f, 10f);
+        }
+
+        [Fact]
+        public void AnArrowInASkinnedTargetStopsAtTheBodyPartItMeetsFirst()
+        {
+            StartLevel();
+            var bow = GameManager.Instance.MainCharacter.CharacterWeapon;
+            var body = new GameObject("Body").transform;
+            body.SetParent(new GameObject("Target").transform, false);
+            new GameObject("Skin").transform.SetParent(body, false);
+            var near = Box("Near", body, bow.transform.position + Vector3.up * 10f);
+            Box("Far", near.transform, near.transform.position + Vector3.up * 0.05f);
+
+            var arrow = ShootAtTheSky(bow);
+            Run(1f);
+            Assert.Same(near.transform, arrow.transform.parent);
+            Assert.InRange(arrow.transform.position.y - bow.transform.position.y, 9f, 10f);
+        }
+
         [Fact]
         public void TheSuperShotChargesOnItsTimerAndIgnoresAPressWhileCharging()
         {
@@ -203,10 +241,43 @@ namespace Security.Tests
             ((Button)GetField(player.SuperShoot, "_shoot")).Press();
             Assert.True(((Component)GetField(player.CharacterWeapon, "_lastSuperShootEffect")).gameObject.activeInHierarchy);
 
+            Assert.True(SuperShootEffect.IsActiveSuperShot);
+
             TapGuard(guards[0]);
             Assert.All(guards, guard => Assert.False(guard.IsLive));
             Assert.False(player.SuperShoot.IsContainSuperShoot);
             Assert.InRange(player.SuperShoot.PercentCharging, 0.05f, 0.15f);
+        }
+
+        [Fact]
+        public void EachSuperShotChargeLeavesOneHitHandlerOnTheBowsVisualArrow()
+        {
+            StartLevel();
+            var player = GameManager.Instance.MainCharacter;
+            var visualArrow = ((GameObject)GetField(player.CharacterWeapon, "_visualArrow")).AddComponent<Ammo>();
+
+            player.SuperShoot.OnStartSuperShoot();
+            player.SuperShoot.OnStartSuperShoot();
+            Assert.Single(visualArrow.OnHitted.GetInvocationList());
+        }
+
+        [Fact]
+        public void AThrownShurikenStopsSpinningOnceItGoesBackToItsPool()
+        {
+            StartLevel();
+            var weapon = Object.FindObjectsOfType<ShurikenWeapon>().Single();
+            var touch = new TouchData(0, Vector2.zero);
+            weapon.OnTouchHold(touch);
+            weapon.AimAt(weapon.transform.position + Vector3.up * 100f);
+            weapon.Shoot();
+            weapon.OnTouchReleased(touch);
+            var visual = (Transform)GetField(GetField(weapon, "_shurikenAmmo"), "_visual");
+            Run(1f);
+
+            weapon.Reload();
+            Quaternion rest = visual.localRotation;
+            Run(0.5f);
+            Assert.True(Quaternion.Angle(rest, visual.localRotation) < 0.1f);
         }
 
         private static object[] MarkedTargets() => Object.FindObjectsOfType<TargetShoot>().Select(marker => GetField(marker, "_target")).ToArray();
@@ -256,6 +327,8 @@ namespace Security.Tests
                 slowest = Mathf.Min(slowest, Time.timeScale);
             }
             Assert.True(GameManager.Instance.MainCharacter.IsLastKillAnimation);
+            Vector3 lastGuard = Camera.main.WorldToScreenPoint(guards[1].transform.position);
+            Assert.True(lastGuard.z > 0f && Mathf.Abs(lastGuard.x - 540f) < 50f);
             Assert.InRange(slowest, 0.1f, 0.5f);
             Assert.Equal(GameState.Win, GameManager.Instance.GameState);
             Assert.Equal(1f, Time.timeScale);
