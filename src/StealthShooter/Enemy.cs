@@ -159,7 +159,7 @@ namespace StealthShooter
                 GameManager.Instance.GameplayPage.EnemyAlertAnimation.gameObject.SetActive(false);
                 GameManager.Instance.DelayAimTowardTarget();
                 CompleteMovement();
-            });
+            }).SetLink(gameObject);
         }
 
         private void LateUpdate()
@@ -306,6 +306,8 @@ namespace StealthShooter
             _alertSequence.AppendInterval(_timeWaitForPressButton);
             // Independent update makes the countdown ignore Time.timeScale.
             _alertSequence.SetUpdate(isIndependentUpdate: true);
+            // Linked to the guard, so a countdown left when the level reloads dies with it.
+            _alertSequence.SetLink(gameObject);
 
             _followPoint = alertObjectPosition;
             _isMovement = true;

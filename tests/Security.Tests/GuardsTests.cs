@@ -73,6 +73,20 @@ namespace Security.Tests
         }
 
         [Fact]
+        public void RunnersAtTheButtonWhenTheLevelReloadsRaiseNoAlarmInTheNewLevel()
+        {
+            LevelPreset preset = Reach(1);
+            Vector3 button = preset.AlertButton.MovementTarget.position;
+            Assert.True(Eventually(() => preset.Enemies.All(e => Vector3.Distance(e.transform.position, button) < 0.1f), 5f));
+
+            UnityEngine.SceneManagement.SceneManager.LoadScene(0);
+            Program.Frames(5);
+            Program.Tap(new Vector3(540f, 900f, 0f));
+            Run(3f);
+            Assert.False(Lost);
+        }
+
+        [Fact]
         public void ARadioGuardThatSeesABodyCallsTheOtherFrequencyToItAndTheAlarmFollows()
         {
             Enemy[] guards = Reach(2).Enemies;
