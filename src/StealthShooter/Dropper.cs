@@ -57,9 +57,9 @@ namespace StealthShooter
                 {
                     m.Init();
                     m.transform.SetParent(parent);
-                    // The ring offset already includes the centre, so the centre ends up counted
-                    // twice before the direction is converted into the parent's local space.
-                    var localPosition = centerPosion + parent.InverseTransformDirection(RandomPointOnCircleEdge(3, centerPosion));
+                    // The ring offset is taken around the origin, turned into the parent's local
+                    // space and added to the local centre.
+                    var localPosition = centerPosion + parent.InverseTransformDirection(RandomPointOnCircleEdge(3, Vector3.zero));
                     // After landing, the coin slides 3 to 8 units further along local z for 1 to
                     // 2.5 seconds.
                     m.DynamicDrop(localPosition, localPosition + new Vector3(0, 0, Random.Range(3f, 8f)), Random.Range(1, 2.5f));

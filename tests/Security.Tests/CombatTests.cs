@@ -189,7 +189,11 @@ namespace Security.Tests
             SetField(level.MainCarMover, "_life", 100);
             Assert.True(Eventually(() => Vector3.Distance(level.CarsOnLevel.First(car => car).transform.position, level.MainCarMover.transform.position) < 6f, 20f));
             var driver = level.CarsOnLevel.First(car => car).enemy;
+            Vector3 hit = level.MainCarMover.transform.InverseTransformPoint(driver.transform.position);
             driver.Hit(KillEffect.Default, driver.gameObject, driver.transform.position, Vector3.forward, null);
+            // They land on a ring of 3 around the shot driver before sliding along the car.
+            Run(0.9f);
+            Assert.All(Object.FindObjectsOfType<Money>(), coin => Assert.InRange(coin.transform.localPosition.x - hit.x, -3.01f, 3.01f));
 
             Assert.True(Eventually(() => GameManager.Instance.MainCharacter.XpForLevel > 0, 30f));
         }
