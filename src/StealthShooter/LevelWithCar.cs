@@ -71,6 +71,7 @@ namespace StealthShooter
                         SpawnCar(spawnPosition, sideMovement);
                         if (_isSpawnNewCar == false)
                             break;
+                        continue;
                     }
                     SpawnCar(spawnPosition, sideMovement);
                 }
@@ -112,8 +113,9 @@ namespace StealthShooter
         }
         private int GetSpawnSide()
         {
-            // The int overload excludes its upper bound, so this returns only -1 or 0.
-            return (int)UnityEngine.Random.Range(-1, 1);
+            // The int overload excludes its upper bound, so the draw is -1 or 0; 0 stands for the
+            // right side.
+            return (int)UnityEngine.Random.Range(-1, 1) < 0 ? -1 : 1;
         }
 
         private void SpawnCar(Vector3 spawnPosition, int side)
@@ -221,7 +223,7 @@ namespace StealthShooter
             }
             // If no calm inactive car is left to reuse, this car is brought back beside the right
             // mover.
-            if (_carsOnLevel.Where(p => p.gameObject.activeSelf == false && !p.IsFollowPlayer).Count() == 0)
+            if (_carsOnLevel.Where(p => p && p.gameObject.activeSelf == false && !p.IsFollowPlayer).Count() == 0)
             {
                 Vector3 offset = Vector3.zero;
                 if (_maxCarsOnLevel < 10)
@@ -234,7 +236,6 @@ namespace StealthShooter
                 {
                     carBot.Rigidbody.isKinematic = false;
                 });
-                _killedCars--;
             }
 
             // The kill count is decremented here only while it is positive.
