@@ -55,12 +55,12 @@ namespace StealthShooter
 			yield return new WaitForEndOfFrame();
 			var buildPoints = CurrentPresset.AdditionalMapElementsForBuild;
 			var navMeshData = _navMeshSurface.navMeshData;
-			Destroy(_navMeshSurface.navMeshData);
 			
 			_navMeshSurface.BuildNavMesh();
 
 			if (_navMeshSurface.navMeshData.bounds.size == Vector3.zero)
 			{
+				Destroy(_navMeshSurface.navMeshData);
 				_navMeshSurface.navMeshData = navMeshData;
 
 				foreach (var EnemyInformer in buildPoints)

@@ -83,9 +83,13 @@ namespace Security.Tests
         public void ClearingAPresetWalksOnAndClearingTheLastWinsAndSavesTheXp()
         {
             StartAndReachPreset();
+            // The level's baked mesh stays when the next preset's rebuild comes out empty.
+            var surface = (UnityEngine.AI.NavMeshSurface)GetField(Level, "_navMeshSurface");
+            var baked = surface.navMeshData = new UnityEngine.AI.NavMeshData { bounds = new Bounds(Vector3.zero, Vector3.one * 40f) };
             ClearPreset();
             Assert.Equal(GameState.MoveToNextPreset, Game.GameState);
             Assert.Equal(1, Level.CurrentPressetIndex);
+            Assert.True(baked && surface.navMeshData == baked);
 
             Game.MainCharacter.CollectXp(40);
             ClearPresetsFrom(1);
