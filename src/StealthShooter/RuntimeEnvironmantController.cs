@@ -6,7 +6,7 @@ namespace StealthShooter
 {
     /// <summary>
     /// Spawns pooled environment chunks 30 units ahead of the target and takes them back once they
-    /// are close to the target.
+    /// are farther from the target than one and a half times the chunk's diagonal.
     /// </summary>
     public class RuntimeEnvironmantController : MonoBehaviour
     {
@@ -42,9 +42,8 @@ namespace StealthShooter
                 var environmentObject = _activeEnvironments[i];
                 float distance = (_target.position - environmentObject.transform.position).sqrMagnitude;
                 float boundsSqrt = (environmentObject.Size * 1.5f).sqrMagnitude;
-                // The comparison uses the target's squared distance from the world origin, not
-                // boundsSqrt.
-                if (distance > _target.transform.position.sqrMagnitude)
+                // Both sides are squared; a chunk within one and a half times its diagonal stays.
+                if (distance <= boundsSqrt)
                     continue;
 
                 environmentObject.PoolableElement.Return();
