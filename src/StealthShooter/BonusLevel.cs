@@ -58,10 +58,10 @@ namespace StealthShooter
 
         private IEnumerator GenerateNavMesh()
         {
-            _startRandomPoint.SetActiveCollider(true);
-            // The start area collider is turned back on and given two real-time seconds before the
-            // bake, and agents stay disabled until the mesh exists.
+            // The start area collider is turned back on after two real-time seconds, just before
+            // the bake, and agents stay disabled until the mesh exists.
             yield return new WaitForSecondsRealtime(2f);
+            _startRandomPoint.SetActiveCollider(true);
             _navMeshSurface.BuildNavMesh();
             // One frame passes after the bake before agents are re-enabled for every enemy tracked
             // at that moment.
@@ -216,8 +216,8 @@ namespace StealthShooter
                 _delaySpawnTween = null;
             }
 
-            // Kill raises OnKilled, whose handler removes the enemy from this list during the
-            // foreach.
+            // Kill raises OnKilled, whose handler removes the enemy from this list, so the foreach
+            // walks a copy.
             foreach (Enemy enemy in _enemiesOnLevel.ToArray())
             {
                 enemy.Kill(ammoHitPosition);
