@@ -159,8 +159,8 @@ namespace StealthShooter
             {
                 // Drops time to 5% at once, then eases back to normal over 2 seconds. The earlier
                 // tween is completed first so its final value cannot overwrite the new drop.
-                Time.timeScale = 0.05f;
                 _alertSlowmotionTween?.Kill(true);
+                Time.timeScale = 0.05f;
                 // The tween duration is itself scaled by timeScale unless DOTween is set to ignore
                 // it.
                 _alertSlowmotionTween = DOTween.To(x => Time.timeScale = x, 0.05f, 1, 2);
