@@ -14,6 +14,7 @@ namespace Security.Tests
 
         public FlowTests()
         {
+            DG.Tweening.DOTween.KillAll();
             SceneBuilder.Load();
             Program.Frames(5);
         }
