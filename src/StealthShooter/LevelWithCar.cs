@@ -113,8 +113,8 @@ namespace StealthShooter
         }
         private int GetSpawnSide()
         {
-            // The int overload excludes its upper bound, so the draw is -1 or 0; 0 stands for the
-            // right side.
+            // The int overload excludes its upper bound, so the draw is -1 or 0; 0 is taken as the
+            // positive side, as GetRandomFollowPoint reads it.
             return (int)UnityEngine.Random.Range(-1, 1) < 0 ? -1 : 1;
         }
 
