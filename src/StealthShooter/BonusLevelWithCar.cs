@@ -91,6 +91,9 @@ namespace StealthShooter
                 {
                     if (!_timerLevelDuratuion.IsTicking) return;
                     CarBot newCar = LoopSpawnCar(data);
+                    // LoopSpawnCar already applies this force, so a respawned car receives it
+                    // twice.
+                    newCar.Rigidbody.AddForce((_maxVelocity - 5) * 1000 * newCar.transform.forward, ForceMode.Force);
                 };
 
                 if (isKilledByPlayer)

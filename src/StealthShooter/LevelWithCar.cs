@@ -236,6 +236,7 @@ namespace StealthShooter
                 {
                     carBot.Rigidbody.isKinematic = false;
                 });
+                _killedCars--;
             }
 
             // The kill count is decremented here only while it is positive.
