@@ -157,7 +157,7 @@ namespace StealthShooter
             GameManager.Instance.GameplayPage.EnemyAlertAnimation.BeginImageAnimation(fillAmount, (_alertSequence.Duration() - _alertSequence.Elapsed()));
             _delayForPushinhAlertButton = DOVirtual.DelayedCall(_alertSequence.Duration() - _alertSequence.Elapsed(), () => {
                 GameManager.Instance.GameplayPage.EnemyAlertAnimation.gameObject.SetActive(false);
-                GameManager.Instance.DelayAimTowardTarget();
+                GameManager.Instance.LoseLevel();
                 CompleteMovement();
             }).SetLink(gameObject);
         }
@@ -292,7 +292,7 @@ namespace StealthShooter
         protected void Alert()
         {
             GameManager.Instance.GameplayPage.EnemyAlertAnimation.gameObject.SetActive(false);
-            GameManager.Instance.DelayAimTowardTarget();
+            GameManager.Instance.LoseLevel();
             CompleteMovement();
         }
 
@@ -333,7 +333,7 @@ namespace StealthShooter
             _alertSequence.OnComplete(() =>
             {
                 GameManager.Instance.GameplayPage.EnemyAlertAnimation.gameObject.SetActive(false);
-                GameManager.Instance.DelayAimTowardTarget();
+                GameManager.Instance.LoseLevel();
                 CompleteMovement();
             });
             

@@ -18,7 +18,7 @@ namespace StealthShooter
 
         public void FailLevel()
         {
-            if (_enemy != null && _enemy.IsLive) GameManager.Instance.DelayAimTowardTarget();
+            if (_enemy != null && _enemy.IsLive) GameManager.Instance.LoseLevel();
         }
     }
 }

@@ -230,7 +230,7 @@ namespace StealthShooter
 			NextLevel(false);
 		}
 
-		public void DelayAimTowardTarget()
+		public void LoseLevel()
 		{
 			if (!IsPlaying || _isLevelLost)
 			{

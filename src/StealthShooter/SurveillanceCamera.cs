@@ -153,7 +153,7 @@ namespace StealthShooter
         public void Hit()
         {
             _alertParticle.Play();
-            GameManager.Instance.DelayAimTowardTarget();
+            GameManager.Instance.LoseLevel();
         }
 
         public void Interact(Vector3 hitPosition)

@@ -302,7 +302,7 @@ namespace StealthShooter
             _isMovement = false;
             _rigidbody.velocity = UnityEngine.Vector3.zero;
             transform.DORotate(new UnityEngine.Vector3(0, 180, 0), 1f, RotateMode.LocalAxisAdd)
-                .OnComplete(() => GameManager.Instance.DelayAimTowardTarget());
+                .OnComplete(() => GameManager.Instance.LoseLevel());
         }
         public void Revive()
         {

@@ -216,7 +216,7 @@ namespace Security.Tests
         {
             Scene();
             Host.Program.Tap(new Vector3(540f, 900f, 0f));
-            GameManager.Instance.DelayAimTowardTarget();
+            GameManager.Instance.LoseLevel();
 
             var lose = AudioManager.Instance.GetComponentsInChildren<AudioStream>().Single(s => s.AudioSource.isPlaying);
             Assert.Equal("Lose", lose.AudioSource.clip.name);

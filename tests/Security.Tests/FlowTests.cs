@@ -156,7 +156,7 @@ namespace Security.Tests
         {
             StartAndReachPreset();
             Game.MainCharacter.CollectXp(5);
-            Game.DelayAimTowardTarget();
+            Game.LoseLevel();
             Program.Frames(30);
 
             Assert.True(Program.Click("LosePage/rewardedButton"));
@@ -169,7 +169,7 @@ namespace Security.Tests
             Assert.False(Game.MainCharacter.IsMovement);
             Assert.Equal(5, Game.MainCharacter.XpForLevel);
 
-            Game.DelayAimTowardTarget();
+            Game.LoseLevel();
             Assert.Equal(GameState.Lose, Game.GameState);
             Program.Frames(30);
             Assert.True(Program.Click("LosePage/noThanksButton"));
