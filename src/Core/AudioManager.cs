@@ -130,10 +130,7 @@ namespace Core
             sgd.generator = () => _enumToAudioClip != null && _enumToAudioClip.TryGetValue(soundKey.ToString(), out var c) ? new[] { c } : new AudioClip[0];
             sgd.soundSettings = soundSettings;
 
-            AudioStream audioStream =
-                _soundTypeToAudioStreamGroup[soundType].PlaySound(sgd);
-
-            return audioStream;
+            return _soundTypeToAudioStreamGroup[soundType].PlaySound(sgd);
         }
 
         /// <summary>

@@ -102,17 +102,17 @@ namespace Core
         {
             // A new list is built because the stopped callback may remove items from the list
             // being iterated.
-            var temp = new List<AudioStream>();
+            var loopingStreams = new List<AudioStream>();
 
             foreach (var audioStream in _playingAudioStreams)
             {
                 if (audioStream.AudioSource.loop)
-                    temp.Add(audioStream);
+                    loopingStreams.Add(audioStream);
 
                 audioStream.AudioSource.Stop();
             }
 
-            _playingAudioStreams = temp;
+            _playingAudioStreams = loopingStreams;
         }
     }
 }

@@ -169,7 +169,7 @@ namespace Core
                     
                     
                 // The lambda captures this iteration's w, so each button opens its own window.
-                AddButton("Cheat Menu", String.Join("/", path), menu.name,
+                AddButton(_rootWindowName, String.Join("/", path), menu.name,
                     () => w.gameObject.SetActive(true));
             }
             

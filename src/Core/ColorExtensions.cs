@@ -41,8 +41,7 @@ namespace Core
             for (int i = 0; i < colorint.Length; i++)
                 colorint[i] = Convert.ToInt32(colorstring[i], 16);
 
-            var color = new Color32((byte) colorint[0], (byte) colorint[1], (byte) colorint[2], (byte) colorint[3]);
-            return color;
+            return new Color32((byte) colorint[0], (byte) colorint[1], (byte) colorint[2], (byte) colorint[3]);
         }
     }
 }

@@ -16,9 +16,7 @@ namespace Core
         /// </summary>
         public void CreatePool(string key, string name, GameObject prefab,int initCount, Transform parent)
         {
-            var pool = Pool.Create(prefab, initCount, name, parent);
-            
-            Pools[key] = pool;
+            Pools[key] = Pool.Create(prefab, initCount, name, parent);
         }
     }
 }

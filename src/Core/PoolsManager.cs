@@ -19,11 +19,11 @@ namespace Core
         /// Rebuilds the lookup from scratch, so a second call drops every pool registered before
         /// it.
         /// </summary>
-        public void Init(PoolSettingsManager poolsManager)
+        public void Init(PoolSettingsManager poolSettings)
         {
             _keyToPoolData = new Dictionary<string, PoolsGameplayData>();
 
-            poolsManager.PoolsContainers.ForEach(AddPoolsContainer);
+            poolSettings.PoolsContainers.ForEach(AddPoolsContainer);
         }
 
         /// <summary>

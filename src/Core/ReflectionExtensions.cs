@@ -45,7 +45,7 @@ namespace Core
                 }
             }
 
-            return (Component) dst;
+            return dst;
         }
     }
 }

@@ -52,16 +52,16 @@ namespace Core.Cheat
                     continue;
                 }
 
-                var tmp = Instantiate(CheatManager.Instance.GroupPrefab, _body);
+                var newGroup = Instantiate(CheatManager.Instance.GroupPrefab, _body);
 
                 // A top-level group stays under this window's body; a nested one moves into its parent.
-                thisGroup?.Add(tmp.transform);
+                thisGroup?.Add(newGroup.transform);
                 
-                tmp.Init(tmpSegentPath);
+                newGroup.Init(tmpSegentPath);
 
-                _groups.Add(tmpSegentPath, tmp);
+                _groups.Add(tmpSegentPath, newGroup);
                 
-                thisGroup = tmp;
+                thisGroup = newGroup;
             }
             
             // An empty path still yields one segment, so thisGroup is set before this line.

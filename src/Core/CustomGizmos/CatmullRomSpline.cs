@@ -88,9 +88,7 @@ namespace Core.CustomGizmos
             Vector3 c = 2f * p0 - 5f * p1 + 4f * p2 - p3;
             Vector3 d = -p0 + 3f * p1 - 3f * p2 + p3;
 
-            Vector3 pos = 0.5f * (a + b * t + c * (t * t) + d * (t * t * t));
-
-            return pos;
+            return 0.5f * (a + b * t + c * (t * t) + d * (t * t * t));
         }
     }
 }
