@@ -14,7 +14,7 @@ void RewardedAdReceivedRewardEvent(){var received=_onReceivedRewaeded;_onReceive
 /// <summary>
 /// Overload that also carries the MAX reward and ad info, plus which offer was rewarded.
 /// </summary>
-void RewardedAdReceivedRewardEvent(string str,MaxSdkBase.Reward reward,MaxSdkBase.AdInfo info,AdRewardType rewardType){AnalyticsManager.Instance?.AnalyticsSendAdOfferId(rewardType);RewardedAdReceivedRewardEvent();}
+void RewardedAdReceivedRewardEvent(string adUnitId,MaxSdkBase.Reward reward,MaxSdkBase.AdInfo info,AdRewardType rewardType){AnalyticsManager.Instance?.AnalyticsSendAdOfferId(rewardType);RewardedAdReceivedRewardEvent();}
 void Awake(){if(Instance!=null&&Instance!=this){Destroy(gameObject);return;}Instance=this;DontDestroyOnLoad(gameObject);}
 void Subscribe(){
 MaxSdkCallbacks.Rewarded.OnAdLoadedEvent+=(id,info)=>{IsRewardedLoaded=true;OnRewardedLoaded?.Invoke();OnLoading?.Invoke(false);};

@@ -94,8 +94,7 @@ namespace StealthShooter {
                     if(isHitToObstacle == false &&
                         (Physics.Raycast(ray, out hitFromEnemy, hit.distance + _hitRadiusCollider) && Grandparent(hitFromEnemy.transform).layer == Grandparent(hit.transform).layer)) {
                         int index = hitFromEnemy.transform.GetSiblingIndex();
-                        Collider collider = hitFromEnemy.collider;
-                        other = collider;
+                        other = hitFromEnemy.collider;
                         // Child index 1 takes the skinned path: every collider under the hit's
                         // grandparent is raycast on its own to find the body part the flight meets first.
                         if (index == 1) {
@@ -103,16 +102,16 @@ namespace StealthShooter {
                             Vector3 localCorrentPosition = default;
                             Vector3 localCorrectNormal = default;
                             float dot = float.MaxValue;
-                            foreach (var _collider in skinCollider) {
+                            foreach (var bodyCollider in skinCollider) {
                                 Ray ray2 = new Ray(_lastPosition, transform.forward);
                                 RaycastHit hitFromBody;
-                                if (_collider.Raycast(ray2, out hitFromBody, _speed * Time.deltaTime)) {
+                                if (bodyCollider.Raycast(ray2, out hitFromBody, _speed * Time.deltaTime)) {
                                     float tempDot = Vector3.Dot(transform.forward, hitFromBody.point - _lastPosition);
                                     if(tempDot < dot) {
                                         dot = tempDot;
                                         localCorrentPosition = hitFromBody.point;
                                         localCorrectNormal = hitFromBody.normal;
-                                        other = _collider;
+                                        other = bodyCollider;
                                     }
                                 }
 

@@ -70,8 +70,8 @@ namespace StealthShooter
         private Vector3 RandomPointOnCircleEdge(float radius, Vector3 centerPositon) {
             // Normalizing moves the random point onto the circle's edge. With radius 6, (0.3, 0.4)
             // becomes (3.6, 4.8).
-            var vector2 = Random.insideUnitCircle.normalized * radius;
-            return new Vector3(vector2.x, 0, vector2.y) + centerPositon;
+            var edgePoint = Random.insideUnitCircle.normalized * radius;
+            return new Vector3(edgePoint.x, 0, edgePoint.y) + centerPositon;
         }
 
         public void ReturnAll()

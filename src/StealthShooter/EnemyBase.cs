@@ -359,13 +359,13 @@ namespace StealthShooter
                     // the restored instances.
                     materialChanger.ChangeRenderersMaterial(materialChanger.DefaultMaterial);
 
-                    foreach (var mat in materialChanger.Renderers)
+                    foreach (var renderer in materialChanger.Renderers)
                     {
                         var baseValue = materialChanger.BaseEmValue;
                         
                         // Built from r, g, b only, so the alpha of the base emission is dropped
                         // and comes out as 1.
-                        mat.sharedMaterial.SetColor("_EmissionColor",
+                        renderer.sharedMaterial.SetColor("_EmissionColor",
                             new Color(baseValue.r, baseValue.g, baseValue.b));
                     }
                 }

@@ -39,7 +39,7 @@ namespace StealthShooter
         public void StartModifier(bool isNeedDelay)
         {
 
-            Vector3 nextPosition;
+            Vector3 nextRotation;
             float delay = _startDalay;
             _additionValue = 1;
             _animatorController.SetWalkSpeed();
@@ -56,29 +56,29 @@ namespace StealthShooter
                 // facing the other way swings the opposite way.
                 if (Vector3.SignedAngle(_enemy.transform.forward, Vector3.right, Vector3.up) < 0)
                 {
-                 nextPosition = new Vector3(0, -_rotateOn, 0);
+                 nextRotation = new Vector3(0, -_rotateOn, 0);
                 }
                 else
                 {
-                 nextPosition = new Vector3(0, _rotateOn, 0);
+                 nextRotation = new Vector3(0, _rotateOn, 0);
                 }
 
                 // Two identical relative turns with pauses; as a relative rotation each step adds
                 // rotateOn again, so one pass turns twice rotateOn in total.
                 _modifierSequence = DOTween.Sequence().Pause()
-                .Append(_enemy.transform.DORotate(nextPosition, _rotationTime).SetLoops(1).SetRelative().SetEase(Ease.Linear))
+                .Append(_enemy.transform.DORotate(nextRotation, _rotationTime).SetLoops(1).SetRelative().SetEase(Ease.Linear))
                 .AppendInterval(_delayRotation).SetRelative().SetEase(Ease.Linear)
 
-                .Append(_enemy.transform.DORotate(nextPosition, _rotationTime).SetLoops(1).SetRelative().SetEase(Ease.Linear))
+                .Append(_enemy.transform.DORotate(nextRotation, _rotationTime).SetLoops(1).SetRelative().SetEase(Ease.Linear))
                 .AppendInterval(_delayRotation).SetRelative().SetEase(Ease.Linear);
             }
             else
             {
                 // additionValue is always 1 here, so the first pass turns by plus rotateOn.
-                nextPosition = new Vector3(0, _rotateOn * _additionValue, 0);
+                nextRotation = new Vector3(0, _rotateOn * _additionValue, 0);
 
                 _modifierSequence = DOTween.Sequence().Pause()
-                    .Append(_enemy.transform.DORotate(nextPosition, _rotationTime).SetLoops(1).SetRelative().SetEase(Ease.Linear))
+                    .Append(_enemy.transform.DORotate(nextRotation, _rotationTime).SetLoops(1).SetRelative().SetEase(Ease.Linear))
                     .AppendInterval(_delayRotation).SetRelative().SetEase(Ease.Linear);
             }
             

@@ -8,7 +8,7 @@ namespace StealthShooter
     {
         [SerializeField] private CanvasGroup _canvasGroup;
 
-        public void Fade(bool isVisible, float _fadeTime = 0.2f, Action onComplete = null)
+        public void Fade(bool isVisible, float fadeTime = 0.2f, Action onComplete = null)
         {
             // Fading in activates the object before the tween and fading out deactivates it after,
             // so the fade is always seen.
@@ -18,7 +18,7 @@ namespace StealthShooter
                 sequence.AppendCallback(() => gameObject.SetActive(isVisible));
             }
 
-            sequence.Append(_canvasGroup.DOFade(isVisible ? 1 : 0, _fadeTime));
+            sequence.Append(_canvasGroup.DOFade(isVisible ? 1 : 0, fadeTime));
 
             if (isVisible == false)
             {

@@ -63,18 +63,18 @@ namespace StealthShooter
 				Destroy(_navMeshSurface.navMeshData);
 				_navMeshSurface.navMeshData = navMeshData;
 
-				foreach (var EnemyInformer in buildPoints)
+				foreach (var mapElement in buildPoints)
 				{
-					EnemyInformer.gameObject.SetActive(false);
+					mapElement.gameObject.SetActive(false);
 				}
 
 				yield break;
 			}
 			else
 			{
-				foreach (var EnemyInformer in buildPoints)
+				foreach (var mapElement in buildPoints)
 				{
-					EnemyInformer.gameObject.SetActive(true);
+					mapElement.gameObject.SetActive(true);
 				}
 			}
 
@@ -92,8 +92,8 @@ namespace StealthShooter
 				_ragdollToEnemy.Remove(ragdoll[i].transform.GetChild(0).transform);
 			}
 
-			var rigidbodies = CurrentPresset.KeysContainer.GetComponentsInChildren<KeyCage>();
-			foreach (var cage in rigidbodies)
+			var keyCages = CurrentPresset.KeysContainer.GetComponentsInChildren<KeyCage>();
+			foreach (var cage in keyCages)
 				Destroy(cage.gameObject);
 
 

@@ -41,9 +41,9 @@ namespace StealthShooter
             {
                 var environmentObject = _activeEnvironments[i];
                 float distance = (_target.position - environmentObject.transform.position).sqrMagnitude;
-                float boundsSqrt = (environmentObject.Size * 1.5f).sqrMagnitude;
+                float boundsSqr = (environmentObject.Size * 1.5f).sqrMagnitude;
                 // Both sides are squared; a chunk within one and a half times its diagonal stays.
-                if (distance <= boundsSqrt)
+                if (distance <= boundsSqr)
                     continue;
 
                 environmentObject.PoolableElement.Return();
@@ -53,21 +53,21 @@ namespace StealthShooter
 
         public Vector3? GetRandomSpawnPoint(int side = 0)
         {
-            if (!_controlledRandom.Get(out var environmentObject))
+            if (!_controlledRandom.Get(out var environmentPool))
                 return null;
 
             // Everything from this chunk's pool is recalled before one instance is taken, so only
             // one copy of each chunk type is active at a time.
-            environmentObject.ReturnAll();
-            environmentObject.Get(gameObject =>
+            environmentPool.ReturnAll();
+            environmentPool.Get(chunk =>
             {
-                gameObject.transform.position = _target.transform.position + new Vector3(0, 0, 30);
-                _activeEnvironments.Add(gameObject.GetComponent<RuntimeEnvironmentObject>());
+                chunk.transform.position = _target.transform.position + new Vector3(0, 0, 30);
+                _activeEnvironments.Add(chunk.GetComponent<RuntimeEnvironmentObject>());
             });
             // The spawn point is read from the first child chunk, which is not necessarily the one
             // that was just placed.
-            Transform spawnPoint = environmentObject.GetComponentInChildren<RuntimeEnvironmentObject>().GetRandomSpawnPoint();
-            environmentObject.GetComponentInChildren<RuntimeEnvironmentObject>().UseSpawnPoint(spawnPoint);
+            Transform spawnPoint = environmentPool.GetComponentInChildren<RuntimeEnvironmentObject>().GetRandomSpawnPoint();
+            environmentPool.GetComponentInChildren<RuntimeEnvironmentObject>().UseSpawnPoint(spawnPoint);
 
             // Returns null when the chunk has no unused spawn points left.
             if (spawnPoint == null)

@@ -23,9 +23,9 @@ namespace StealthShooter
 
         public Action OnTutorialCompleted;
          
-        public void EnableEnemiesTargets(List<Enemy> _enemies, Action onKilledEnemy, bool isDisableAfterKill = true)
+        public void EnableEnemiesTargets(List<Enemy> enemies, Action onKilledEnemy, bool isDisableAfterKill = true)
         {
-            foreach (var enemy in _enemies)
+            foreach (var enemy in enemies)
             {
                 GameManager.Instance.TargetsManager.EnableEnemyTarget(enemy, () =>
                 {
@@ -38,9 +38,9 @@ namespace StealthShooter
             }
         }
         
-        public void EnableLootKeysTargets(List<KeyCage> _lootKeys)
+        public void EnableLootKeysTargets(List<KeyCage> lootKeys)
         {
-            foreach (var key in _lootKeys)
+            foreach (var key in lootKeys)
             {
                 var target = GameManager.Instance.TargetsManager.EnableTarget(key.transform, TargetType.LootKey, Vector3.zero);
                 key.OnKeyOpen(_ => GameManager.Instance.TargetsManager.DisableTarget(target, TargetType.LootKey));
@@ -54,8 +54,7 @@ namespace StealthShooter
 
         public static void SetComplete(TutorialState tutorialState)
         {
-            string key = GetKeyName(tutorialState);
-            PlayerPrefs.SetInt(key, 1);
+            PlayerPrefs.SetInt(GetKeyName(tutorialState), 1);
         }
 
         private static string GetKeyName(TutorialState tutorialState)

@@ -92,7 +92,7 @@ namespace StealthShooter
     public class ChanceSelector
     {
         private System.Collections.Generic.List<ChanceData> _chanceDatas;
-        public void AddChance(float _chanceValue, System.Action selectedCallback)
+        public void AddChance(float chanceValue, System.Action selectedCallback)
         {
 
         }
@@ -105,11 +105,11 @@ namespace StealthShooter
     public class ChanceSelector<T>
     {
         private System.Collections.Generic.List<ChanceData<T>> _chances;
-        public void AddChance(float _chanceValue, T value)
+        public void AddChance(float chanceValue, T value)
         {
             _chances ??= new System.Collections.Generic.List<ChanceData<T>>();
             float start = _chances.Count > 0 ? _chances[_chances.Count - 1].Range.y : 0f;
-            _chances.Add(new ChanceData<T> { Value = value, Range = new UnityEngine.Vector2(start, start + _chanceValue) });
+            _chances.Add(new ChanceData<T> { Value = value, Range = new UnityEngine.Vector2(start, start + chanceValue) });
         }
         public T GetRandom()
         {
