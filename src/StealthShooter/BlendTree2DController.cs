@@ -69,7 +69,6 @@ namespace StealthShooter
                 // parameters in the same frame.
                 _changeStateTween2D.Kill();
             }
-            Vector2 currentState = new Vector2(oldState.x, oldState.y);
             // The tween runs from 1 to 0, so the lerp below starts at the old value (f = 1) and
             // ends exactly on the target (f = 0). With old (0, 0), new (1, 2) and f = 0.25 it
             // writes (0.75, 1.5).
@@ -79,7 +78,7 @@ namespace StealthShooter
                 // directly instead of interpolating.
                 if (duration > 0)
                 {
-                    Vector2 state = Vector2.Lerp(newState, currentState, f);
+                    Vector2 state = Vector2.Lerp(newState, oldState, f);
                     _animator.SetFloat(blendTreeData.ValueName1, state.x);
                     _animator.SetFloat(blendTreeData.ValueName2, state.y);
                 }
@@ -109,13 +108,12 @@ namespace StealthShooter
             {
                 _changeStateTween1D.Kill();
             }
-            float currentState = oldState;
             // Same 1 to 0 sweep as the 2D path. With old 0.2, new 1.0 and f = 0.5 it writes 0.6.
             _changeStateTween1D = DOVirtual.Float(1, 0, duration, f =>
             {
                 if (duration > 0)
                 {
-                    float state = Mathf.Lerp(newState, currentState, f);
+                    float state = Mathf.Lerp(newState, oldState, f);
                     _animator.SetFloat(blendTreeData.ValueName1, state);
                 }
                 else

@@ -135,8 +135,7 @@ namespace StealthShooter {
         public void SuperShootHited(KillEffect killEffect) {
             if (killEffect != KillEffect.Default) {
                 SuperShootEffect superShootEffect = _superShootPool.Get<SuperShootEffect>(null);
-                Vector3 localOffset = Vector3.zero;
-                superShootEffect.StartCharge(GameManager.Instance.MainCharacter.transform, localOffset);
+                superShootEffect.StartCharge(GameManager.Instance.MainCharacter.transform, Vector3.zero);
                 superShootEffect.Shoot(GameManager.Instance.MainCharacter.transform);
                 GameManager.Instance.MainCharacter.SuperShoot.ShootSuper(killEffect);
                 superShootEffect.Hit();

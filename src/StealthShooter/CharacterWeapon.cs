@@ -120,9 +120,7 @@ namespace StealthShooter
 
                     // The 0.05 second smoothing time makes the spine catch up within a few frames
                     // and avoids a snap on each touch move.
-                    var prepareRotation = _spine.rotation.SmoothDampQuaternion(Quaternion.Euler(eulerRotation), ref _rotationVelocity, 0.05f);
-
-                    _spine.rotation = prepareRotation;
+                    _spine.rotation = _spine.rotation.SmoothDampQuaternion(Quaternion.Euler(eulerRotation), ref _rotationVelocity, 0.05f);
 
                     // The aimed point, which GetShootPoint uses as a point on its plane.
                     _localFollowPoint = hit.point;
@@ -211,9 +209,7 @@ namespace StealthShooter
 
             if (plane.Raycast(ray, out enter))
             {
-                var touchedPosition = ray.GetPoint(enter);
-
-                return touchedPosition;
+                return ray.GetPoint(enter);
             }
 
             // When the ray misses the plane, the screen position is returned unchanged in pixel
@@ -230,9 +226,7 @@ namespace StealthShooter
 
             if (plane.Raycast(ray, out enter))
             {
-                var touchedPosition = ray.GetPoint(enter);
-
-                return touchedPosition;
+                return ray.GetPoint(enter);
             }
             return screenPosition;
         }

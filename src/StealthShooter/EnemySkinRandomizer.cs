@@ -19,9 +19,7 @@ namespace StealthShooter
             // An empty material list keeps the renderer's current materials.
             if (_enemyMaterialDataForRandoms.Length > 0)
             {
-                Material[] randomMaterial = _enemyMaterialDataForRandoms[UnityEngine.Random.Range(0, _enemyMaterialDataForRandoms.Length)].GetEnemyMaterials;
-
-                _renderer.materials = randomMaterial;   
+                _renderer.materials = _enemyMaterialDataForRandoms[UnityEngine.Random.Range(0, _enemyMaterialDataForRandoms.Length)].GetEnemyMaterials;   
             }
 
             Array.ForEach(_additionalObjectsGroups, group => group.Randomize());

@@ -47,14 +47,12 @@ namespace StealthShooter
 		/// </summary>
 		public int GetBowDataIndex(GiftData data)
 		{
-			int index = Array.IndexOf(_bowWithEffectDatas, data as BowWithEffectData);
-			return index;
+			return Array.IndexOf(_bowWithEffectDatas, data as BowWithEffectData);
 		}
 
 		public int GetHandDataIndex(GiftData data)
 		{
-			int index = Array.IndexOf(_handGiftDatas, data as HandGiftData);
-			return index;
+			return Array.IndexOf(_handGiftDatas, data as HandGiftData);
 		}
 
 		public void PlayAudioByKillEffect(KillEffect killEffect)
@@ -107,8 +105,7 @@ namespace StealthShooter
 
 		public virtual bool IsOpened()
 		{
-			bool result = default;
-			return result;
+			return false;
 		}
 
 		/// <summary>
@@ -117,8 +114,7 @@ namespace StealthShooter
 		/// </summary>
 		protected bool IsOpened(string key, string postfix)
 		{
-			bool result = UnlockType == UnlockGiftType.Force || PlayerPrefs.GetInt(key + postfix) == 1;
-			return result;
+			return UnlockType == UnlockGiftType.Force || PlayerPrefs.GetInt(key + postfix) == 1;
 		}
 
 		public virtual void SetOpen(ChangeCondition changeCondition)
@@ -154,8 +150,7 @@ namespace StealthShooter
 
 		public override bool IsOpened()
 		{
-			bool result = IsOpened("Bow_", KillEffect.ToString());
-			return result;
+			return IsOpened("Bow_", KillEffect.ToString());
 		}
 
 		public override void SetOpen(ChangeCondition changeCondition)
@@ -190,8 +185,7 @@ namespace StealthShooter
 
 		public override bool IsOpened()
 		{
-			bool result = IsOpened("Hand_", HandType.ToString());
-			return result;
+			return IsOpened("Hand_", HandType.ToString());
 		}
 
 		public override void SetOpen(ChangeCondition changeCondition)
@@ -234,8 +228,7 @@ namespace StealthShooter
 
 		public override bool IsOpened()
 		{
-			bool result = false;
-			return result;
+			return false;
 		}
 
 		public override ApproveBehaviour Approve() => new XpGift(this);

@@ -39,8 +39,6 @@ namespace StealthShooter
 
 		public void Init()
 		{
-			var gameManager = GameManager.Instance;
-			
 			// Builds the background car pool with one initial item, parented under the pool
 			// itself.
 			_backgroundCarPool.Construct(_backgroundCarPool.Prefab, 1);

@@ -115,7 +115,7 @@ namespace StealthShooter
         {
             // The int overload excludes its upper bound, so the draw is -1 or 0; 0 is taken as the
             // positive side, as GetRandomFollowPoint reads it.
-            return (int)UnityEngine.Random.Range(-1, 1) < 0 ? -1 : 1;
+            return UnityEngine.Random.Range(-1, 1) < 0 ? -1 : 1;
         }
 
         private void SpawnCar(Vector3 spawnPosition, int side)

@@ -172,11 +172,10 @@ namespace StealthShooter
       }
       else if(!isBestReward && availableIndexes.Count == 0)
       {
-        System.Random random = _random;
         // With no non-best entries, a reward is generated from a random enum value, so every
         // RewardedGiftType value needs a case.
         RewardedGiftType[] rewardTypes = (RewardedGiftType[]) Enum.GetValues(typeof(RewardedGiftType));
-        RewardedGiftType randomRewardType = rewardTypes[random.Next(rewardTypes.Length)];
+        RewardedGiftType randomRewardType = rewardTypes[_random.Next(rewardTypes.Length)];
 
         RewardedGiftData rewardData = new RewardedGiftData();
 
@@ -184,11 +183,11 @@ namespace StealthShooter
         {
           case RewardedGiftType.Key: 
             // The upper bound of Next is exclusive: keys 1 to 2, XP 50 to 200.
-            rewardData.SetReward(RewardedGiftType.Key, random.Next(1, 3)); 
+            rewardData.SetReward(RewardedGiftType.Key, _random.Next(1, 3)); 
           break;
 
           case RewardedGiftType.Xp:
-            rewardData.SetReward(RewardedGiftType.Xp, random.Next(50, 201));
+            rewardData.SetReward(RewardedGiftType.Xp, _random.Next(50, 201));
           break;
         }
         
@@ -196,8 +195,7 @@ namespace StealthShooter
       }
       else
       {
-        System.Random random = _random;
-        return _rewards[availableIndexes[random.Next(availableIndexes.Count)]];
+        return _rewards[availableIndexes[_random.Next(availableIndexes.Count)]];
       }
     }
   }

@@ -239,7 +239,7 @@ namespace StealthShooter
         /// </summary>
         public void IncreaseXpMultiplier(int value)
         {
-            XpMultiplier += (float) value / 10f;
+            XpMultiplier += value / 10f;
         }
 
         public void Damage()

@@ -51,9 +51,7 @@ namespace StealthShooter
         {
             // Finds the first entry for the effect. When none matches, the default value comes
             // back and WeaponSkins is null.
-            var skinData = System.Array.Find(_skinSelectorData, data => data.KillEffect == killEffect);
-
-            return skinData;
+            return System.Array.Find(_skinSelectorData, data => data.KillEffect == killEffect);
         }
     }
 }
