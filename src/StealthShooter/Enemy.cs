@@ -25,7 +25,7 @@ namespace StealthShooter
         [SerializeField] protected float _timeWaitForPressButton;
         [SerializeField] protected float _toCompleteMovement;
         /// <summary>
-        /// Used as an index into EnemiesController.Instance.EnemiesRanksData, so it must stay below
+        /// Used as an index into RankController's enemy rank data, so it must stay below
         /// that list's length.
         /// </summary>
         [SerializeField, Min(0)] protected int _rankIndex;

@@ -216,8 +216,8 @@ namespace StealthShooter
             // other calls see the full colour.
             _nanoEnemyColor.a = 0f;
 
-            // Indexes the array by the numeric value of EnemyType.Normal, so the entry at that
-            // index must be the Normal type's visual data. The array must be at least that long.
+            // Indexes the array by the numeric value of EnemyType.Simple, so the entry at that
+            // index must be the Simple type's visual data. The array must be at least that long.
             foreach (var materialChanger in _enemyVisualDatas[(int)EnemyType.Simple].MaterialChangers)
                 materialChanger.ChangeRenderersMaterial(materialChanger.SimpleMaterial);
             
@@ -327,7 +327,7 @@ namespace StealthShooter
                 return;
 
             // Repeating the current emotion does nothing, so the icon pop doesn't replay. Once
-            // Angry, the enemy never drops back to Normal here.
+            // Alert, the enemy never drops back to Default here.
             if (CurrentEmotion == emotion || (CurrentEmotion == EnemyEmotion.Alert && emotion == EnemyEmotion.Default))
                 return;
             

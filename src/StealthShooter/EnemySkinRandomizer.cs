@@ -5,8 +5,7 @@ using UnityEngine;
 namespace StealthShooter
 {
     /// <summary>
-    /// Picks a random material set and one accessory per group, then hands the guard to a grenade
-    /// checker if present.
+    /// Picks a random material set and one accessory per group.
     /// </summary>
     public class EnemySkinRandomizer : MonoBehaviour
     {
@@ -19,7 +18,7 @@ namespace StealthShooter
             // An empty material list keeps the renderer's current materials.
             if (_enemyMaterialDataForRandoms.Length > 0)
             {
-                _renderer.materials = _enemyMaterialDataForRandoms[UnityEngine.Random.Range(0, _enemyMaterialDataForRandoms.Length)].GetEnemyMaterials;   
+                _renderer.materials = _enemyMaterialDataForRandoms[UnityEngine.Random.Range(0, _enemyMaterialDataForRandoms.Length)].GetEnemyMaterials;
             }
 
             Array.ForEach(_additionalObjectsGroups, group => group.Randomize());

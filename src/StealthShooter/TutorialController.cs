@@ -19,7 +19,7 @@ namespace StealthShooter
         /// <summary>
         /// True until the first tutorial target kill writes the TargetKill key.
         /// </summary>
-        public bool IsNeedEnemyTargets => !PlayerPrefs.HasKey($"TargetKill");
+        public bool IsNeedEnemyTargets => !PlayerPrefs.HasKey("TargetKill");
 
         public Action OnTutorialCompleted;
          
@@ -32,7 +32,7 @@ namespace StealthShooter
                     onKilledEnemy();
                     // Written after the callbacks, so onKilledEnemy still sees IsNeedEnemyTargets
                     // as true on the first kill.
-                    PlayerPrefs.SetInt($"TargetKill", 1);
+                    PlayerPrefs.SetInt("TargetKill", 1);
                     OnTutorialCompleted?.Invoke();
                 }, isDisableAfterKill);
             }
