@@ -3,7 +3,7 @@ using UnityEngine;
 
 namespace Core.Settings
 {
-    [CreateAssetMenu(fileName = "AudioSettings", menuName = "Settings/AudioSettings")]
+    [CreateAssetMenu(fileName = "AudioSettings", menuName = ConstCore.MENU_ROOT + "AudioSettings")]
     public class AudioSettingsManager : ScriptableObject
     {
         /// <summary>

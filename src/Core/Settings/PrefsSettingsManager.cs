@@ -3,7 +3,7 @@ using UnityEngine;
 
 namespace Core.Settings
 {
-    [CreateAssetMenu(fileName = "PrefsSettings", menuName = "Settings/PrefsSettings")]
+    [CreateAssetMenu(fileName = "PrefsSettings", menuName = ConstCore.MENU_ROOT + "PrefsSettings")]
     public class PrefsSettingsManager : ScriptableObject
     {
         [SerializeField] private PrefsData _editingKey;
